@@ -1,0 +1,8 @@
+namespace IAStorViewModel.CreateVolume
+{
+    public enum UpdateMode
+    {
+        Continuous,
+        OnRequest
+    }
+}

@@ -1,0 +1,8 @@
+namespace IAStorViewModel.DataViewModels
+{
+    public enum AccelerationMode
+    {
+        Default,
+        AccelerationOnly
+    }
+}

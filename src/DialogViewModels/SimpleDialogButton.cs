@@ -1,0 +1,11 @@
+namespace IAStorViewModel.DialogViewModels
+{
+    public enum SimpleDialogButton
+    {
+        Ok,
+        OkCancel,
+        YesNo,
+        YesNoCancel,
+        Close
+    }
+}

@@ -1,0 +1,10 @@
+namespace IAStorViewModel.DialogViewModels
+{
+    public enum SimplePopupIcon
+    {
+        NoImage,
+        InformationImage,
+        WarningImage,
+        ErrorImage
+    }
+}
