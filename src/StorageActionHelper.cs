@@ -1,4 +1,3 @@
-using IAStorCommon;
 using IAStorUtil.DebugLogs;
 using IAStorViewModel.DialogViewModels;
 using PSI;

@@ -3,6 +3,7 @@ namespace IAStorViewModel.CreateVolume
     using IAStorViewModel.ControlViewModels;
     using IAStorViewModel.DataViewModels;
     using PSI;
+    using StorageCommon;
 
     /// <summary>
     /// A ViewModel object used for displaying non-root disks in a Create Volume Dialog.
@@ -54,7 +55,7 @@ namespace IAStorViewModel.CreateVolume
             get
             {
                 // A disk is enabled if it is available and has not been disabled explicitly.
-                if ((this.AssociatedObject != null) && (this.AssociatedObject.DiskModel.State == DiskStateDomain.Available) && mEnabled)
+                if ((this.AssociatedObject != null) && (this.AssociatedObject.DiskModel.State == DiskStateDomain.Normal) && mEnabled)
                 {
                     return true;
                 }
@@ -200,7 +201,7 @@ namespace IAStorViewModel.CreateVolume
             {
                 if (this.AssociatedObject != null)
                 {
-                    return this.AssociatedObject.DisplaySize;
+                    return this.AssociatedObject.DisplaySizeGB;
                 }
 
                 return null;

@@ -2,7 +2,6 @@ namespace IAStorViewModel.CreateVolume
 {
     using System.Collections.Generic;
     using PSI;
-    using PsiData;
 
     /// <summary>
     /// Create volume result.

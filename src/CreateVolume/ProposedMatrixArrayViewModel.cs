@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
 using PSI;
-using IAStorHelpers;
 using IAStorViewModel.ControlViewModels;
 using IAStorViewModel.DataViewModels;
 

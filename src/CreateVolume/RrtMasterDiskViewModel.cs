@@ -4,10 +4,7 @@ using System;
 
 using IAStorViewModel.ControlViewModels;
 using IAStorViewModel.DataViewModels;
-using IAStorViewModel.Tree;
 
-using IAStorCommon;
-using IAStorHelpers;
 using PSI;
 
 #endregion

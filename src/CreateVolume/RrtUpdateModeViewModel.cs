@@ -4,7 +4,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using IAStorViewModel.ControlViewModels;
-using IAStorHelpers;
 
 using PSI;
 

@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using IAStorUtil;
 using PSI;
 using StorageCommon;
-using PinningServiceApi;
 
 namespace IAStorViewModel.DataViewModels
 {
@@ -44,7 +43,7 @@ namespace IAStorViewModel.DataViewModels
                     {
                         disp = cont.ControllerType.ToString();
 
-                        if(cont.ControllerType == StorageCommon.ControllerDomain.SataController)
+                        if(cont.ControllerType == StorageCommon.ControllerDomain.SATA)
                         {
                             // Only SATA controllers add a port number; other controller types give
                             // just the controller type name.

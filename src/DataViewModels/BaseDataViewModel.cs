@@ -23,7 +23,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 foreach (var ctrl in this.SystemDataViewModel.Controllers)
                 {
-                    if (ctrl != null && ctrl.ControllerModel.ControllerType == StorageCommon.ControllerDomain.SataController)
+                    if (ctrl != null && ctrl.ControllerModel.ControllerType == StorageCommon.ControllerDomain.SATA)
                     {
                         return ctrl.RemainingRaidVolumeCountAvailable;
                     }

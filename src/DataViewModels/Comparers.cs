@@ -7,22 +7,22 @@ namespace IAStorViewModel.DataViewModels
     /// <summary>
     /// Comparer used to sort a create Disk drive by Port Name.
     /// </summary>
-    public sealed class SortCreateDiskByPortName : IComparer<CreateDiskViewModel>
+    public sealed class SortCreateDiskByPortName : IComparer<CreateDiskForJournalingDriveViewModel>
     {
         /// <summary>
         /// Default Comparer method
         /// </summary>
-        /// <param name="x">First CreateDiskViewModel</param>
-        /// <param name="y">Second CreateDiskViewModel</param>
+        /// <param name="x">First CreateDiskForJournalingDriveViewModel</param>
+        /// <param name="y">Second CreateDiskForJournalingDriveViewModel</param>
         /// <returns>Integer result</returns>
-        public int Compare(CreateDiskViewModel x, CreateDiskViewModel y)
+        public int Compare(CreateDiskForJournalingDriveViewModel x, CreateDiskForJournalingDriveViewModel y)
         {
             if ((x != null) && (y != null))
             {
-                byte xPort = x.AssociatedObject.TargetPort;
-                byte yPort = y.AssociatedObject.TargetPort;
-                byte xController = x.AssociatedObject.TargetController;
-                byte yController = y.AssociatedObject.TargetController;
+                uint xPort = x.AssociatedObject.DiskPhy;
+                uint yPort = y.AssociatedObject.DiskPhy;
+                uint xController = x.AssociatedObject.ControllerPhy;
+                uint yController = y.AssociatedObject.ControllerPhy;
                 
                 // Controller is the primary key and port the secondary. For example, controller 0
                 // port 5 sorts before controller 1 port 0.
@@ -76,10 +76,10 @@ namespace IAStorViewModel.DataViewModels
         {
             if ((x != null) && (y != null))
             {
-                byte xPort = x.AssociatedDiskViewModel.TargetPort;
-                byte yPort = y.AssociatedDiskViewModel.TargetPort;
-                byte xController = x.AssociatedDiskViewModel.TargetController;
-                byte yController = y.AssociatedDiskViewModel.TargetController;
+                uint xPort = x.AssociatedDiskViewModel.DiskPhy;
+                uint yPort = y.AssociatedDiskViewModel.DiskPhy;
+                uint xController = x.AssociatedDiskViewModel.ControllerPhy;
+                uint yController = y.AssociatedDiskViewModel.ControllerPhy;
 
                 // Same controller-then-port order as the create-disk comparer, so the lists shown
                 // in the create and change dialogs line up.
@@ -131,10 +131,10 @@ namespace IAStorViewModel.DataViewModels
         {
             if ((x != null) && (y != null))
             {
-                byte xPort = x.AssociatedObject.TargetPort;
-                byte yPort = y.AssociatedObject.TargetPort;
-                byte xController = x.AssociatedObject.TargetController;
-                byte yController = y.AssociatedObject.TargetController;
+                uint xPort = x.AssociatedObject.DiskPhy;
+                uint yPort = y.AssociatedObject.DiskPhy;
+                uint xController = x.AssociatedObject.ControllerPhy;
+                uint yController = y.AssociatedObject.ControllerPhy;
 
                 // Journaling-drive candidates use the same controller-then-port order and the same
                 // null-last rule as the other comparers.

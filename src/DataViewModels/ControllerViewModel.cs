@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using StorageActionHelper;
+using static IAStorViewModel.StorageActionHelper;
 using IAStorUtil;
 using PSI;
 using IAStorViewModel.DialogViewModels;
@@ -11,7 +11,6 @@ using IAStorViewModel.PageViewModels;
 using IAStorViewModel.L10N;
 using static IAStorViewModel.L10N.IAStorViewModel;
 using StorageCommon;
-using IAStorCommon;
 using IAStorViewModel.Enums;
 using System.Globalization;
 using System.Windows.Forms;
@@ -363,7 +362,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 // Optane takes priority over caching. Any NGSA status other than Disabled or
                 // Offline counts as active, even when a cache is also on.
-                if (NgsaDataVM != null && NgsaDataVM.Status != NgsaStatusEnum.Disabled && NgsaDataVM.Status != NgsaStatusEnum.Offline)
+                if (NgsaDataVM != null && NgsaDataVM.Status != NgsaStatusEnum.Disabled && NgsaDataVM.Status != NgsaStatusEnum.Unknown)
                 {
                     // Does this derive from the states of the Optane Disk/Volume
                     return AccelerationType.OptaneAccel;
@@ -1196,7 +1195,7 @@ namespace IAStorViewModel.DataViewModels
             // If RAID0 is missing from RaidLevels, a default RaidTypeData is passed on.
             foreach (var item in RaidLevels)
             {
-                if (item.RaidTypeData.RaidLevel == RaidLevelDomain.RAID0)
+                if (item.RaidTypeData.RaidLevel == RaidLevelDomain.Raid0)
                 {
                     raidData = item.RaidTypeData;
                     break;
@@ -1216,7 +1215,7 @@ namespace IAStorViewModel.DataViewModels
         public bool CanCreateSimpleR0Volume(object parameter)
         {
             return (Helper.AdminUser &&
-                DataHelper.CanSimpleCreateVolumeOfType(SystemData, RaidLevelDomain.RAID0));
+                DataHelper.CanSimpleCreateVolumeOfType(SystemData, RaidLevelDomain.Raid0));
         }
 
         public RelayCommand CreateSimpleR1VolumeCommand
@@ -1241,7 +1240,7 @@ namespace IAStorViewModel.DataViewModels
             // If Mirror is missing, a default RaidTypeData is passed on.
             foreach (var item in RaidLevels)
             {
-                if (item.RaidTypeData.RaidLevel == RaidLevelDomain.Mirror)
+                if (item.RaidTypeData.RaidLevel == RaidLevelDomain.Raid1)
                 {
                     raidData = item.RaidTypeData;
                     break;
@@ -1263,7 +1262,7 @@ namespace IAStorViewModel.DataViewModels
             // Don't allow if a recovery volume can be created
             if (Helper.AdminUser && !CanCreateSimpleRecoveryVolume(parameter))
             {
-                return DataHelper.CanSimpleCreateVolumeOfType(SystemData, RaidLevelDomain.Mirror);
+                return DataHelper.CanSimpleCreateVolumeOfType(SystemData, RaidLevelDomain.Raid1);
             }
             return false;
         }
@@ -1899,7 +1898,7 @@ namespace IAStorViewModel.DataViewModels
             // These notifications fire on every cache add or remove, including adds for other
             // controllers.
             OnPropertyChanged("SrtModel");
-            OnPropertyChanged("CacheDevice");
+            OnPropertyChanged("Cache");
         }
 
         /// <summary>
@@ -2489,9 +2488,9 @@ namespace IAStorViewModel.DataViewModels
         private void SortUnusedPorts()
         {
             //applies the sorting to the unused ports list
-            if (Ports.Count > 1)
+            if (UnusedPorts.Count > 1)
             {
-                Ports.Sort(new SortPortByPortName());
+                UnusedPorts.Sort(new SortPortByPortName());
             }
         }
 
@@ -2550,7 +2549,7 @@ namespace IAStorViewModel.DataViewModels
                     Volumes.Add(normalvolumeVM);
                     normalvolumeVM.UpdateRelationships();
                 }
-                else if (volumeVM.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.Mirror && newRaidType.RaidLevel == RaidLevelDomain.OneE)
+                else if (volumeVM.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.Raid1 && newRaidType.RaidLevel == RaidLevelDomain.OneE)
                 {
                     Volumes.Remove(volumeVM);
                     RecoveryVolumeViewModel recvolumeVM = new RecoveryVolumeViewModel(volume);

@@ -1,4 +1,3 @@
-using IAStorViewModel.Utility;
 using PSI;
 using StorageCommon;
 using System;
@@ -366,7 +365,7 @@ namespace IAStorViewModel.DataViewModels
                         // Only volumes whose RAID type resolves to LEVEL_RECOVERY are kept.
                         // GetRaidType is called for every volume on the array.
                         if (array.ArrayModel.Array.Equals(volumeVM.VolumeModel.Array) &&
-                            SystemDataVM.SystemData.GetRaidType(volumeVM.VolumeModel.RaidType).RaidLevel == RaidLevelDomain.LEVEL_RECOVERY)
+                            SystemDataVM.SystemData.GetRaidType(volumeVM.VolumeModel.RaidType).RaidLevel == RaidLevelDomain.OneE)
                         {
                             volumeVMs.Add(volumeVM);
                         }

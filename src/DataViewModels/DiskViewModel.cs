@@ -5,13 +5,11 @@ namespace IAStorViewModel.DataViewModels
     using System.Globalization;
     using System.Linq;
     using System.Windows.Input;
-    using IAStorViewModel.BaseModels;
     using IAStorViewModel.DialogViewModels;
     using IntelVisualDesign;
     using PSI;
     using StorageCommon;
-    using StorageActionHelper;
-    using IAStorUtil.Utilities;
+    using static IAStorViewModel.StorageActionHelper;
     using IAStorUtil.TableConverters;
 
 
@@ -214,7 +212,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 bool isAtapi = false;
 
-                if(EndDeviceModel != null && EndDeviceModel.Type == EndDeviceTypeDomain.AtapiDevice)
+                if(EndDeviceModel != null && EndDeviceModel.Type == EndDeviceTypeDomain.ATAPI)
                 {
                     isAtapi = true;
                 }
@@ -886,7 +884,7 @@ namespace IAStorViewModel.DataViewModels
 			
             foreach (PhyData phy in SystemData.PhyCollection)
             {
-                if ((Port != null) && (Port.PortModel != null) && (phy != null) && (phy.Type == DeviceTypeDomain.Disk) && (phy.Port != Port.PortModel.Port))
+                if ((Port != null) && (Port.PortModel != null) && (phy != null) && (phy.Type == DeviceTypeDomain.HardDisk) && (phy.Port != Port.PortModel.Port))
                 {
                     physUsedByController++;
                     if (phy.IsExternal == Port.IsExternal)

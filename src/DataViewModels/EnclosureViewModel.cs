@@ -5,7 +5,6 @@ namespace IAStorViewModel.DataViewModels
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using IAStorCommon;
     using IAStorUtil.TableConverters;
     using PSI;
     using StorageCommon;
@@ -203,7 +202,7 @@ namespace IAStorViewModel.DataViewModels
 
                                     if (avm != null)
                                     {
-                                        avm.UpdateArrayDisks(CollectionUpdateType.ADD, advm);
+                                        avm.UpdateArrayDisks(CollectionUpdateType.Add, advm);
                                     }
                                 }
                             }
@@ -239,7 +238,7 @@ namespace IAStorViewModel.DataViewModels
             DiskViewModel dvm = null;
 
             // If no view model holds this disk, dvm stays null and nothing below runs.
-            DataViewModelLookups.FindDiskVMForDisk(Disks, disk, out dvm);
+            DataViewModelLookups.FindDiskVMForDisk(Disks, disk, ref dvm);
 
             if (dvm == null)
             {
@@ -293,7 +292,7 @@ namespace IAStorViewModel.DataViewModels
                     {
                         // avm was looked up from dvm before the swap, so the old view model is the
                         // one removed from the array.
-                        avm.UpdateArrayDisks(CollectionUpdateType.REMOVE, dvm as ArrayDiskViewModel);
+                        avm.UpdateArrayDisks(CollectionUpdateType.Remove, dvm as ArrayDiskViewModel);
                     }
                 }
                 else
@@ -308,7 +307,7 @@ namespace IAStorViewModel.DataViewModels
                     // Update Array's ArrayDisks if a cntlr coll has been created
                     if (avm != null)
                     {
-                        avm.UpdateArrayDisks(CollectionUpdateType.ADD, adv);
+                        avm.UpdateArrayDisks(CollectionUpdateType.Add, adv);
                     }
                 }
             }
@@ -378,7 +377,7 @@ namespace IAStorViewModel.DataViewModels
                 return;
             }
 
-            if (type == CollectionUpdateType.ADD)
+            if (type == CollectionUpdateType.Add)
             {
                 IsArray = !String.IsNullOrEmpty(disk.Array);
 
@@ -404,7 +403,7 @@ namespace IAStorViewModel.DataViewModels
                         ArrayViewModel avm1 = DataViewModelLookups.GetArrayVMFromDisk(cvm.Arrays, disk);
                         if (avm1 != null)
                         {
-                            avm1.UpdateArrayDisks(CollectionUpdateType.ADD, dvm as ArrayDiskViewModel);
+                            avm1.UpdateArrayDisks(CollectionUpdateType.Add, dvm as ArrayDiskViewModel);
                         }
                     }
                     else
@@ -420,11 +419,11 @@ namespace IAStorViewModel.DataViewModels
                     }
                 }
             }
-            else if (type == CollectionUpdateType.REMOVE)
+            else if (type == CollectionUpdateType.Remove)
             {
                 // FindDiskVMForDisk reports whether a match exists; a disk not in Disks makes
                 // REMOVE a no-op.
-                if (DataViewModelLookups.FindDiskVMForDisk(Disks, disk, out dvm))
+                if (DataViewModelLookups.FindDiskVMForDisk(Disks, disk, ref dvm))
                 {
                     if (dvm != null)
                     {
@@ -433,7 +432,7 @@ namespace IAStorViewModel.DataViewModels
                         // Update ArrayDisks collection if applicable
                         if (avm != null)
                         {
-                            avm.UpdateArrayDisks(CollectionUpdateType.REMOVE, dvm as ArrayDiskViewModel);
+                            avm.UpdateArrayDisks(CollectionUpdateType.Remove, dvm as ArrayDiskViewModel);
                         }
                     }
                 }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 using PSI;
 
-using StorageActionHelper;
+using static IAStorViewModel.StorageActionHelper;
 
 using IAStorUtil;
 

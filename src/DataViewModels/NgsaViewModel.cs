@@ -33,7 +33,7 @@ namespace IAStorViewModel.DataViewModels
         {
             get
             {
-                return SystemDataViewModel.CacheController.AllAvailableDisksOnController;
+                return SystemDataViewModel.CacheController?.AllAvailableDisksOnController ?? Enumerable.Empty<DiskViewModel>();
             }
         }
 
@@ -279,12 +279,12 @@ namespace IAStorViewModel.DataViewModels
             {
                 // With no operation running, a known initial data location means acceleration is
                 // on; NeedsRestart picks the variant.
-                Status = NeedsRestart ? NgsaStatusEnum.AccelerationEnabled : NgsaStatusEnum.AccelerationEnabledNoRestart;
+                Status = NeedsRestart ? NgsaStatusEnum.EnabledRebootRequired : NgsaStatusEnum.Enabled;
                 ShowOptaneMigrationEventDialogIfNeeded();
             }
             else if (NgsaData.OperationStatus == NgsaOperationStatusDomain.None && NgsaData.InitialDataLocation == NgsaInitialDataLocationDomain.None)
             {
-                Status = NeedsRestart ? NgsaStatusEnum.AccelerationDisabled : NgsaStatusEnum.AccelerationDisabledNoRestart;
+                Status = NeedsRestart ? NgsaStatusEnum.DisabledRebootRequired : NgsaStatusEnum.Disabled;
                 ShowOptaneMigrationEventDialogIfNeeded();
             }
             else if ((NgsaData.VolumeConcatState == NgsaVolumeConcatStateDomain.InCorrectMigrationContext &&

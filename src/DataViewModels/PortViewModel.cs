@@ -1,4 +1,3 @@
-using IAStorCommon;
 using IAStorUtil.TableConverters;
 using IAStorViewModel.L10N;
 using static IAStorViewModel.L10N.IAStorViewModel;

@@ -4,7 +4,6 @@ using IAStorViewModel.DialogViewModels;
 using IAStorViewModel.Enums;
 using IAStorViewModel.L10N;
 using static IAStorViewModel.L10N.IAStorViewModel;
-using IAStorCommon;
 using StorageCommon;
 
 namespace IAStorViewModel.DataViewModels

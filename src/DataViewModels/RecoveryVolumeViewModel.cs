@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using PSI;
 using System.Globalization;
 using IAStorViewModel.DialogViewModels;
-using StorageActionHelper;
+using static IAStorViewModel.StorageActionHelper;
 
 using TableConverters = IAStorUtil.TableConverters;
 using IAStorViewModelUIHints = IAStorViewModel.L10N.IAStorViewModel;

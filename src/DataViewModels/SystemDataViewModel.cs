@@ -1,7 +1,5 @@
-using IAStorCommon;
 using IAStorUtil;
 using IAStorUtil.DebugLogs;
-using IAStorViewModel.DeviceTableDataModel;
 using IAStorViewModel.PageViewModels;
 using IAStorViewModel.PageViewModels.Ngsa;
 using Microsoft.Win32;
@@ -102,7 +100,7 @@ namespace IAStorViewModel.DataViewModels
                     // also has a cache.
                     if (controller != null &&
                         controller.ControllerModel != null &&
-                        controller.ControllerModel.ControllerType == ControllerDomain.Intel)
+                        controller.ControllerModel.ControllerType == ControllerDomain.SATA)
                     {
                         return (controller.Cache);
                     }
@@ -157,7 +155,7 @@ namespace IAStorViewModel.DataViewModels
         {
             // Controllers without a model or not of Intel type are left out; the first match in
             // collection order is returned.
-            get { return Controllers.FirstOrDefault(x => x.ControllerModel != null && x.ControllerModel.ControllerType == ControllerDomain.Intel && (x.IsNgsaSupported || x.CanAccelerateOrHint)); }
+            get { return Controllers.FirstOrDefault(x => x.ControllerModel != null && x.ControllerModel.ControllerType == ControllerDomain.SATA && (x.IsNgsaSupported || x.CanAccelerateOrHint)); }
         }
 
         private BaseDataViewModel mCurrentItem = null;
@@ -428,8 +426,8 @@ namespace IAStorViewModel.DataViewModels
                 // registry again and show the real state.
                 OnPropertyChanged("IsLpmEnabled");
                 OnPropertyChanged("LpmDisplay");
-                OnPropertyChanged("HelpEnableLPM");
-                OnPropertyChanged("HelpDisableLPM");
+                OnPropertyChanged("HelpEnableLpm");
+                OnPropertyChanged("HelpDisableLpm");
             }
         }
 
@@ -499,7 +497,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (Helper.AdminUser) // Changes applicable for admin users
                 {
-                    return Controllers.Where(c => c.ControllerModel != null && c.ControllerModel.ControllerType == ControllerDomain.Intel).Any(c => c.IsHybridHintingSupported);
+                    return Controllers.Where(c => c.ControllerModel != null && c.ControllerModel.ControllerType == ControllerDomain.SATA).Any(c => c.IsHybridHintingSupported);
                 }
                 else
                 {
@@ -517,7 +515,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (Helper.AdminUser) // Changes applicable for admin users
                 {
-                    return Controllers.Where(c => c.ControllerModel != null && c.ControllerModel.ControllerType == ControllerDomain.Intel).Any(c => c.IsHybridHintingEnabled);
+                    return Controllers.Where(c => c.ControllerModel != null && c.ControllerModel.ControllerType == ControllerDomain.SATA).Any(c => c.IsHybridHintingEnabled);
                 }
                 else
                 {
@@ -959,8 +957,8 @@ namespace IAStorViewModel.DataViewModels
                 // IsCollectionChange lets only Added and Deleted through, so anything that is not
                 // Added here is a removal.
                 var updateType = rowState == DataRowState.Added
-                    ? CollectionUpdateType.Additem
-                    : CollectionUpdateType.Removeitem;
+                    ? CollectionUpdateType.Add
+                    : CollectionUpdateType.Remove;
                 UpdateDeviceCollection(updateType, row);
             }
             else if (rowState == DataRowState.Modified)
@@ -1242,7 +1240,7 @@ namespace IAStorViewModel.DataViewModels
             ConstructorInfo cig = type.GetConstructor(Type.EmptyTypes);
 
             // Hack: because removal of stuff is at present not updating the right fields we have to do this
-            if (updateType == CollectionUpdateType.Removeitem)
+            if (updateType == CollectionUpdateType.Remove)
             {
                 // Removed rows no longer hold current values, so an empty instance is built with
                 // the parameterless constructor and only its key is filled from the row's Original

@@ -1,4 +1,3 @@
-using StorUtil;
 using IAStorViewModel.L10N;
 using IAStorViewModel.ControlViewModels;
 using IAStorViewModel.DataViewModels;

@@ -1,7 +1,6 @@
 using IAStorViewModel.L10N;
 using IAStorViewModel.CreateVolume;
 using System.Windows.Forms;
-using StorUtil;
 using IAStorViewModel.DialogViewModels;
 
 namespace IAStorViewModel.DialogViewModels

@@ -235,18 +235,18 @@ namespace IAStorViewModel.DialogViewModels
                     Client.SendAsyncCancel();
                 }
 
-                // A "Cancel" parameter first requests a close with no page change, and then
-                // execution still falls through to the Yes path below.
+                // A "Cancel" parameter requests a close with no page change and stops there.
                 if (value.Equals("Cancel"))
                 {
                     Result = DialogResult.No;
 
                     // Passing false means no page change
                     RaiseCloseRequest(false);
+                    return;
                 }
             }
 
-            // Every path ends here with Result set to Yes and a close request that refreshes the
+            // Every other path ends here with Result set to Yes and a close request that refreshes the
             // page.
             Result = DialogResult.Yes;
 

@@ -1,7 +1,7 @@
 namespace IAStorViewModel.DialogViewModels
 {
     using DataViewModels;
-    using StorageActionHelper;
+    using static IAStorViewModel.StorageActionHelper;
     using PSI;
 
     /// <summary>
@@ -79,11 +79,11 @@ namespace IAStorViewModel.DialogViewModels
             action.Volume = this.VolumeVM.VolumeModel;
             action.Repair = AutoRepair;
 
-            // A failed action requests a close without a page change, and then execution still
-            // continues to the refreshing close below.
+            // A failed action requests a close without a page change and stops there.
             if (!ActionHelper.ApplySynchronousAction(action))
             {
                 RaiseCloseRequest(false);
+                return;
             }
 
             RaiseCloseRequest(true);

@@ -44,6 +44,12 @@ namespace IAStorViewModel.L10N {
             }
         }
 
+        public static string COERCION_WARNING_2 {
+            get {
+                return ResourceManager.GetString("COERCION_WARNING_2", resourceCulture);
+            }
+        }
+
         public static string INTEL_OPTANE_MEMORY_PAGE_HERE {
             get {
                 return ResourceManager.GetString("INTEL_OPTANE_MEMORY_PAGE_HERE", resourceCulture);
@@ -1406,6 +1412,24 @@ namespace IAStorViewModel.L10N {
             }
         }
 
+        public static string UH_5_0_2 {
+            get {
+                return ResourceManager.GetString("UH_5_0_2", resourceCulture);
+            }
+        }
+
+        public static string UH_5_0_3 {
+            get {
+                return ResourceManager.GetString("UH_5_0_3", resourceCulture);
+            }
+        }
+
+        public static string UH_5_0_4 {
+            get {
+                return ResourceManager.GetString("UH_5_0_4", resourceCulture);
+            }
+        }
+
         public static string UH_9_5_40 {
             get {
                 return ResourceManager.GetString("UH_9_5_40", resourceCulture);
@@ -2087,6 +2111,12 @@ namespace IAStorViewModel.L10N {
         public static string UV_3_0_14 {
             get {
                 return ResourceManager.GetString("UV_3_0_14", resourceCulture);
+            }
+        }
+
+        public static string UV_3_0_15 {
+            get {
+                return ResourceManager.GetString("UV_3_0_15", resourceCulture);
             }
         }
 

@@ -1,7 +1,7 @@
 namespace IAStorViewModel.PageViewModels
 {
     using DataViewModels;
-    using DialogViewModels;
+    using IAStorViewModel.DialogViewModels;
     using System.Collections.Specialized;
     using System.ComponentModel;
     using System.Windows.Input;
@@ -178,7 +178,7 @@ namespace IAStorViewModel.PageViewModels
                 helpTopic = SystemDataViewModel.CurrentItem.HelpLink;
             }
 
-            ServiceLocator.Resolve<Services.IDialogService>().LaunchHelp(helpTopic);
+            ServiceLocator.Resolve<IDialogService>().LaunchHelp(helpTopic);
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace IAStorViewModel.PageViewModels
                 // Display the create array wizard
                 //========================================================
                 CreateWizardViewModel dialogViewModel = new CreateWizardViewModel();
-                ServiceLocator.Resolve<Services.IDialogService>().ShowDialog(this, dialogViewModel, "IAStorUI", "IAStorUI.Pages.Dialogs.CreateWizardTool.CreateWizard");
+                ServiceLocator.Resolve<IDialogService>().ShowDialog(this, dialogViewModel, "IAStorUI", "IAStorUI.Pages.Dialogs.CreateWizardTool.CreateWizard");
 
 
                 if (SystemDataViewModel.CurrentItem == null)

@@ -157,7 +157,7 @@ namespace IAStorViewModel.PageViewModels
                 helpTopic = SystemDataViewModel.CurrentItem.HelpLink;
             }
 
-            ServiceLocator.Resolve<Services.IDialogService>().LaunchHelp(helpTopic);
+            ServiceLocator.Resolve<IDialogService>().LaunchHelp(helpTopic);
         }
         #endregion // Methods
     }

@@ -2,7 +2,7 @@ namespace IAStorViewModel.PageViewModels
 {
     using System.ComponentModel;
     using System.Windows.Forms;
-    using DialogViewModels;
+    using IAStorViewModel.DialogViewModels;
     using IAStorViewModel.Services;
     using StorageCommon;
 
@@ -26,7 +26,7 @@ namespace IAStorViewModel.PageViewModels
         public PreferencesEmailPageViewModel()
         {
             // If we don't support email notifications - disable this menu option
-            MenuActive = SystemData.IsFeatureSupported(SystemFeaturesDomain.EmailNotificationsFeature);
+            MenuActive = SystemData.IsFeatureSupported(SystemFeaturesDomain.EmailNotification);
 
             mEmailView = new EmailNotificationView();
             // The page starts with no pending changes, before any settings are loaded.

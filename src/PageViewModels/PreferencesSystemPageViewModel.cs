@@ -1,14 +1,13 @@
 namespace IAStorViewModel.PageViewModels
 {
     using DataViewModels;
-    using IAStorViewModel.Services;
     using IAStorUtil.DebugLogs;
     using IAStorUtil.Events;
     using IAStorUtil.Preferences;
     using System.IO;
     using System.Windows.Forms;
     using System.Windows.Threading;
-    using DialogViewModels;
+    using IAStorViewModel.DialogViewModels;
     using System.Security.Principal;
     using System.Security;
     using System.ComponentModel;

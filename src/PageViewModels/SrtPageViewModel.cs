@@ -205,7 +205,7 @@ namespace IAStorViewModel.PageViewModels
                     {
                         // Disks accelerated outside any RAID array are not reached through the
                         // arrays, so they are added separately.
-                        if (disk.DiskModel.Usage == DiskUsageDomain.ACCELERATED)
+                        if (disk.DiskModel.Usage == DiskUsageDomain.Accelerated)
                         {
                             this.mCacheGraphicComponents.Add(disk);
                         }

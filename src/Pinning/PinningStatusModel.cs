@@ -6,16 +6,6 @@ using StorageCommon;
 
 namespace IAStorViewModel.Pinning
 {
-    public interface IPinningStatusModel
-    {
-        event EventHandler<PinningAvailabilityState> AvailabilityChanged;
-
-        PinningAvailabilityState AvailabilityState { get; }
-        string OptaneVolumePath { get; }
-        Version Version { get; }
-        void RefreshStatus();
-    }
-
     internal class PinningStatusModel : IPinningStatusModel
     {
         private const int MIN_SKU_SIZE_GB = 32;
