@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace IAStorUI.Pages.Dialogs
+{
+    public partial class UpdateData : Window
+    {
+        public UpdateData()
+        {
+            InitializeComponent();
+        }
+    }
+}
