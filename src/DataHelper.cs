@@ -63,7 +63,8 @@ namespace IAStorViewModel
                 }
             }
 
-            return null;
+            // An ATAPI device has no disk rows: its phy carries the end device's DeviceID.
+            return systemData.GetPortForPhy(systemData.PhyCollection.FirstOrDefault(phy => phy.DeviceID == endDevice.DeviceID && phy.Controller == endDevice.Controller));
         }
 
         /// <summary>

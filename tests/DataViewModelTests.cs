@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using IAStorViewModel.ChangeVolumeType;
+using IAStorViewModel.CreateVolume;
+using IAStorViewModel.DataViewModels;
+using PSI;
+using StorageCommon;
+using Xunit;
+
+namespace IAStorViewModel.Tests
+{
+    /// <summary>
+    /// The data view models built from the storage model (J01/J04), their updates from the
+    /// client's change set (J03), selection and highlighting, the lookups and the comparers (J05).
+    /// </summary>
+    [Collection("System")]
+    public class DataViewModelTests
+    {
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static DataViewModelTests()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "iastor-dvm-tests");
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("IASTOR_PREFERENCES_DIR", folder);
+        }
+
+        /// <summary>
+        /// TestSystem.Start, then what InitializeSystemData does next for each controller:
+        /// UpdateDeviceRelationships up to its SRT step (SrtPageViewModel is WPF-bound, so its
+        /// body can't run here), the verify-repair view model, and the system's array list.
+        /// </summary>
+        private static SystemDataViewModel Build(Action<XDocument> change = null)
+        {
+            SystemDataViewModel system = TestSystem.Start(change);
+            foreach (ControllerViewModel c in system.Controllers)
+            {
+                foreach (AtapiDeviceViewModel d in c.AtapiDevices) d.UpdateRelationships();
+                foreach (DiskViewModel d in c.NonArrayDisks) d.UpdateRelationships();
+                foreach (ArrayDiskViewModel d in c.ArrayDisks) d.UpdateRelationships();
+                foreach (VolumeViewModel v in c.Volumes) v.UpdateRelationships();
+                foreach (ArrayViewModel a in c.Arrays) a.UpdateRelationships();
+                c.UpdatePhysicalDeviceList();
+                c.InitializeVerifyRepairSchedulerViewModel();
+            }
+            typeof(SystemDataViewModel).GetMethod("UpdateArrays", Any).Invoke(system, null);
+            return system;
+        }
+
+        private static XElement Row(XDocument d, string table, string key, string value)
+        {
+            return d.Root.Elements(table).Single(e => (string)e.Attribute(key) == value);
+        }
+
+        /// <summary>Disks 4 and 5 form Array_0001 holding a recovery (OneE) volume; disk 5 is the master.</summary>
+        private static void RecoveryVolume(XDocument d)
+        {
+            foreach (string id in new[] { "4", "5" })
+            {
+                Row(d, "Disk", "DeviceID", id).SetAttributeValue("Array", "Array_0001");
+                Row(d, "Disk", "DeviceID", id).SetAttributeValue("Usage", "Array");
+            }
+            Row(d, "Disk", "DeviceID", "5").SetAttributeValue("IsMasterDisk", "True");
+            Row(d, "Disk", "DeviceID", "4").SetAttributeValue("IsMasterDisk", "False");
+            d.Root.Add(new XElement("Array", new XAttribute("Array", "Array_0001"), new XAttribute("ArrayID", "1"),
+                new XAttribute("TotalSize", "2000409772032"), new XAttribute("FreeSize", "0")));
+            d.Root.Add(new XElement("Volume", new XAttribute("Volume", "Volume_0001"), new XAttribute("VolumeID", "1"),
+                new XAttribute("Array", "Array_0001"), new XAttribute("RaidType", "Recovery"), new XAttribute("State", "Normal"),
+                new XAttribute("IsRaidLevelSupported", "True"), new XAttribute("IsInitialized", "True"), new XAttribute("Size", "1000204886016")));
+        }
+
+        private static void CacheAndNgsa(XDocument d)
+        {
+            d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "0")));
+            d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"), new XAttribute("IsSupported", "True"),
+                new XAttribute("OperationStatus", "None"), new XAttribute("InitialDataLocation", "None"), new XAttribute("VolumeConcatState", "Normal")));
+        }
+
+        private static void DeleteRow(PsiTableData data)
+        {
+            ((DataRow)typeof(PsiTableData).GetProperty("Row", Any).GetValue(data)).Delete();
+        }
+
+        private static DiskViewModel Disk(IEnumerable<DiskViewModel> disks, uint id)
+        {
+            return disks.Single(d => d.DiskModel.DeviceID == id);
+        }
+
+        // ---------------------------------------------------------------- J01 / J04
+
+        [Fact]
+        public void ControllerIsBuiltFromTheStorageModel()
+        {
+            ControllerViewModel c = TestSystem.Controller(Build());
+
+            Assert.Equal(7, c.Ports.Count);
+            Assert.Empty(c.UnusedPorts);
+            Assert.Equal(new uint[] { 0, 3, 4, 5 }, c.NonArrayDisks.Select(d => d.DiskModel.DeviceID).OrderBy(i => i));
+            Assert.All(c.ArrayDisks, d => Assert.IsType<ArrayDiskViewModel>(d));
+            Assert.Equal(new uint[] { 1, 2 }, c.ArrayDisks.Select(d => d.DiskModel.DeviceID).OrderBy(i => i));
+            AtapiDeviceViewModel dvd = Assert.Single(c.AtapiDevices);
+            Assert.Equal("6", dvd.Port.PortModel.Port);
+            Assert.True(Disk(c.NonArrayDisks, 0).DiskModel.IsSystemDisk);
+            Assert.Equal(1, c.SpareCount);
+            Assert.Equal(3, c.AvailableDiskCount);
+            Assert.Equal(new[] { RaidLevelDomain.Raid0, RaidLevelDomain.Raid1, RaidLevelDomain.Raid5, RaidLevelDomain.OneE },
+                c.RaidLevels.Select(r => r.RaidTypeData.RaidLevel).ToArray());
+
+            ArrayViewModel array = Assert.Single(c.Arrays);
+            VolumeViewModel volume = Assert.Single(c.Volumes);
+            Assert.IsNotType<RecoveryVolumeViewModel>(volume);
+            Assert.Same(array, volume.ParentArray);
+            Assert.Same(c.RaidLevels[1], volume.RaidLevel);
+            Assert.Same(volume, Assert.Single(array.ArrayVolumes));
+            Assert.Equal(new[] { "1", "2" }, array.ArrayDisks.Select(d => d.Port.PortModel.Port));
+            Assert.Equal(7, c.EndDevices.Count);
+            Assert.Null(c.Cache);
+            Assert.Null(c.NgsaDataVM);
+            Assert.Equal(AccelerationType.NoneActive, c.ActiveAcceleration);
+        }
+
+        [Fact]
+        public void RecoveryVolumeGetsItsOwnViewModelWithMasterDiskFirst()
+        {
+            ControllerViewModel c = TestSystem.Controller(Build(RecoveryVolume));
+
+            var recovery = Assert.IsType<RecoveryVolumeViewModel>(c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001"));
+            ArrayViewModel array = recovery.ParentArray;
+            Assert.Equal("Array_0001", array.ArrayModel.Array);
+            // SortArrayDisksByMasterStatus, not the port order (disk 4 is on the lower port)
+            Assert.Equal(new uint[] { 5, 4 }, array.ArrayDisks.Select(d => d.DiskModel.DeviceID));
+            Assert.Equal(5u, recovery.MasterDisk.DiskModel.DeviceID);
+            Assert.Equal(4u, recovery.RecoveryDisk.DiskModel.DeviceID);
+            Assert.Same(recovery, Assert.Single(DataViewModelLookups.GetRecoveryVolumeVMsForArray(array)));
+            Assert.Empty(DataViewModelLookups.GetRecoveryVolumeVMsForArray(c.Arrays.Single(a => a.ArrayModel.Array == "Array_0000")));
+        }
+
+        [Fact]
+        public void FeaturesControllerTypeAndPhysDecideWhatLoads()
+        {
+            // no VolumesAndArrays: no RAID levels, volumes or arrays, but the disks stay
+            ControllerViewModel plain = TestSystem.Controller(Build(d =>
+            {
+                Row(d, "Feature", "Feature", "VolumesAndArrays").Remove();
+                Row(d, "Phy", "Phy", "5").SetAttributeValue("IsPopulated", "False");
+                Row(d, "Phy", "Phy", "4").SetAttributeValue("Type", "Port");
+            }));
+            Assert.Empty(plain.RaidLevels);
+            Assert.Empty(plain.Volumes);
+            Assert.Empty(plain.Arrays);
+            Assert.Equal(2, plain.ArrayDisks.Count);
+            Assert.Equal(6, plain.Ports.Count);
+            Assert.Equal("5", Assert.Single(plain.UnusedPorts).PhyModel.Port);
+
+            // cache and Optane rows load on a SATA controller only
+            ControllerViewModel sata = TestSystem.Controller(Build(CacheAndNgsa));
+            Assert.Equal(0u, sata.Cache.CacheModel.ControllerID);
+            Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Disabled, sata.NgsaDataVM.Status);
+            Assert.Equal(AccelerationType.NoneActive, sata.ActiveAcceleration);
+
+            ControllerViewModel other = TestSystem.Controller(Build(d =>
+            {
+                CacheAndNgsa(d);
+                Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("ControllerType", "Pch");
+            }));
+            Assert.Null(other.Cache);
+            Assert.Null(other.NgsaDataVM);
+        }
+
+        [Fact]
+        public void DriverCheckFailsOnlyWithoutACompatibleSataController()
+        {
+            ControllerViewModel c = TestSystem.Controller(Build());
+            Assert.False(c.IsDriverNotSupported(out string version));
+            Assert.Equal(string.Empty, version);
+
+            // the check reads the client's model afresh; the dialog it leads to is WPF-bound
+            TestSystem.Connect(d => Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("NotCompatibleWithDriver", "True"));
+            Assert.True(c.IsDriverNotSupported(out version));
+            Assert.Contains("5.1.2.1040", version);
+        }
+
+        // ---------------------------------------------------------------- J03
+
+        [Fact]
+        public void ChangeSetFromActionsReachesTheViewModels()
+        {
+            SystemDataViewModel system = Build();
+            ControllerViewModel c = TestSystem.Controller(system);
+            var raised = new List<string>();
+            c.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            // property change: a disk becomes a spare
+            DiskViewModel disk4 = Disk(c.NonArrayDisks, 4);
+            DiskMarkAsSpareAction spare = DiskMarkAsSpareAction.Create();
+            spare.Disk = disk4.DiskModel;
+            spare.ExecuteSynchronously();
+            TestSystem.ProcessChanges(system);
+            Assert.Equal(DiskUsageDomain.HSP, Disk(c.NonArrayDisks, 4).DiskModel.Usage);
+            Assert.Equal(2, c.SpareCount);
+            Assert.Contains("SpareCount", raised);
+
+            // collection Add: a second volume on the array
+            ArrayViewModel array = c.Arrays.Single();
+            var added = new List<object>();
+            array.ArrayVolumes.CollectionChanged += (s, e) => { if (e.Action == NotifyCollectionChangedAction.Add) added.AddRange(e.NewItems.Cast<object>()); };
+            VolumeCreateFromArrayAction create = VolumeCreateFromArrayAction.Create();
+            create.Array = array.ArrayModel;
+            create.NewVolume = new VolumeData { Volume = "Volume_0001" };
+            create.RaidLevel = RaidLevelDomain.Raid1;
+            create.ExecuteSynchronously();
+            TestSystem.ProcessChanges(system);
+            var created = Assert.IsType<VolumeViewModel>(Assert.Single(added));
+            Assert.Equal("Volume_0001", created.VolumeModel.Volume);
+            Assert.Contains(created, c.Volumes);
+            Assert.Same(array, created.ParentArray);
+
+            // collection Remove: the array goes with its volumes; the selection moves to a free disk
+            var removed = new List<object>();
+            c.Arrays.CollectionChanged += (s, e) => { if (e.Action == NotifyCollectionChangedAction.Remove) removed.AddRange(e.OldItems.Cast<object>()); };
+            foreach (VolumeData v in system.SystemData.VolumeCollection.ToList()) DeleteRow(v);
+            DeleteRow(system.SystemData.ArrayCollection.Single());
+            TestSystem.ProcessChanges(system);
+            Assert.Same(array, Assert.Single(removed));
+            Assert.Empty(c.Volumes);
+            Assert.Contains(system.CurrentItem, c.NonArrayDisks);
+            Assert.Contains("ArrayCollectionChanged", raised);
+        }
+
+        [Fact]
+        public void ModifiedRowsMoveViewModelsBetweenKindsAndLists()
+        {
+            SystemDataViewModel system = Build(d => { RecoveryVolume(d); CacheAndNgsa(d); });
+            ControllerViewModel c = TestSystem.Controller(system);
+            VolumeData row = system.SystemData.VolumeCollection.Single(v => v.Volume == "Volume_0001");
+
+            // RaidType Recovery -> RAID 1 replaces the recovery view model, and back
+            row.RaidType = "RAID 1";
+            TestSystem.ProcessChanges(system);
+            VolumeViewModel plain = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
+            Assert.IsNotType<RecoveryVolumeViewModel>(plain);
+            row.RaidType = "Recovery";
+            TestSystem.ProcessChanges(system);
+            Assert.IsType<RecoveryVolumeViewModel>(c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001"));
+            Assert.Equal(2, c.Volumes.Count);
+
+            // a port that empties joins UnusedPorts and leaves it when populated again
+            PhyData phy = system.SystemData.GetPhysForController(c.ControllerModel).Single(p => p.Phy == 3);
+            phy.IsPopulated = false;
+            TestSystem.ProcessChanges(system);
+            Assert.Equal("3", Assert.Single(c.UnusedPorts).PhyModel.Port);
+            phy.IsPopulated = true;
+            TestSystem.ProcessChanges(system);
+            Assert.Empty(c.UnusedPorts);
+
+            // Optane: data on the slow disk with no operation running means enabled
+            system.SystemData.NGSACollection.Single().InitialDataLocation = NgsaInitialDataLocationDomain.SlowDisk;
+            TestSystem.ProcessChanges(system);
+            Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Enabled, c.NgsaDataVM.Status);
+            Assert.Equal(AccelerationType.OptaneAccel, c.ActiveAcceleration);
+        }
+
+        // ---------------------------------------------------------------- J05
+
+        [Fact]
+        public void SelectingAnItemHighlightsItsRelatedItems()
+        {
+            SystemDataViewModel system = Build();
+            ControllerViewModel c = TestSystem.Controller(system);
+            VolumeViewModel volume = c.Volumes.Single();
+            DiskViewModel disk1 = Disk(c.ArrayDisks, 1);
+            DiskViewModel disk4 = Disk(c.NonArrayDisks, 4);
+
+            system.SelectItem(disk1);
+            Assert.Same(disk1, system.CurrentItem);
+            Assert.True(volume.IsRelated);
+            Assert.True(volume.AllRelatedItemsHaveBeenSet);
+
+            disk4.IsCurrent = true;
+            system.SelectItem(volume);
+            Assert.False(disk4.IsCurrent);
+            Assert.All(c.ArrayDisks, d => Assert.True(d.IsRelated));
+
+            system.SelectItem(disk4);
+            Assert.All(c.ArrayDisks, d => Assert.False(d.IsRelated));
+            Assert.False(volume.IsRelated);
+
+            system.SelectItem(c);
+            Assert.True(volume.IsRelated);
+
+            system.SelectFirstItem();
+            Assert.Same(volume, system.CurrentItem);
+        }
+
+        [Fact]
+        public void LookupsFindTheRelatedViewModels()
+        {
+            SystemDataViewModel system = Build(RecoveryVolume);
+            ControllerViewModel c = TestSystem.Controller(system);
+            AtapiDeviceViewModel dvd = c.AtapiDevices.Single();
+            DiskViewModel disk0 = Disk(c.NonArrayDisks, 0);
+            ArrayDiskViewModel disk1 = (ArrayDiskViewModel)Disk(c.ArrayDisks, 1);
+            VolumeViewModel volume0 = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0000");
+
+            Assert.Same(c, DataViewModelLookups.GetControllerVMForType(ControllerDomain.SATA));
+            Assert.Null(DataViewModelLookups.GetControllerVMForType(ControllerDomain.Pch));
+            Assert.Same(c, DataViewModelLookups.GetControllerVMForDisk(disk0));
+            Assert.Null(DataViewModelLookups.GetControllerVMForDisk(dvd));
+            Assert.Same(c, DataViewModelLookups.GetControllerVMForAtapi(dvd));
+            Assert.Equal("6", DataViewModelLookups.GetPortVMForAtapi(dvd).PhyModel.Port);
+            Assert.Equal("0", DataViewModelLookups.GetPortVMForDisk(disk0).PhyModel.Port);
+            Assert.Same(disk0, DataViewModelLookups.GetDiskVMForPort(c.NonArrayDisks, disk0.Port));
+            Assert.Same(volume0, Assert.Single(DataViewModelLookups.GetVolumesForArrayDisk(disk1)));
+            Assert.Equal(2, DataViewModelLookups.GetDiskVMsForVolume(volume0).Count);
+            Assert.Same(c.RaidLevels.Single(r => r.RaidTypeData.RaidLevel == RaidLevelDomain.OneE),
+                DataViewModelLookups.GetRaidLevelVMForVolume(c.Volumes.Single(v => v is RecoveryVolumeViewModel)));
+            Assert.Same(volume0, DataViewModelLookups.GetVolumeVMForVolume(c.Volumes, volume0.VolumeModel));
+            Assert.Null(DataViewModelLookups.GetVolumeVMForVolume(c.Volumes, new VolumeData { Volume = "Volume_0009" }));
+
+            // without a system view model every lookup answers nothing
+            typeof(SystemDataViewModel).GetField("mSystemDataVMInstance", Any | BindingFlags.Static).SetValue(null, null);
+            Assert.Null(DataViewModelLookups.GetFirstControllerVM());
+            Assert.Null(DataViewModelLookups.GetControllerVMForDisk(disk0));
+            Assert.Empty(DataViewModelLookups.GetVolumesForArrayDisk(disk1));
+            Assert.Null(DataViewModelLookups.GetRaidLevelVMForVolume(volume0));
+        }
+
+        [Fact]
+        public void ComparersOrderByControllerThenPortWithNullsLast()
+        {
+            // disk 1 sits on SCSI bus 1, so it follows the bus-0 disks whatever its phy
+            ControllerViewModel c = TestSystem.Controller(Build(d =>
+            {
+                Row(d, "EndDevice", "DeviceID", "1").SetAttributeValue("ScsiBus", "1");
+                d.Root.Add(new XElement("Port", new XAttribute("Port", "10"), new XAttribute("Controller", "SATA_0")));
+                d.Root.Add(new XElement("Phy", new XAttribute("Phy", "10"), new XAttribute("Controller", "SATA_0"), new XAttribute("Port", "10"),
+                    new XAttribute("Type", "HardDisk"), new XAttribute("IsPopulated", "False")));
+            }));
+            DiskViewModel d0 = Disk(c.NonArrayDisks, 0), d1 = Disk(c.ArrayDisks, 1), d4 = Disk(c.NonArrayDisks, 4);
+
+            var create = new SortCreateDiskByPortName();
+            var journal = new SortCreateDiskForJDByPortName();
+            Func<DiskViewModel, CreateDiskForJournalingDriveViewModel> cd = d => new CreateDiskForJournalingDriveViewModel(null, d, null);
+            foreach (IComparer<CreateDiskForJournalingDriveViewModel> comparer in new IComparer<CreateDiskForJournalingDriveViewModel>[] { create, journal })
+            {
+                Assert.Equal(-1, comparer.Compare(cd(d0), cd(d4)));
+                Assert.Equal(1, comparer.Compare(cd(d1), cd(d4)));
+                Assert.Equal(0, comparer.Compare(cd(d4), cd(d4)));
+                Assert.Equal(1, comparer.Compare(null, cd(d0)));
+                Assert.Equal(-1, comparer.Compare(cd(d0), null));
+            }
+            var ui = new SortUIDiskByPortName();
+            Assert.Equal(1, ui.Compare(new UIDisk(d1), new UIDisk(d4)));
+            Assert.Equal(-1, ui.Compare(new UIDisk(d0), new UIDisk(d4)));
+            Assert.Equal(1, ui.Compare(null, new UIDisk(d0)));
+
+            // ports compare as text: "10" before "2"; a port without a model goes last
+            var ports = new SortPortByPortName();
+            Func<string, PortViewModel> port = p => c.Ports.Single(x => x.PhyModel.Port == p);
+            Assert.Equal(-1, ports.Compare(port("10"), port("2")));
+            Assert.Equal(1, ports.Compare(new PortViewModel(), port("2")));
+            Assert.Equal(0, ports.Compare(null, new PortViewModel()));
+
+            var byPort = new SortArrayDisksByPortName();
+            ArrayDiskViewModel a1 = (ArrayDiskViewModel)d1, a2 = (ArrayDiskViewModel)Disk(c.ArrayDisks, 2);
+            Assert.Equal(-1, byPort.Compare(a1, a2));
+            Assert.Equal(1, byPort.Compare(null, a2));
+
+            var byMaster = new SortArrayDisksByMasterStatus();
+            a2.DiskModel.IsMasterDisk = true;
+            Assert.Equal(1, byMaster.Compare(a1, a2));
+            Assert.Equal(-1, byMaster.Compare(a2, a1));
+            Assert.Equal(0, byMaster.Compare(a1, a1));
+            Assert.Equal(-1, byMaster.Compare(a1, null));
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Xml.Linq;
+using IAStorViewModel.DataViewModels;
+using PSI;
+using PSIClient;
+
+namespace IAStorViewModel.Tests
+{
+    /// <summary>
+    /// Connects the stand-in client to the tests' own system description (TestSystem.xml, changed by
+    /// the test where it needs to) and builds the view models as SystemDataViewModel.InitializeSystemData
+    /// does. SystemDataViewModel's constructor creates WPF collections, which don't load under Mono,
+    /// so the system view model is made without it and given the collections the data view models use.
+    /// </summary>
+    internal static class TestSystem
+    {
+        private static readonly BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static XDocument Description()
+        {
+            return XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestSystem.xml"));
+        }
+
+        public static PsiSystemDataModel Connect(Action<XDocument> change = null)
+        {
+            XDocument description = Description();
+            change?.Invoke(description);
+            string path = Path.Combine(Path.GetTempPath(), "iastor-test-" + Guid.NewGuid().ToString("N") + ".xml");
+            description.Save(path);
+            PsiClient.Connect(path);
+            File.Delete(path);
+            return PsiClient.Instance.SystemDataModel;
+        }
+
+        public static SystemDataViewModel Start(Action<XDocument> change = null)
+        {
+            Connect(change);
+            var system = (SystemDataViewModel)FormatterServices.GetUninitializedObject(typeof(SystemDataViewModel));
+            typeof(SystemDataViewModel).GetField("mSystemDataVMInstance", Any).SetValue(null, system);
+            Set(system, "Helper", UIHelper.TheHelper);
+            Set(system, "SystemData", PsiClient.Instance.SystemDataModel);
+            foreach (string list in new[] { "Arrays", "NonSrtArrays", "ArraysWithStatus" })
+            {
+                Set(system, list, new ObservableCollection<ArrayViewModel>());
+            }
+            Set(system, "Controllers", new ObservableCollection<ControllerViewModel>());
+            Set(system, "DisksWithStatus", new ObservableCollection<DiskViewModel>());
+            foreach (ControllerData controller in system.SystemData.ControllerCollection)
+            {
+                new ControllerViewModel(controller, system.Controllers);
+            }
+            return system;
+        }
+
+        /// <summary>
+        /// What SystemDataViewModel.ModelUpdate does with the client's change set when the client raises
+        /// "UpdateSystemData", up to the completion pass (which refreshes the WPF-bound SRT graphic):
+        /// each change row goes to the controllers through SystemDataViewModel.UpdateControllers.
+        /// </summary>
+        public static void ProcessChanges(SystemDataViewModel system)
+        {
+            system.SDMChangeSet = PsiClient.Instance.GetChanges();
+            MethodInfo update = typeof(SystemDataViewModel).GetMethod("UpdateControllers", Any);
+            foreach (System.Data.DataRow row in system.SDMChangeSet.Rows)
+            {
+                if (row["TableName"].ToString() != "Error")
+                {
+                    update.Invoke(system, new object[] { row });
+                }
+            }
+            PsiClient.Instance.AcceptChanges();
+        }
+
+        public static void Set(object target, string property, object value)
+        {
+            Type type = target.GetType();
+            PropertyInfo info = null;
+            while (info == null && type != null)
+            {
+                info = type.GetProperty(property, Any | BindingFlags.DeclaredOnly);
+                type = type.BaseType;
+            }
+            info.SetValue(target, value);
+        }
+
+        public static ControllerViewModel Controller(SystemDataViewModel system)
+        {
+            return system.Controllers.Single();
+        }
+    }
+}
