@@ -24,35 +24,6 @@ namespace IAStorViewModel.Tests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        static DataViewModelTests()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "iastor-dvm-tests");
-            Directory.CreateDirectory(folder);
-            Environment.SetEnvironmentVariable("IASTOR_PREFERENCES_DIR", folder);
-        }
-
-        /// <summary>
-        /// TestSystem.Start, then what InitializeSystemData does next for each controller:
-        /// UpdateDeviceRelationships up to its SRT step (SrtPageViewModel is WPF-bound, so its
-        /// body can't run here), the verify-repair view model, and the system's array list.
-        /// </summary>
-        private static SystemDataViewModel Build(Action<XDocument> change = null)
-        {
-            SystemDataViewModel system = TestSystem.Start(change);
-            foreach (ControllerViewModel c in system.Controllers)
-            {
-                foreach (AtapiDeviceViewModel d in c.AtapiDevices) d.UpdateRelationships();
-                foreach (DiskViewModel d in c.NonArrayDisks) d.UpdateRelationships();
-                foreach (ArrayDiskViewModel d in c.ArrayDisks) d.UpdateRelationships();
-                foreach (VolumeViewModel v in c.Volumes) v.UpdateRelationships();
-                foreach (ArrayViewModel a in c.Arrays) a.UpdateRelationships();
-                c.UpdatePhysicalDeviceList();
-                c.InitializeVerifyRepairSchedulerViewModel();
-            }
-            typeof(SystemDataViewModel).GetMethod("UpdateArrays", Any).Invoke(system, null);
-            return system;
-        }
-
         private static XElement Row(XDocument d, string table, string key, string value)
         {
             return d.Root.Elements(table).Single(e => (string)e.Attribute(key) == value);
@@ -97,7 +68,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ControllerIsBuiltFromTheStorageModel()
         {
-            ControllerViewModel c = TestSystem.Controller(Build());
+            ControllerViewModel c = TestSystem.Controller(TestSystem.Start());
 
             Assert.Equal(7, c.Ports.Count);
             Assert.Empty(c.UnusedPorts);
@@ -128,7 +99,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void RecoveryVolumeGetsItsOwnViewModelWithMasterDiskFirst()
         {
-            ControllerViewModel c = TestSystem.Controller(Build(RecoveryVolume));
+            ControllerViewModel c = TestSystem.Controller(TestSystem.Start(RecoveryVolume));
 
             var recovery = Assert.IsType<RecoveryVolumeViewModel>(c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001"));
             ArrayViewModel array = recovery.ParentArray;
@@ -145,7 +116,7 @@ namespace IAStorViewModel.Tests
         public void FeaturesControllerTypeAndPhysDecideWhatLoads()
         {
             // no VolumesAndArrays: no RAID levels, volumes or arrays, but the disks stay
-            ControllerViewModel plain = TestSystem.Controller(Build(d =>
+            ControllerViewModel plain = TestSystem.Controller(TestSystem.Start(d =>
             {
                 Row(d, "Feature", "Feature", "VolumesAndArrays").Remove();
                 Row(d, "Phy", "Phy", "5").SetAttributeValue("IsPopulated", "False");
@@ -159,12 +130,12 @@ namespace IAStorViewModel.Tests
             Assert.Equal("5", Assert.Single(plain.UnusedPorts).PhyModel.Port);
 
             // cache and Optane rows load on a SATA controller only
-            ControllerViewModel sata = TestSystem.Controller(Build(CacheAndNgsa));
+            ControllerViewModel sata = TestSystem.Controller(TestSystem.Start(CacheAndNgsa));
             Assert.Equal(0u, sata.Cache.CacheModel.ControllerID);
             Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Disabled, sata.NgsaDataVM.Status);
             Assert.Equal(AccelerationType.NoneActive, sata.ActiveAcceleration);
 
-            ControllerViewModel other = TestSystem.Controller(Build(d =>
+            ControllerViewModel other = TestSystem.Controller(TestSystem.Start(d =>
             {
                 CacheAndNgsa(d);
                 Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("ControllerType", "Pch");
@@ -176,7 +147,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void DriverCheckFailsOnlyWithoutACompatibleSataController()
         {
-            ControllerViewModel c = TestSystem.Controller(Build());
+            ControllerViewModel c = TestSystem.Controller(TestSystem.Start());
             Assert.False(c.IsDriverNotSupported(out string version));
             Assert.Equal(string.Empty, version);
 
@@ -191,7 +162,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ChangeSetFromActionsReachesTheViewModels()
         {
-            SystemDataViewModel system = Build();
+            SystemDataViewModel system = TestSystem.Start();
             ControllerViewModel c = TestSystem.Controller(system);
             var raised = new List<string>();
             c.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
@@ -236,7 +207,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ModifiedRowsMoveViewModelsBetweenKindsAndLists()
         {
-            SystemDataViewModel system = Build(d => { RecoveryVolume(d); CacheAndNgsa(d); });
+            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); CacheAndNgsa(d); });
             ControllerViewModel c = TestSystem.Controller(system);
             VolumeData row = system.SystemData.VolumeCollection.Single(v => v.Volume == "Volume_0001");
 
@@ -271,7 +242,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void SelectingAnItemHighlightsItsRelatedItems()
         {
-            SystemDataViewModel system = Build();
+            SystemDataViewModel system = TestSystem.Start();
             ControllerViewModel c = TestSystem.Controller(system);
             VolumeViewModel volume = c.Volumes.Single();
             DiskViewModel disk1 = Disk(c.ArrayDisks, 1);
@@ -301,7 +272,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void LookupsFindTheRelatedViewModels()
         {
-            SystemDataViewModel system = Build(RecoveryVolume);
+            SystemDataViewModel system = TestSystem.Start(RecoveryVolume);
             ControllerViewModel c = TestSystem.Controller(system);
             AtapiDeviceViewModel dvd = c.AtapiDevices.Single();
             DiskViewModel disk0 = Disk(c.NonArrayDisks, 0);
@@ -335,7 +306,7 @@ namespace IAStorViewModel.Tests
         public void ComparersOrderByControllerThenPortWithNullsLast()
         {
             // disk 1 sits on SCSI bus 1, so it follows the bus-0 disks whatever its phy
-            ControllerViewModel c = TestSystem.Controller(Build(d =>
+            ControllerViewModel c = TestSystem.Controller(TestSystem.Start(d =>
             {
                 Row(d, "EndDevice", "DeviceID", "1").SetAttributeValue("ScsiBus", "1");
                 d.Root.Add(new XElement("Port", new XAttribute("Port", "10"), new XAttribute("Controller", "SATA_0")));

@@ -39,6 +39,9 @@ namespace IAStorViewModel.Tests
 
         public static SystemDataViewModel Start(Action<XDocument> change = null)
         {
+            string preferences = Path.Combine(Path.GetTempPath(), "iastor-test-prefs");
+            Directory.CreateDirectory(preferences);
+            Environment.SetEnvironmentVariable("IASTOR_PREFERENCES_DIR", preferences);
             Connect(change);
             var system = (SystemDataViewModel)FormatterServices.GetUninitializedObject(typeof(SystemDataViewModel));
             typeof(SystemDataViewModel).GetField("mSystemDataVMInstance", Any).SetValue(null, system);
@@ -52,8 +55,19 @@ namespace IAStorViewModel.Tests
             Set(system, "DisksWithStatus", new ObservableCollection<DiskViewModel>());
             foreach (ControllerData controller in system.SystemData.ControllerCollection)
             {
-                new ControllerViewModel(controller, system.Controllers);
+                var c = new ControllerViewModel(controller, system.Controllers);
+                // UpdateDeviceRelationships up to its SRT step (SrtPageViewModel is WPF-bound, so its
+                // body can't run here).
+                foreach (AtapiDeviceViewModel d in c.AtapiDevices) d.UpdateRelationships();
+                foreach (DiskViewModel d in c.NonArrayDisks) d.UpdateRelationships();
+                foreach (ArrayDiskViewModel d in c.ArrayDisks) d.UpdateRelationships();
+                foreach (VolumeViewModel v in c.Volumes) v.UpdateRelationships();
+                foreach (ArrayViewModel a in c.Arrays) a.UpdateRelationships();
+                c.UpdatePhysicalDeviceList();
+                c.InitializeVerifyRepairSchedulerViewModel();
             }
+            typeof(SystemDataViewModel).GetMethod("UpdateArrays", Any).Invoke(system, null);
+            StorageActionHelper.Init();
             return system;
         }
 
@@ -68,7 +82,9 @@ namespace IAStorViewModel.Tests
             MethodInfo update = typeof(SystemDataViewModel).GetMethod("UpdateControllers", Any);
             foreach (System.Data.DataRow row in system.SDMChangeSet.Rows)
             {
-                if (row["TableName"].ToString() != "Error")
+                // A disk moving into or out of an array makes ControllerViewModel.UpdateDiskProperty
+                // redraw the SRT graphic (WPF-bound), so that change is left out.
+                if (row["TableName"].ToString() != "Error" && !(row["TableName"].ToString() == "Disk" && row["ColumnName"] as string == "Array"))
                 {
                     update.Invoke(system, new object[] { row });
                 }

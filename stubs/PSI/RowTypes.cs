@@ -63,6 +63,9 @@ namespace PSI
         public bool IsMasterDisk { get => Get<bool>(); set => Set(value); }
         public bool IsOptaneModule { get => Get<bool>(); set => Set(value); }
         public bool? IsPasswordLimitReached { get => Get<bool?>(); set => Set(value); }
+        /// <summary>The password a locked disk opens with, and the wrong ones it still accepts (DiskUnlockAction).</summary>
+        public string Password { get => Get<string>(); set => Set(value); }
+        public uint? PasswordRetriesLeft { get => Get<uint?>(); set => Set(value); }
         public bool IsSsd { get => Get<bool>(); set => Set(value); }
         public bool IsSshd { get => Get<bool>(); set => Set(value); }
         public bool IsSystemDisk { get => Get<bool>(); set => Set(value); }
@@ -260,6 +263,8 @@ namespace PSI
         public IrrtSyncDomain IrrtSyncPolicy { get => Get<IrrtSyncDomain>(); set => Set(value); }
         public bool IsAccelerated { get => Get<bool>(); set => Set(value); }
         public StripSizeDomain StripSize { get => Get<StripSizeDomain>(); set => Set(value); }
+        /// <summary>A RAID 5 volume's write-hole mode; a changed column must be a property, as SystemDataViewModel reads it by name.</summary>
+        public RaidWriteHoleDomain RaidWriteHole { get => Get<RaidWriteHoleDomain>(); set => Set(value); }
         /// <summary>Capacity in bytes; 0 on a new volume means all the array's free space.</summary>
         public ulong Size { get => Get<ulong>(); set => Set(value); }
         /// <summary>Blocks whose redundant copies disagree; a repairing verify clears them.</summary>

@@ -3,12 +3,6 @@
 // RAID 5 volume's write-hole mode (PSI.VolumeSetRaidWriteHoleAction). Each changes the rows of the
 // stand-in's DataSet the way its name says; PsiAction.cs explains the common part. The volume
 // create from chosen disks is VolumeCreateFromDisksAction (VolumeCreateActions.cs).
-//
-// Columns these actions use beyond the row types' properties (a system description may give them):
-//   Disk.Password            the password a locked disk opens with;
-//   Disk.PasswordRetriesLeft wrong passwords the disk still accepts before it refuses any more;
-//   Volume.RaidWriteHole     the write-hole mode of a RAID 5 volume (a RaidWriteHoleDomain name).
-using System.Data;
 using System.Linq;
 using StorageCommon;
 
@@ -124,14 +118,14 @@ namespace PSI
         protected override bool Apply(PsiSystemDataModel model)
         {
             DiskData disk = Live(model, Disk);
-            string password = ColumnValues.Read<string>(disk, "Password");
+            string password = disk.Password;
             if (string.IsNullOrEmpty(Password) || password != Password)
             {
-                uint? retriesLeft = ColumnValues.Read<uint?>(disk, "PasswordRetriesLeft");
+                uint? retriesLeft = disk.PasswordRetriesLeft;
                 if (retriesLeft.HasValue)
                 {
                     retriesLeft = retriesLeft.Value > 0 ? retriesLeft.Value - 1 : 0;
-                    ColumnValues.Write(disk, "PasswordRetriesLeft", retriesLeft);
+                    disk.PasswordRetriesLeft = retriesLeft;
                     disk.IsPasswordLimitReached = retriesLeft.Value == 0;
                 }
                 return Fail(model, InvalidRequest, "the password is wrong");
@@ -170,34 +164,9 @@ namespace PSI
 
         protected override void Change(PsiSystemDataModel model, VolumeData volume)
         {
-            ColumnValues.Write(volume, "RaidWriteHole", RaidWriteHole);
+            volume.RaidWriteHole = RaidWriteHole;
         }
     }
 
     /// <summary>Reads and writes a row's columns that its row type has no property for, the way the properties do.</summary>
-    internal static class ColumnValues
-    {
-        public static T Read<T>(PsiTableData data, string column)
-        {
-            DataRow row = data.Row;
-            return row != null && row.Table.Columns.Contains(column) ? PsiTableData.Convert<T>(row[column]) : default(T);
-        }
-
-        public static void Write(PsiTableData data, string column, object value)
-        {
-            DataRow row = data.Row;
-            if (!row.Table.Columns.Contains(column))
-            {
-                row.Table.Columns.Add(column, typeof(string));
-            }
-            string text = PsiTableData.ToText(value);
-            object old = row[column];
-            string oldText = old == System.DBNull.Value ? null : PsiTableData.ToText(old);
-            // Writing the value a column already has leaves the row unchanged, so no change is reported.
-            if (oldText != text)
-            {
-                row[column] = (object)text ?? System.DBNull.Value;
-            }
-        }
-    }
 }

@@ -126,7 +126,7 @@ namespace PSI
             if (RaidLevel == RaidLevelDomain.Raid5)
             {
                 // The column VolumeSetRaidWriteHoleAction (VolumeActions.cs) keeps the mode in.
-                ColumnValues.Write(volume, "RaidWriteHole", WriteHoleMode);
+                volume.RaidWriteHole = WriteHoleMode;
             }
 
             DiskData kept = RaidLevel == RaidLevelDomain.OneE ? MasterDisk : SourceDisk;
