@@ -127,7 +127,7 @@ namespace PSI
     {
         private DiskUnmarkAsSpareAction() : base("DiskUnmarkAsSpare") { }
         public static DiskUnmarkAsSpareAction Create() => new DiskUnmarkAsSpareAction();
-        protected override string CheckDisk(PsiSystemDataModel model, DiskData disk) => disk.Usage == DiskUsageDomain.HSP ? null : "the disk is not a spare";
+        protected override string CheckDisk(PsiSystemDataModel model, DiskData disk) => disk.Usage == DiskUsageDomain.HSP || disk.Usage == DiskUsageDomain.SpareOfflineRemoval ? null : "the disk is not a spare";
         protected override void Change(PsiSystemDataModel model, DiskData disk) => disk.Usage = DiskUsageDomain.Jbod;
     }
 
