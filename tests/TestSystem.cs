@@ -39,9 +39,10 @@ namespace IAStorViewModel.Tests
 
         public static SystemDataViewModel Start(Action<XDocument> change = null)
         {
-            string preferences = Path.Combine(Path.GetTempPath(), "iastor-test-prefs");
-            Directory.CreateDirectory(preferences);
-            Environment.SetEnvironmentVariable("IASTOR_PREFERENCES_DIR", preferences);
+            if (Environment.GetEnvironmentVariable("IASTOR_PREFERENCES_DIR") == null)
+            {
+                Environment.SetEnvironmentVariable("IASTOR_PREFERENCES_DIR", Path.Combine(Path.GetTempPath(), "iastor-test-prefs"));
+            }
             Connect(change);
             var system = (SystemDataViewModel)FormatterServices.GetUninitializedObject(typeof(SystemDataViewModel));
             typeof(SystemDataViewModel).GetField("mSystemDataVMInstance", Any).SetValue(null, system);
