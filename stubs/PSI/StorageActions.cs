@@ -508,6 +508,10 @@ namespace PSI
             {
                 return "acceleration is already on";
             }
+            if (!model.NgsaDiskPairCollection.Any(p => p.FastDiskHandle == fast.DeviceID && p.SlowDiskHandle == slow.DeviceID && p.NgsaDiskPairStatus == NgsaDiskPairStatusDomain.Normal))
+            {
+                return "the disks are not a valid pair";
+            }
             foreach (DiskData disk in new[] { fast, slow })
             {
                 if (disk.State != DiskStateDomain.Normal || !string.IsNullOrEmpty(disk.Array) || disk.Usage == DiskUsageDomain.HSP)
@@ -523,12 +527,6 @@ namespace PSI
             DiskData fast = Live(model, FastDisk);
             DiskData slow = Live(model, SlowDisk);
             ControllerData controller = model.GetControllerForDisk(fast);
-
-            NgsaDiskPairData pair = AddRow<NgsaDiskPairData>(model);
-            pair.PairID = NextId(model.NgsaDiskPairCollection.Where(p => p.Row != pair.Row), p => p.PairID);
-            pair.FastDiskHandle = fast.DeviceID;
-            pair.SlowDiskHandle = slow.DeviceID;
-            pair.NgsaDiskPairStatus = NgsaDiskPairStatusDomain.Normal;
 
             fast.Usage = DiskUsageDomain.Acceleration;
             slow.Usage = DiskUsageDomain.NgsaBackingStore;
@@ -546,7 +544,7 @@ namespace PSI
         }
     }
 
-    /// <summary>Separates the Optane pairs of a controller: acceleration is off and the disks are available again.</summary>
+    /// <summary>Separates the Optane pair of a controller: acceleration is off and the disks are available again.</summary>
     public class SeparateConcatenationAction : PsiAction
     {
         private SeparateConcatenationAction() : base("SeparateConcatenation") { }
@@ -569,18 +567,9 @@ namespace PSI
         protected override bool Apply(PsiSystemDataModel model)
         {
             ControllerData controller = Live(model, Controller);
-            foreach (NgsaDiskPairData pair in model.NgsaDiskPairCollection)
+            foreach (DiskData disk in model.Rows<DiskData>().Where(d => (d.Usage == DiskUsageDomain.Acceleration || d.Usage == DiskUsageDomain.NgsaBackingStore) && model.GetControllerForDisk(d)?.Controller == controller.Controller))
             {
-                DiskData fast = model.GetDisk(pair.FastDiskHandle);
-                if (model.GetControllerForDisk(fast)?.Controller != controller.Controller)
-                {
-                    continue;
-                }
-                foreach (DiskData disk in new[] { fast, model.GetDisk(pair.SlowDiskHandle) }.Where(d => d != null))
-                {
-                    disk.Usage = DiskUsageDomain.Jbod;
-                }
-                Delete(pair);
+                disk.Usage = DiskUsageDomain.Jbod;
             }
 
             NGSAData ngsa = model.NGSACollection.First(n => n.ControllerID == controller.ControllerID);
