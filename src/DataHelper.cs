@@ -186,7 +186,7 @@ namespace IAStorViewModel
         /// <summary>
         /// A volume of the level can be made in one step when no recovery volume exists and some
         /// controller supports the level, has room for another volume and has enough available
-        /// disks of a type it supports for that level.
+        /// disks of one type it supports for that level.
         /// </summary>
         public static bool CanSimpleCreateVolumeOfType(PsiSystemDataModel systemData, RaidLevelDomain raidLevel)
         {
@@ -210,8 +210,10 @@ namespace IAStorViewModel
                     continue;
                 }
 
+                // The disks of a quick-created volume are of one type (SimpleCreateConfirmViewModel).
                 int disks = GetAvailableDisks(systemData, controller)
-                    .Count(d => DoesControllerSupportRAIDLevel(systemData, controller, raidType, d.DiskType));
+                    .Where(d => DoesControllerSupportRAIDLevel(systemData, controller, raidType, d.DiskType))
+                    .GroupBy(d => d.DiskType).Select(g => g.Count()).DefaultIfEmpty(0).Max();
                 if (disks >= GetMinimumDisks(raidLevel))
                 {
                     return true;

@@ -29,6 +29,7 @@ namespace IAStorViewModel.Tests
                 case "RecoveryVolumeOnSystem": return Rig.Recovery;
                 case "OneFreeDisk": return Rig.Disk(5, "IsSystemDisk", "True");
                 case "DiskTypeUnknown": return Rig.Disk(5, "DiskType", "Undefined");
+                case "FreeDisksOfTwoTypes": return Rig.Disk(5, "DiskType", "SolidState");
                 case "NoVolumeLeft": return Rig.Controller("RemainingRaidVolumeCountAvailable", "0");
                 case "MaxVolumesReached": return Rig.Controller("MaxVolumesPerHBA", "1");
                 case "Raid0Unsupported": return Rig.Set("RaidType", "RaidType", "RAID 0", "IsSupported", "False");
@@ -44,6 +45,7 @@ namespace IAStorViewModel.Tests
         [InlineData("RecoveryVolumeOnSystem", false, false, false)]
         [InlineData("OneFreeDisk", false, false, false)]
         [InlineData("DiskTypeUnknown", false, false, false)]
+        [InlineData("FreeDisksOfTwoTypes", false, false, false)]
         [InlineData("NoVolumeLeft", false, false, false)]
         [InlineData("MaxVolumesReached", false, false, false)]
         [InlineData("Raid0Unsupported", false, false, true)]

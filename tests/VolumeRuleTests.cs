@@ -35,6 +35,18 @@ namespace IAStorViewModel.Tests
             Assert.Equal(0ul, volume.VolumeModel.InconsistentBlocks);
         }
 
+        // J16 on a RAID 0 volume: verified without repair.
+        [Fact]
+        public void Raid0VolumeIsVerifiedWithoutRepair()
+        {
+            var system = Rig.Start(Rig.Volume("RaidType", "RAID 0"));
+            VolumeViewModel volume = Rig.Volume(system);
+            Assert.True(volume.CanVerifyRepair(null));
+            VolumeVerifyAction verify = On(VolumeVerifyAction.Create(), volume);
+            verify.Repair = volume.CanRepair(null);
+            Assert.True(Rig.Apply(system, verify));
+        }
+
         private static Action<XDocument> Change(string name)
         {
             switch (name)
@@ -81,6 +93,7 @@ namespace IAStorViewModel.Tests
             Assert.False(volume.CanUpdate(null));
             Assert.True(Rig.Apply(system, On(VolumeIrrtSyncAction.Create(), volume)));
             Assert.Equal(VolumeStateDomain.Normal, volume.VolumeModel.State);
+            Assert.NotNull(volume.RecoveryDisk);   // the synced disk stays in the array
             Assert.False(volume.CanReverseSync(null));
             Assert.True(volume.UpdateCommand.CanExecute(null));   // J20
         }
@@ -93,8 +106,11 @@ namespace IAStorViewModel.Tests
             var volume = Recovery(system);
             Assert.True(volume.ChangeUpdateModeCommand.CanExecute(null));
             Assert.True(volume.ShowVerify);
+            var changed = new System.Collections.Generic.List<string>();
+            volume.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             Assert.True(Rig.Apply(system, On(VolumeIrrtSetManualSyncAction.Create(), volume)));
             Assert.True(volume.OnRequestMode);
+            Assert.Contains("UpdateModeDisplay", changed);
             Assert.False(volume.ShowVerify);
             Assert.False(Recovery(Rig.Start(Rig.Recovery, Rig.Volume("State", "RecoveryVolumeDataExposed"))).CanChangeUpdateMode(null));
         }

@@ -337,6 +337,20 @@ namespace IAStorViewModel.DataViewModels
         /// </summary>
         public void UpdateDiskAndVolumeHelpers()
         {
+            // A member whose state or usage changed is taken out by the controller before this
+            // runs (ControllerViewModel.UpdateParentArrayHelpers); the disks still in the array
+            // are gathered again.
+            foreach (ControllerViewModel controllerVM in DataViewModelLookups.GetControllerVMsForArray(this))
+            {
+                foreach (ArrayDiskViewModel disk in controllerVM.ArrayDisks)
+                {
+                    if (disk.DiskModel != null && ArrayModel != null && disk.DiskModel.Array == ArrayModel.Array && !DataViewModelLookups.ContainsDisk(ArrayDisks, disk))
+                    {
+                        ArrayDisks.Add(disk);
+                    }
+                }
+            }
+
             IComparer<ArrayDiskViewModel> comparer;
             if (ArrayVolumes.Any(volume => volume is RecoveryVolumeViewModel))
             {

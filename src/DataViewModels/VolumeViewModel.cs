@@ -667,6 +667,13 @@ namespace IAStorViewModel.DataViewModels
                 OnPropertyChanged("IsVolAccelerated");
                 OnPropertyChanged("CanSetCachePolicyProperty");
             }
+            else if (propertyName == "IrrtSyncPolicy")
+            {
+                // The update mode of a recovery volume (RecoveryVolumeViewModel).
+                OnPropertyChanged("OnRequestMode");
+                OnPropertyChanged("UpdateModeDisplay");
+                OnPropertyChanged("ShowVerify");
+            }
         }
 
         #endregion Events

@@ -339,7 +339,7 @@ namespace PSI
                 case VolumeStateDomain.Normal:
                 case VolumeStateDomain.Initialized:
                 case VolumeStateDomain.NeedsVerify:
-                    return model.GetRaidType(volume.RaidType)?.RaidLevel == RaidLevelDomain.Raid0 ? "a RAID 0 volume has no redundancy to verify" : null;
+                    return Repair && model.GetRaidType(volume.RaidType)?.RaidLevel == RaidLevelDomain.Raid0 ? "a RAID 0 volume has no redundancy to repair from" : null;
                 default:
                     return "the volume is " + volume.State;
             }
@@ -386,7 +386,7 @@ namespace PSI
             {
                 return "the new volume has no name";
             }
-            if (model.VolumeCollection.Any(v => string.Equals(v.Volume, NewVolume.Volume, System.StringComparison.OrdinalIgnoreCase)))
+            if (model.VolumeCollection.Any(v => v.Volume == NewVolume.Volume))
             {
                 return "a volume named " + NewVolume.Volume + " exists";
             }

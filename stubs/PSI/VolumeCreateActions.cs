@@ -45,7 +45,7 @@ namespace PSI
             {
                 return "the new volume has no name";
             }
-            if (model.VolumeCollection.Any(v => string.Equals(v.Volume, NewVolume.Volume, System.StringComparison.OrdinalIgnoreCase)))
+            if (model.VolumeCollection.Any(v => v.Volume == NewVolume.Volume))
             {
                 return "a volume named " + NewVolume.Volume + " exists";
             }
