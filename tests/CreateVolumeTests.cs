@@ -80,6 +80,12 @@ namespace IAStorViewModel.Tests
             // One free disk: no RAID type.
             TestSystem.Start(d => SetDisk(d, "5", "Usage", "HSP"));
             Assert.Empty(new CreateVolumeViewModel().RaidTypes);
+
+            // A free PCIe module (an Optane module) is no RAID member.
+            TestSystem.Start(d => SetDisk(d, "5", "DiskType", "Pcie"));
+            var vm = new CreateVolumeViewModel();
+            Assert.Empty(vm.RaidTypes);
+            Assert.Equal(4u, vm.Disks.Single().AssociatedObject.DiskModel.DeviceID);
         }
 
         [Fact]

@@ -79,7 +79,9 @@ namespace IAStorViewModel.CreateVolume
                 return;
             }
 
-            List<DiskData> availableDisks = DataHelper.GetAvailableDisks(SystemDataSnapshot, Controller.ControllerModel).ToList();
+            // As ControllerViewModel.CanCreateVolume counts them: hard disks and SSDs.
+            List<DiskData> availableDisks = DataHelper.GetAvailableDisks(SystemDataSnapshot, Controller.ControllerModel)
+                .Where(d => d.DiskType == DiskTypeDomain.HardDisk || d.DiskType == DiskTypeDomain.SolidState).ToList();
 
             // RAID types the controller supports for some available disk.
             foreach (RaidLevelViewModel raidLevel in Controller.RaidLevels)
