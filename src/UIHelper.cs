@@ -1,5 +1,3 @@
-using System.Security;
-using System.Security.Principal;
 using PSIClient;
 
 namespace IAStorViewModel
@@ -13,7 +11,7 @@ namespace IAStorViewModel
 
         private UIHelper()
         {
-            AdminUser = IsCurrentUserAdministrator();
+            AdminUser = ViewModelUtilities.IsUserAnAdmin();
         }
 
         public static IUIHelperInterface TheHelper
@@ -33,21 +31,6 @@ namespace IAStorViewModel
         public static bool IsRunningEnterprise()
         {
             return PsiClient.Instance.SystemDataModel.IsEnterprise();
-        }
-
-        private static bool IsCurrentUserAdministrator()
-        {
-            try
-            {
-                using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
-                {
-                    return new WindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator);
-                }
-            }
-            catch (SecurityException)
-            {
-                return false;
-            }
         }
     }
 }
