@@ -23,9 +23,7 @@ namespace IAStorViewModel.Tests
         {
             Rig.Disk(5, "IsOptaneModule", "True")(d);
             Rig.With("OptaneAcceleration")(d);
-            d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "0")));
-            d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"), new XAttribute("IsSupported", "True"),
-                new XAttribute("OperationStatus", "None"), new XAttribute("InitialDataLocation", "None"), new XAttribute("VolumeConcatState", "Normal")));
+            Rig.CacheAndNgsa(d);
             d.Root.Add(new XElement("NgsaDiskPair", new XAttribute("PairID", "0"), new XAttribute("FastDiskHandle", "5"),
                 new XAttribute("SlowDiskHandle", "4"), new XAttribute("NgsaDiskPairStatus", "Normal")));
         }

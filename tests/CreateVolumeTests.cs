@@ -19,13 +19,8 @@ namespace IAStorViewModel.Tests
     [Collection("System")]
     public class CreateVolumeTests
     {
-        private static void SetDisk(XDocument d, string id, string attribute, string value)
-        {
-            d.Root.Elements("Disk").Single(e => (string)e.Attribute("DeviceID") == id).SetAttributeValue(attribute, value);
-        }
-
         /// <summary>The spare disk 3 made a free disk: three free disks (3, 4, 5).</summary>
-        private static void ThreeFreeDisks(XDocument d) => SetDisk(d, "3", "Usage", "Jbod");
+        private static void ThreeFreeDisks(XDocument d) => Rig.Disk(3, "Usage", "Jbod")(d);
 
         private static RaidLevelDomain[] Levels(CreateVolumeViewModel vm) =>
             vm.RaidTypes.Select(r => r.RaidLevel.RaidTypeData.RaidLevel).ToArray();
@@ -78,11 +73,11 @@ namespace IAStorViewModel.Tests
             Assert.Equal(new[] { RaidLevelDomain.Raid0, RaidLevelDomain.Raid1 }, Levels(new CreateVolumeViewModel()));
 
             // One free disk: no RAID type.
-            TestSystem.Start(d => SetDisk(d, "5", "Usage", "HSP"));
+            TestSystem.Start(Rig.Disk(5, "Usage", "HSP"));
             Assert.Empty(new CreateVolumeViewModel().RaidTypes);
 
             // A free PCIe module (an Optane module) is no RAID member.
-            TestSystem.Start(d => SetDisk(d, "5", "DiskType", "Pcie"));
+            TestSystem.Start(Rig.Disk(5, "DiskType", "Pcie"));
             var vm = new CreateVolumeViewModel();
             Assert.Empty(vm.RaidTypes);
             Assert.Equal(4u, vm.Disks.Single().AssociatedObject.DiskModel.DeviceID);
@@ -196,7 +191,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void RecoveryVolumeNeedsTwoDistinctDisksAndARecoveryDiskAsLargeAsTheMaster()
         {
-            TestSystem.Start(d => SetDisk(d, "5", "TotalSize", "500107862016"));
+            TestSystem.Start(Rig.Disk(5, "TotalSize", "500107862016"));
             var vm = new CreateVolumeViewModel();
             vm.RaidTypes.Single(r => r.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.OneE).IsChecked = true;
             Assert.True(vm.IsRecoveryVolume);
@@ -259,7 +254,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void QuickCreateActionMakesRecoveryVolumeAndEndsQuickCreate()
         {
-            SystemDataViewModel system = TestSystem.Start(d => SetDisk(d, "5", "TotalSize", "500107862016"));
+            SystemDataViewModel system = TestSystem.Start(Rig.Disk(5, "TotalSize", "500107862016"));
             PsiSystemDataModel data = system.SystemData;
             Assert.True(DataHelper.CanSimpleCreateVolumeOfType(data, RaidLevelDomain.OneE));
             Assert.True(DataHelper.CanSimpleCreateVolumeOfType(data, RaidLevelDomain.Raid0));

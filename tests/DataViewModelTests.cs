@@ -46,13 +46,6 @@ namespace IAStorViewModel.Tests
                 new XAttribute("IsRaidLevelSupported", "True"), new XAttribute("IsInitialized", "True"), new XAttribute("Size", "1000204886016")));
         }
 
-        private static void CacheAndNgsa(XDocument d)
-        {
-            d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "0")));
-            d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"), new XAttribute("IsSupported", "True"),
-                new XAttribute("OperationStatus", "None"), new XAttribute("InitialDataLocation", "None"), new XAttribute("VolumeConcatState", "Normal")));
-        }
-
         private static void DeleteRow(PsiTableData data)
         {
             ((DataRow)typeof(PsiTableData).GetProperty("Row", Any).GetValue(data)).Delete();
@@ -130,14 +123,14 @@ namespace IAStorViewModel.Tests
             Assert.Equal("5", Assert.Single(plain.UnusedPorts).PhyModel.Port);
 
             // cache and Optane rows load on a SATA controller only
-            ControllerViewModel sata = TestSystem.Controller(TestSystem.Start(CacheAndNgsa));
+            ControllerViewModel sata = TestSystem.Controller(TestSystem.Start(Rig.CacheAndNgsa));
             Assert.Equal(0u, sata.Cache.CacheModel.ControllerID);
             Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Disabled, sata.NgsaDataVM.Status);
             Assert.Equal(AccelerationType.NoneActive, sata.ActiveAcceleration);
 
             ControllerViewModel other = TestSystem.Controller(TestSystem.Start(d =>
             {
-                CacheAndNgsa(d);
+                Rig.CacheAndNgsa(d);
                 Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("ControllerType", "Pch");
             }));
             Assert.Null(other.Cache);
@@ -207,7 +200,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ModifiedRowsMoveViewModelsBetweenKindsAndLists()
         {
-            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); CacheAndNgsa(d); });
+            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); Rig.CacheAndNgsa(d); });
             ControllerViewModel c = TestSystem.Controller(system);
             VolumeData row = system.SystemData.VolumeCollection.Single(v => v.Volume == "Volume_0001");
 

@@ -38,6 +38,14 @@ namespace IAStorViewModel.Tests
             return d => d.Root.Add(new XElement("Feature", new XAttribute("Feature", feature), new XAttribute("Controller", "SATA_0")));
         }
 
+        /// <summary>The controller's cache (Nvc) and Optane (NGSA) rows, acceleration off.</summary>
+        public static void CacheAndNgsa(XDocument d)
+        {
+            d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "0")));
+            d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"), new XAttribute("IsSupported", "True"),
+                new XAttribute("OperationStatus", "None"), new XAttribute("InitialDataLocation", "None"), new XAttribute("VolumeConcatState", "Normal")));
+        }
+
         /// <summary>The RAID 1 volume made a recovery volume: disk 1 the master, disk 2 the recovery disk.</summary>
         public static readonly Action<XDocument> Recovery = d => { Volume("RaidType", "Recovery")(d); Disk(1, "IsMasterDisk", "True")(d); };
 
