@@ -38,6 +38,17 @@ namespace IAStorViewModel.Tests
             return action;
         }
 
+        // J33: a cache volume accelerating a disk is the controller's SRT acceleration.
+        [Fact]
+        public void CacheAccelerationShowsTheSrtMenuEntries()
+        {
+            SystemDataViewModel system = Rig.Start(Rig.Volume("RaidType", "Cache"), Rig.Disk(4, "Usage", "Accelerated"), Rig.CacheAndNgsa,
+                d => d.Root.Element("RaidType").AddAfterSelf(new XElement("RaidType", new XAttribute("RaidType", "Cache"), new XAttribute("Controller", "SATA_0"), new XAttribute("RaidLevel", "Cache"))));
+
+            Assert.Equal(AccelerationType.CachingAccel, Rig.Controller(system).ActiveAcceleration);
+            Assert.True(system.ShowSrtOptionInMenu);
+        }
+
         [Fact]
         public void OptaneIsEnabledOnTheOfferedPairThenDisabled()
         {

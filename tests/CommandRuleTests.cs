@@ -32,8 +32,8 @@ namespace IAStorViewModel.Tests
         [Fact] // J24
         public void MarkAsSpare() => DiskJob(d => { }, v => v.MarkAsSpareCommand, DiskMarkAsSpareAction.Create(), m => m.Usage, DiskUsageDomain.HSP);
 
-        [Fact] // J25: the command takes usage SpareOfflineRemoval for a spare.
-        public void ResetToAvailable() => DiskJob(Rig.Disk(4, "Usage", "SpareOfflineRemoval"), v => v.ResetToAvailableCommand, DiskUnmarkAsSpareAction.Create(), m => m.Usage, DiskUsageDomain.Jbod);
+        [Fact] // J25: a spare, as the sample and the mark-as-spare action give it.
+        public void ResetToAvailable() => DiskJob(Rig.Disk(4, "Usage", "HSP"), v => v.ResetToAvailableCommand, DiskUnmarkAsSpareAction.Create(), m => m.Usage, DiskUsageDomain.Jbod);
 
         [Fact] // J26
         public void ClearDiskMetadata() => DiskJob(Rig.Disk(4, "Usage", "OutOfSync"), v => v.ClearDiskMetadataCommand, DiskClearMetadataAction.Create(), m => m.Usage, DiskUsageDomain.Jbod);
@@ -61,7 +61,7 @@ namespace IAStorViewModel.Tests
 
         private static void OthersExternal(XDocument d)
         {
-            foreach (int phy in new[] { 0, 1, 2, 3, 5, 6 }) Rig.Set("Phy", "Phy", phy.ToString(), "IsExternal", "True")(d);
+            foreach (int phy in new[] { 20, 21, 22, 23, 25, 26 }) Rig.Set("Phy", "Phy", phy.ToString(), "IsExternal", "True")(d);
         }
 
         private static Action<XDocument> SpareChange(string name)
@@ -107,7 +107,7 @@ namespace IAStorViewModel.Tests
         [InlineData("VolInitializationFailed", "Normal", true)]
         public void ClearMetadataRules(string usage, string state, bool allowed)
         {
-            var system = Rig.Start(Rig.Disk(4, "Usage", usage), Rig.Disk(4, "State", state), d => d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "0"))));
+            var system = Rig.Start(Rig.Disk(4, "Usage", usage), Rig.Disk(4, "State", state), d => d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "10"))));
             Assert.Equal(allowed, Rig.Disk(system, 4).CanClearDiskMetadata(null));
         }
 
@@ -124,7 +124,7 @@ namespace IAStorViewModel.Tests
         [Fact] // J25, J28
         public void ResetToAvailableAndUnlockRules()
         {
-            Assert.False(Rig.Disk(Rig.Start(Rig.Disk(3, "Usage", "SpareOfflineRemoval"), Rig.Without("ModifyJbodToSpareAndBack")), 3).CanResetToAvailable(null));
+            Assert.False(Rig.Disk(Rig.Start(Rig.Without("ModifyJbodToSpareAndBack")), 3).CanResetToAvailable(null));
             Assert.False(Rig.Disk(Rig.Start(Locked, Rig.Disk(4, "IsPasswordLimitReached", "True")), 4).CanUnlock(null));
             Assert.False(Rig.Disk(Rig.Start(Locked, Rig.Controller("SupportsUnlock", "False")), 4).CanUnlock(null));
         }

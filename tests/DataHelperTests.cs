@@ -93,7 +93,7 @@ namespace IAStorViewModel.Tests
         public void FirstControllerIsTheFirstWithVolumes()
         {
             PsiSystemDataModel model = TestSystem.Connect(d => d.Root.AddFirst(new XElement("Controller",
-                new XAttribute("Controller", "SATA_1"), new XAttribute("ControllerID", "1"), new XAttribute("ControllerType", "SATA"))));
+                new XAttribute("Controller", "SATA_1"), new XAttribute("ControllerID", "11"), new XAttribute("ControllerType", "SATA"))));
             ControllerData raid = model.ControllerCollection.Single(c => c.Controller == "SATA_0");
             ControllerData plain = model.ControllerCollection.Single(c => c.Controller == "SATA_1");
             Assert.Equal("SATA_0", DataHelper.GetFirstController(model, new[] { plain, raid }).Controller);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,16 +38,11 @@ namespace IAStorViewModel.Tests
             }
             Row(d, "Disk", "DeviceID", "5").SetAttributeValue("IsMasterDisk", "True");
             Row(d, "Disk", "DeviceID", "4").SetAttributeValue("IsMasterDisk", "False");
-            d.Root.Add(new XElement("Array", new XAttribute("Array", "Array_0001"), new XAttribute("ArrayID", "1"),
+            d.Root.Add(new XElement("Array", new XAttribute("Array", "Array_0001"), new XAttribute("ArrayID", "31"),
                 new XAttribute("TotalSize", "2000409772032"), new XAttribute("FreeSize", "0")));
-            d.Root.Add(new XElement("Volume", new XAttribute("Volume", "Volume_0001"), new XAttribute("VolumeID", "1"),
+            d.Root.Add(new XElement("Volume", new XAttribute("Volume", "Volume_0001"), new XAttribute("VolumeID", "41"),
                 new XAttribute("Array", "Array_0001"), new XAttribute("RaidType", "Recovery"), new XAttribute("State", "Normal"),
                 new XAttribute("IsRaidLevelSupported", "True"), new XAttribute("IsInitialized", "True"), new XAttribute("Size", "1000204886016")));
-        }
-
-        private static void DeleteRow(PsiTableData data)
-        {
-            ((DataRow)typeof(PsiTableData).GetProperty("Row", Any).GetValue(data)).Delete();
         }
 
         private static DiskViewModel Disk(IEnumerable<DiskViewModel> disks, uint id)
@@ -70,6 +64,8 @@ namespace IAStorViewModel.Tests
             Assert.Equal(new uint[] { 1, 2 }, c.ArrayDisks.Select(d => d.DiskModel.DeviceID).OrderBy(i => i));
             AtapiDeviceViewModel dvd = Assert.Single(c.AtapiDevices);
             Assert.Equal("6", dvd.Port.PortModel.Port);
+            Assert.Equal("SATA 10, Port 6", dvd.PhysicalLocationDisplayEndDevice);
+            Assert.Equal("SATA 10, Port 4", Disk(c.NonArrayDisks, 4).PhysicalLocationDisplay);
             Assert.True(Disk(c.NonArrayDisks, 0).DiskModel.IsSystemDisk);
             Assert.Equal(1, c.SpareCount);
             Assert.Equal(3, c.AvailableDiskCount);
@@ -112,8 +108,8 @@ namespace IAStorViewModel.Tests
             ControllerViewModel plain = TestSystem.Controller(TestSystem.Start(d =>
             {
                 Row(d, "Feature", "Feature", "VolumesAndArrays").Remove();
-                Row(d, "Phy", "Phy", "5").SetAttributeValue("IsPopulated", "False");
-                Row(d, "Phy", "Phy", "4").SetAttributeValue("Type", "Port");
+                Row(d, "Phy", "Phy", "25").SetAttributeValue("IsPopulated", "False");
+                Row(d, "Phy", "Phy", "24").SetAttributeValue("Type", "Port");
             }));
             Assert.Empty(plain.RaidLevels);
             Assert.Empty(plain.Volumes);
@@ -124,7 +120,7 @@ namespace IAStorViewModel.Tests
 
             // cache and Optane rows load on a SATA controller only
             ControllerViewModel sata = TestSystem.Controller(TestSystem.Start(Rig.CacheAndNgsa));
-            Assert.Equal(0u, sata.Cache.CacheModel.ControllerID);
+            Assert.Equal(10u, sata.Cache.CacheModel.ControllerID);
             Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Disabled, sata.NgsaDataVM.Status);
             Assert.Equal(AccelerationType.NoneActive, sata.ActiveAcceleration);
 
@@ -188,8 +184,8 @@ namespace IAStorViewModel.Tests
             // collection Remove: the array goes with its volumes; the selection moves to a free disk
             var removed = new List<object>();
             c.Arrays.CollectionChanged += (s, e) => { if (e.Action == NotifyCollectionChangedAction.Remove) removed.AddRange(e.OldItems.Cast<object>()); };
-            foreach (VolumeData v in system.SystemData.VolumeCollection.ToList()) DeleteRow(v);
-            DeleteRow(system.SystemData.ArrayCollection.Single());
+            foreach (VolumeData v in system.SystemData.VolumeCollection.ToList()) TestSystem.RowOf(v).Delete();
+            TestSystem.RowOf(system.SystemData.ArrayCollection.Single()).Delete();
             TestSystem.ProcessChanges(system);
             Assert.Same(array, Assert.Single(removed));
             Assert.Empty(c.Volumes);
@@ -205,26 +201,26 @@ namespace IAStorViewModel.Tests
             VolumeData row = system.SystemData.VolumeCollection.Single(v => v.Volume == "Volume_0001");
 
             // RaidType Recovery -> RAID 1 replaces the recovery view model, and back
-            row.RaidType = "RAID 1";
+            TestSystem.RowOf(row)["RaidType"] = "RAID 1";
             TestSystem.ProcessChanges(system);
             VolumeViewModel plain = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
             Assert.IsNotType<RecoveryVolumeViewModel>(plain);
-            row.RaidType = "Recovery";
+            TestSystem.RowOf(row)["RaidType"] = "Recovery";
             TestSystem.ProcessChanges(system);
             Assert.IsType<RecoveryVolumeViewModel>(c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001"));
             Assert.Equal(2, c.Volumes.Count);
 
             // a port that empties joins UnusedPorts and leaves it when populated again
-            PhyData phy = system.SystemData.GetPhysForController(c.ControllerModel).Single(p => p.Phy == 3);
-            phy.IsPopulated = false;
+            PhyData phy = system.SystemData.GetPhysForController(c.ControllerModel).Single(p => p.Phy == 23);
+            TestSystem.RowOf(phy)["IsPopulated"] = "False";
             TestSystem.ProcessChanges(system);
             Assert.Equal("3", Assert.Single(c.UnusedPorts).PhyModel.Port);
-            phy.IsPopulated = true;
+            TestSystem.RowOf(phy)["IsPopulated"] = "True";
             TestSystem.ProcessChanges(system);
             Assert.Empty(c.UnusedPorts);
 
             // Optane: data on the slow disk with no operation running means enabled
-            system.SystemData.NGSACollection.Single().InitialDataLocation = NgsaInitialDataLocationDomain.SlowDisk;
+            TestSystem.RowOf(system.SystemData.NGSACollection.Single())["InitialDataLocation"] = "SlowDisk";
             TestSystem.ProcessChanges(system);
             Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Enabled, c.NgsaDataVM.Status);
             Assert.Equal(AccelerationType.OptaneAccel, c.ActiveAcceleration);
@@ -257,6 +253,11 @@ namespace IAStorViewModel.Tests
 
             system.SelectItem(c);
             Assert.True(volume.IsRelated);
+
+            // Items of different kinds have ids of their own: selecting one leaves no other current.
+            var items = new BaseDataViewModel[] { Disk(c.NonArrayDisks, 0), volume, c, c.Arrays.Single() };
+            foreach (BaseDataViewModel item in items) system.SelectItem(item);
+            Assert.Equal(new[] { false, false, false, true }, items.Select(i => i.IsCurrent));
 
             system.SelectFirstItem();
             Assert.Same(volume, system.CurrentItem);
@@ -303,7 +304,7 @@ namespace IAStorViewModel.Tests
             {
                 Row(d, "EndDevice", "DeviceID", "1").SetAttributeValue("ScsiBus", "1");
                 d.Root.Add(new XElement("Port", new XAttribute("Port", "10"), new XAttribute("Controller", "SATA_0")));
-                d.Root.Add(new XElement("Phy", new XAttribute("Phy", "10"), new XAttribute("Controller", "SATA_0"), new XAttribute("Port", "10"),
+                d.Root.Add(new XElement("Phy", new XAttribute("Phy", "27"), new XAttribute("Controller", "SATA_0"), new XAttribute("Port", "10"),
                     new XAttribute("Type", "HardDisk"), new XAttribute("IsPopulated", "False")));
             }));
             DiskViewModel d0 = Disk(c.NonArrayDisks, 0), d1 = Disk(c.ArrayDisks, 1), d4 = Disk(c.NonArrayDisks, 4);

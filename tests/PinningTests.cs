@@ -36,7 +36,7 @@ namespace IAStorViewModel.Tests
             File.WriteAllText(Path.Combine(mFolder, "sub", "b.txt"), "1234567890");
             File.WriteAllText(Path.Combine(mFolder, "sub", "c.txt"), "c");
             File.WriteAllText(Path.Combine(mFolder, "tool.exe"), "MZ");
-            mSystem = TestSystem.Start(d => d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"),
+            mSystem = TestSystem.Start(d => d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "10"),
                 new XAttribute("InitialDataLocation", "None"), new XAttribute("OperationStatus", "None"),
                 new XAttribute("VolumeConcatState", "Normal"), new XAttribute("PinningStatus", "SupportedAndEnabled"))));
             mPage = new DisableNgsaViewModel(TestSystem.Controller(mSystem).NgsaDataVM);
@@ -95,7 +95,7 @@ namespace IAStorViewModel.Tests
 
         private void SetPinningStatus(NgsaPinningStatusDomain status)
         {
-            mSystem.SystemData.NGSACollection.Single().PinningStatus = status;
+            TestSystem.RowOf(mSystem.SystemData.NGSACollection.Single())["PinningStatus"] = status.ToString();
             TestSystem.ProcessChanges(mSystem);
         }
 

@@ -49,8 +49,8 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void LpmCommandsWriteBothValuesOfEveryPortAndReadThemBack()
         {
+            // The stand-in client made the driver's key when it connected.
             SystemDataViewModel system = TestSystem.Start();
-            Device().Close();
             Assert.True(UIHelper.TheHelper.AdminUser);
             Assert.True(system.EnableLpmCommand.CanExecute(null));
             Assert.False(system.DisableLpmCommand.CanExecute(null));
@@ -99,7 +99,7 @@ namespace IAStorViewModel.Tests
         public void LpmPairsEveryPortWithEachControllersIndex()
         {
             SystemDataViewModel system = TestSystem.Start(d => d.Root.Element("Controller").AddAfterSelf(
-                new XElement("Controller", new XAttribute("Controller", "SATA_1"), new XAttribute("ControllerID", "1"), new XAttribute("ControllerType", "SATA"))));
+                new XElement("Controller", new XAttribute("Controller", "SATA_1"), new XAttribute("ControllerID", "11"), new XAttribute("ControllerType", "SATA"))));
             Device().Close();
 
             system.IsLpmEnabled = true;
@@ -114,6 +114,7 @@ namespace IAStorViewModel.Tests
         public void WithoutTheDeviceKeyLpmReadsDisabledAndIsNotWrittenButViewsAreTold()
         {
             SystemDataViewModel system = TestSystem.Start();
+            Registry.LocalMachine.DeleteSubKey(LpmKey);
             var told = new List<string>();
             system.PropertyChanged += (s, e) => told.Add(e.PropertyName);
 
@@ -175,7 +176,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void OptaneStatusUpdateAfterStartLeavesTheFlagsForTheStartUpDialog()
         {
-            SystemDataViewModel system = TestSystem.Start(d => d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"),
+            SystemDataViewModel system = TestSystem.Start(d => d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "10"),
                 new XAttribute("InitialDataLocation", "None"), new XAttribute("OperationStatus", "None"), new XAttribute("VolumeConcatState", "Normal"))));
             Flags().SetValue("OptaneBadBlockError", 1, RegistryValueKind.DWord);
             TestSystem.Set(system, "SystemDataInitialized", true);

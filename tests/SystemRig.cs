@@ -41,8 +41,8 @@ namespace IAStorViewModel.Tests
         /// <summary>The controller's cache (Nvc) and Optane (NGSA) rows, acceleration off.</summary>
         public static void CacheAndNgsa(XDocument d)
         {
-            d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "0")));
-            d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "0"), new XAttribute("IsSupported", "True"),
+            d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "10")));
+            d.Root.Add(new XElement("NGSA", new XAttribute("ControllerID", "10"), new XAttribute("IsSupported", "True"),
                 new XAttribute("OperationStatus", "None"), new XAttribute("InitialDataLocation", "None"), new XAttribute("VolumeConcatState", "Normal")));
         }
 

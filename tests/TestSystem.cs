@@ -93,6 +93,12 @@ namespace IAStorViewModel.Tests
             PsiClient.Instance.AcceptChanges();
         }
 
+        /// <summary>The model row behind a data object, to change it as the storage service does.</summary>
+        public static System.Data.DataRow RowOf(PsiTableData data)
+        {
+            return (System.Data.DataRow)typeof(PsiTableData).GetProperty("Row", Any).GetValue(data);
+        }
+
         public static void Set(object target, string property, object value)
         {
             Type type = target.GetType();

@@ -21,6 +21,20 @@ namespace IAStorViewModel.Tests
             return action;
         }
 
+        // J18: until the change set arrives the view models keep the disks' old values, so the
+        // controller still finds the array that the replaced disk leaves.
+        [Fact]
+        public void RebuildOntoTheSpareKeepsTheReplacedDisksArrayUntilTheChangeSet()
+        {
+            var system = Rig.Start(Rig.Disk(2, "State", "Failed"), Rig.Volume("State", "Degraded"));
+            VolumeRebuildAction rebuild = On(VolumeRebuildAction.Create(), Rig.Volume(system));
+            rebuild.Disk = Rig.Disk(system, 3).DiskModel;
+            Assert.True(StorageActionHelper.ActionHelper.ApplySynchronousAction(rebuild));
+
+            ControllerViewModel controller = Rig.Controller(system);
+            Assert.Same(controller.Arrays.Single(), DataViewModelLookups.GetArrayVMFromDiskVM(controller.Arrays, Rig.Disk(system, 2)));
+        }
+
         // J16: a RAID 1 volume is verified with repair; the errors found are shown and repaired.
         [Fact]
         public void VerifyRepairRecordsAndRepairsErrors()

@@ -9,10 +9,11 @@
 //   the reason why not. Validate() and ExecuteSynchronously() call it.
 // - Override Apply(PsiSystemDataModel model): change the rows. It runs with the model locked.
 //   Reach the rows through the model:
-//     model.Rows<T>(), model.DiskCollection, model.GetDisksForArray(array), ... (typed views of the
-//     current rows; setting a property writes the column, an unchanged value writes nothing);
+//     model.Rows<T>(), model.DiskCollection, model.GetDisksForArray(array), ... (the actions' model,
+//     PsiClient.ActionModel, hands out views of the current rows; setting a property writes the
+//     column, an unchanged value writes nothing);
 //     Live(model, data) gives the model's own row view for an object the caller handed in (which
-//     may be a copy or a new object), or null;
+//     holds its values from when it was made, or is a new object), or null;
 //     AddRow<T>(model) adds a new row to T's table; Delete(data) deletes the row;
 //     model.DataSet is the DataSet itself (tables named like the row types without "Data").
 //   Return false, through Fail(...), when the change cannot be made.
@@ -62,7 +63,7 @@ namespace PSI
         public bool Validate(out PsiActionValidationException validationException)
         {
             string problem;
-            PsiSystemDataModel model = PsiClient.Instance.SystemDataModel;
+            PsiSystemDataModel model = PsiClient.Instance.ActionModel;
             lock (model.DataSet)
             {
                 problem = CheckRequest(model);
@@ -80,7 +81,7 @@ namespace PSI
         public bool ExecuteSynchronously()
         {
             PsiClient client = PsiClient.Instance;
-            PsiSystemDataModel model = client.SystemDataModel;
+            PsiSystemDataModel model = client.ActionModel;
             bool done;
             client.ActionStarted();
             try
@@ -152,7 +153,7 @@ namespace PSI
             DataRow row = data.Row;
             if (row != null && row.Table.DataSet == model.DataSet && row.RowState != DataRowState.Deleted && row.RowState != DataRowState.Detached)
             {
-                return data;
+                return model.Of<T>(row);
             }
             string key = PsiTableData.ToText(data.KeyValue);
             return key == null ? null : model.Rows<T>().FirstOrDefault(r => PsiTableData.ToText(r.KeyValue) == key);
@@ -164,7 +165,7 @@ namespace PSI
             DataTable table = model.DataSet.Tables[PsiTableData.TableNameOf(typeof(T))];
             DataRow row = table.NewRow();
             table.Rows.Add(row);
-            return (T)Activator.CreateInstance(typeof(T), row);
+            return model.Of<T>(row);
         }
 
         protected static void Delete(PsiTableData data)
@@ -172,10 +173,18 @@ namespace PSI
             data?.Row?.Delete();
         }
 
-        /// <summary>The next free number in a numeric key column.</summary>
-        protected static uint NextId<T>(IEnumerable<T> rows, Func<T, uint> id)
+        /// <summary>
+        /// The next id that no controller, phy, end device, array or volume has: the view models tell
+        /// these items apart by their ids.
+        /// </summary>
+        protected static uint NextId(PsiSystemDataModel model)
         {
-            return rows.Select(id).DefaultIfEmpty(0u).Max() + (rows.Any() ? 1u : 0u);
+            return model.ControllerCollection.Select(c => c.ControllerID)
+                .Concat(model.PhyCollection.Select(p => p.Phy))
+                .Concat(model.EndDeviceCollection.Select(e => e.DeviceID))
+                .Concat(model.ArrayCollection.Select(a => a.ArrayID))
+                .Concat(model.VolumeCollection.Select(v => v.VolumeID))
+                .DefaultIfEmpty(0u).Max() + 1;
         }
     }
 

@@ -15,9 +15,13 @@ namespace PSI
 {
     public class PsiSystemDataModel
     {
-        internal PsiSystemDataModel(DataSet dataSet)
+        private readonly bool mViewsOfRows;
+
+        /// <summary>A model whose objects hold their values from when they are made, or, for the actions (viewsOfRows), read and write the rows.</summary>
+        internal PsiSystemDataModel(DataSet dataSet, bool viewsOfRows = false)
         {
             DataSet = dataSet;
+            mViewsOfRows = viewsOfRows;
         }
 
         /// <summary>The tables the model answers from; lock it while changing them.</summary>
@@ -50,7 +54,14 @@ namespace PSI
         internal List<DiskData> DiskCollection => Rows<DiskData>();
         internal List<RaidTypeData> RaidTypeCollection => Rows<RaidTypeData>();
 
-        /// <summary>Typed views of the current rows of the table of T.</summary>
+        /// <summary>The object of type T for a row of its table.</summary>
+        internal T Of<T>(DataRow row) where T : PsiTableData
+        {
+            var data = (T)Activator.CreateInstance(typeof(T), row);
+            return mViewsOfRows ? (T)data.ViewOfRow() : data;
+        }
+
+        /// <summary>Objects for the current rows of the table of T.</summary>
         internal List<T> Rows<T>() where T : PsiTableData
         {
             var result = new List<T>();
@@ -65,7 +76,7 @@ namespace PSI
                 {
                     if (row.RowState != DataRowState.Deleted && row.RowState != DataRowState.Detached)
                     {
-                        result.Add((T)Activator.CreateInstance(typeof(T), row));
+                        result.Add(Of<T>(row));
                     }
                 }
             }

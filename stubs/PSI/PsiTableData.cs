@@ -1,8 +1,10 @@
 // Stand-in for the storage client's table-row base class (PSI.PsiTableData). The stand-in keeps
 // the storage system in a DataSet (see PSIClient.PsiClient); each *Data class is a typed view of
 // one row of the table named like the class without "Data" (DiskData -> table "Disk"). Every
-// property reads and writes the column of its own name. A row object made with () holds its
-// values itself until an action puts them in the model.
+// property reads and writes the column of its own name. An object made with () holds its values
+// itself until an action puts them in the model; one made from a row holds the row's values from
+// when it is made, as the client hands them out, and only the actions' views (ViewOfRow) read and
+// write the row itself.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,7 +16,7 @@ namespace PSI
     public abstract class PsiTableData
     {
         private readonly DataRow mRow;
-        private readonly Dictionary<string, object> mValues;
+        private Dictionary<string, object> mValues;
 
         protected PsiTableData()
         {
@@ -28,6 +30,13 @@ namespace PSI
                 throw new ArgumentNullException(nameof(row));
             }
             mRow = row;
+            mValues = new Dictionary<string, object>();
+            // A deleted row has only its original values left.
+            DataRowVersion version = row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Default;
+            foreach (DataColumn column in row.Table.Columns)
+            {
+                mValues[column.ColumnName] = row[column, version];
+            }
         }
 
         /// <summary>The name of the column that identifies a row of this table.</summary>
@@ -35,6 +44,13 @@ namespace PSI
 
         /// <summary>The model row behind this object, or null for an object made with ().</summary>
         internal DataRow Row => mRow;
+
+        /// <summary>Makes this object read and write its model row itself, as the actions do.</summary>
+        internal PsiTableData ViewOfRow()
+        {
+            mValues = null;
+            return this;
+        }
 
         /// <summary>The value of the key column.</summary>
         internal object KeyValue => Read(Key);
@@ -62,9 +78,9 @@ namespace PSI
             Write(column, value);
         }
 
-        private object Read(string column)
+        internal object Read(string column)
         {
-            if (mRow == null)
+            if (mValues != null)
             {
                 return mValues.TryGetValue(column, out object value) ? value : null;
             }
@@ -79,7 +95,7 @@ namespace PSI
         private void Write(string column, object value)
         {
             string text = ToText(value);
-            if (mRow == null)
+            if (mValues != null)
             {
                 mValues[column] = text;
                 return;

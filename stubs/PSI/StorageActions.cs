@@ -127,7 +127,7 @@ namespace PSI
     {
         private DiskUnmarkAsSpareAction() : base("DiskUnmarkAsSpare") { }
         public static DiskUnmarkAsSpareAction Create() => new DiskUnmarkAsSpareAction();
-        protected override string CheckDisk(PsiSystemDataModel model, DiskData disk) => disk.Usage == DiskUsageDomain.HSP || disk.Usage == DiskUsageDomain.SpareOfflineRemoval ? null : "the disk is not a spare";
+        protected override string CheckDisk(PsiSystemDataModel model, DiskData disk) => disk.Usage == DiskUsageDomain.HSP ? null : "the disk is not a spare";
         protected override void Change(PsiSystemDataModel model, DiskData disk) => disk.Usage = DiskUsageDomain.Jbod;
     }
 
@@ -415,7 +415,7 @@ namespace PSI
 
             VolumeData volume = AddRow<VolumeData>(model);
             volume.Volume = NewVolume.Volume;
-            volume.VolumeID = NextId(model.VolumeCollection.Where(v => v.Volume != NewVolume.Volume), v => v.VolumeID);
+            volume.VolumeID = NextId(model);
             volume.Array = array.Array;
             volume.RaidType = raidType.RaidType;
             volume.StripSize = NewVolume.StripSize;

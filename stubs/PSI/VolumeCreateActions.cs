@@ -107,13 +107,13 @@ namespace PSI
 
             ArrayData array = AddRow<ArrayData>(model);
             array.Array = NextArrayName(model);
-            array.ArrayID = NextId(model.ArrayCollection.Where(a => a.Array != array.Array), a => a.ArrayID);
+            array.ArrayID = NextId(model);
             array.TotalSize = arraySize;
             array.FreeSize = arraySize - footprint;
 
             VolumeData volume = AddRow<VolumeData>(model);
             volume.Volume = NewVolume.Volume;
-            volume.VolumeID = NextId(model.VolumeCollection.Where(v => v.Volume != NewVolume.Volume), v => v.VolumeID);
+            volume.VolumeID = NextId(model);
             volume.Array = array.Array;
             volume.RaidType = raidType.RaidType;
             volume.StripSize = NewVolume.StripSize;

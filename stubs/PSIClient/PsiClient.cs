@@ -11,6 +11,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security;
+using Microsoft.Win32;
 using PSI;
 
 namespace PSIClient
@@ -18,6 +20,9 @@ namespace PSIClient
     public class PsiClient : INotifyPropertyChanged
     {
         public const string DescriptionVariable = "IASTOR_SYSTEM_DESCRIPTION";
+
+        /// <summary>The driver's device key, where link power management is kept (SystemDataViewModel.IsLpmEnabled).</summary>
+        public const string DriverDeviceKey = @"SYSTEM\CurrentControlSet\Services\iaStorAC\Parameters\Device";
         private const string SampleResource = "Stubs.SampleSystem.xml";
 
         private static readonly object sConnectLock = new object();
@@ -31,6 +36,7 @@ namespace PSIClient
         {
             mDataSet = dataSet;
             SystemDataModel = new PsiSystemDataModel(dataSet);
+            ActionModel = new PsiSystemDataModel(dataSet, true);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -52,6 +58,9 @@ namespace PSIClient
         }
 
         public PsiSystemDataModel SystemDataModel { get; }
+
+        /// <summary>The same model for the actions (PSI.PsiAction): its objects read and write the rows.</summary>
+        internal PsiSystemDataModel ActionModel { get; }
 
         /// <summary>True while an action changes the storage system.</summary>
         public bool IsDriverBusy => mRunningActions > 0;
@@ -78,6 +87,15 @@ namespace PSIClient
             }
             CompleteSchema(dataSet);
             dataSet.AcceptChanges();
+            // The client stands in for the driver too, which has its device key once installed.
+            try
+            {
+                Registry.LocalMachine.CreateSubKey(DriverDeviceKey)?.Close();
+            }
+            catch (Exception e) when (e is UnauthorizedAccessException || e is SecurityException)
+            {
+                // Without the right to create it, the key stays missing, as without a driver.
+            }
             lock (sConnectLock)
             {
                 sInstance = new PsiClient(dataSet);

@@ -2,7 +2,8 @@
 // system description and the actions use. Only the members the library and the stand-in use.
 namespace StorageCommon
 {
-    public enum AccelerationType { NoneActive, Srt, CachingAccel, OptaneAccel }
+    /// <summary>Srt and CachingAccel are one value: the cache (SRT) acceleration of a controller.</summary>
+    public enum AccelerationType { NoneActive, CachingAccel, Srt = CachingAccel, OptaneAccel }
 
     public enum ComponentDomain { Controller, Driver }
 
@@ -17,11 +18,12 @@ namespace StorageCommon
 
     public enum DiskTypeDomain { Undefined, Ata, HardDisk, SolidState, Pcie }
 
+    /// <summary>HSP and SpareOfflineRemoval are one value: a spare.</summary>
     public enum DiskUsageDomain
     {
         Unknown, Jbod, Array, HSP, SYSTEM, UNINITIALIZED, InitializingArray, OutOfSync, VolInitializationFailed,
-        SpareOfflineRemoval, IrrtMount, Accelerated, Acceleration, AcceleratedBackingStore, AcceleratedNonRedundantArray,
-        NgsaBackingStore
+        IrrtMount, Accelerated, Acceleration, AcceleratedBackingStore, AcceleratedNonRedundantArray,
+        NgsaBackingStore, SpareOfflineRemoval = HSP
     }
 
     public enum EndDeviceTypeDomain { Disk, ATAPI }

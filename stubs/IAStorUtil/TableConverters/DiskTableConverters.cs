@@ -16,12 +16,11 @@ namespace IAStorUtil.TableConverters
         }
 
         /// <summary>
-        /// The number of the port (phy) the end device's disk is attached to; empty when there is none.
+        /// The port of the phy the end device is attached to; empty when there is none.
         /// </summary>
         public static string GetControllerPortForEndDevice(PsiSystemDataModel systemData, EndDeviceData endDevice)
         {
-            DiskData disk = endDevice == null ? null : systemData?.GetDisksForEndDevice(endDevice)?.FirstOrDefault();
-            return PortOf(systemData, disk);
+            return endDevice == null ? string.Empty : PhyOf(systemData, endDevice.DeviceID)?.Port ?? string.Empty;
         }
 
         public static string GetDiskCommandQueuingTypeDisplay(DiskData disk)
@@ -36,14 +35,12 @@ namespace IAStorUtil.TableConverters
 
         public static string GetDiskLocationType(PsiSystemDataModel systemData, DiskData disk)
         {
-            PhyData phy = disk == null ? null : systemData?.GetPhysForDisk(disk)?.FirstOrDefault();
-            return LocationType(phy);
+            return disk == null ? string.Empty : LocationType(PhyOf(systemData, disk.DeviceID));
         }
 
         public static string GetDiskLocationType(PsiSystemDataModel systemData, EndDeviceData endDevice)
         {
-            DiskData disk = endDevice == null ? null : systemData?.GetDisksForEndDevice(endDevice)?.FirstOrDefault();
-            return GetDiskLocationType(systemData, disk);
+            return endDevice == null ? string.Empty : LocationType(PhyOf(systemData, endDevice.DeviceID));
         }
 
         public static string GetDiskPasswordProtectedStateDisplay(DiskData disk)
@@ -57,7 +54,7 @@ namespace IAStorUtil.TableConverters
         public static string GetDiskPhysicalLocationDisplay(PsiSystemDataModel systemData, DiskData disk)
         {
             ControllerData controller = disk == null ? null : systemData?.GetControllerForDisk(disk);
-            return Location(controller, PortOf(systemData, disk));
+            return Location(controller, disk == null ? null : PhyOf(systemData, disk.DeviceID)?.Port);
         }
 
         public static string GetDiskPhysicalLocationDisplay(PsiSystemDataModel systemData, EndDeviceData endDevice)
@@ -101,10 +98,10 @@ namespace IAStorUtil.TableConverters
             return disk == null ? string.Empty : Display.Size(disk.TotalSize, 2, "MB", culture);
         }
 
-        private static string PortOf(PsiSystemDataModel systemData, DiskData disk)
+        /// <summary>The phy the end device with this id is attached to, or null.</summary>
+        private static PhyData PhyOf(PsiSystemDataModel systemData, uint deviceId)
         {
-            PhyData phy = disk == null ? null : systemData?.GetPhysForDisk(disk)?.FirstOrDefault();
-            return phy == null ? string.Empty : phy.Phy.ToString(CultureInfo.CurrentCulture);
+            return systemData?.PhyCollection.FirstOrDefault(p => p.DeviceID == deviceId);
         }
 
         private static string LocationType(PhyData phy)

@@ -1,7 +1,6 @@
 // Shared helper of the IAStorUtil.TableConverters stand-ins: display text made only from the values given
 // (an enum value's name, a number with its unit, Yes/No, Enabled/Disabled).
 using System;
-using System.Data;
 using System.Globalization;
 using PSI;
 
@@ -54,12 +53,12 @@ namespace IAStorUtil.TableConverters
         /// </summary>
         internal static string Column(PsiTableData data, string column)
         {
-            DataRow row = data?.Row;
-            if (row == null || !row.Table.Columns.Contains(column) || row.IsNull(column))
+            object value = data?.Read(column);
+            if (value == null || value == DBNull.Value)
             {
                 return string.Empty;
             }
-            string text = Convert.ToString(row[column], CultureInfo.InvariantCulture);
+            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
             bool flag;
             return bool.TryParse(text, out flag) ? YesNo(flag) : text;
         }
