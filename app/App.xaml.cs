@@ -32,6 +32,12 @@ namespace IAStorUI
                 }
             };
 
+            // The main window is shown before Init, so that the dialogs Init shows have it as their owner.
+            mMainWindow = new MainWindow();
+            MainWindow = mMainWindow;
+            mMainWindow.Closed += (sender, args) => Shutdown();
+            mMainWindow.Show();
+
             SystemDataViewModel.Init(Dispatcher);
             SystemDataViewModel system = SystemDataViewModel.SystemDataVMInstance;
 
@@ -52,11 +58,13 @@ namespace IAStorUI
             EventManager.RegisterClassHandler(typeof(Window), FrameworkElement.LoadedEvent,
                 new RoutedEventHandler((sender, args) => Watch(((Window)sender).DataContext as BaseViewModel)));
 
-            mMainWindow = new MainWindow { DataContext = system };
-            MainWindow = mMainWindow;
-            mMainWindow.Closed += (sender, args) => Shutdown();
+            mMainWindow.DataContext = system;
+            if (mMainWindow.IsLoaded)
+            {
+                // A dialog of Init let the main window load before the handler above was registered.
+                Watch(system);
+            }
             ShowPage("Home");
-            mMainWindow.Show();
         }
 
         private void AddPage(string name, BasePageViewModel page)
