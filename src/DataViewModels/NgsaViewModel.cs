@@ -226,6 +226,7 @@ namespace IAStorViewModel.DataViewModels
 
             NgsaData = ngsaData;
             OnPropertyChanged("NgsaMigrationProgress");
+            OnPropertyChanged("NeedsRestart");
 
             UpdateStatus();
         }
