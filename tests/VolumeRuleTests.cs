@@ -133,6 +133,17 @@ namespace IAStorViewModel.Tests
             Assert.True(Recovery(other).CanAccessRecoveryDiskFiles(null));
         }
 
+        // J19-J22 from the disks: a recovery array's disks are named master and recovery and offer their files.
+        [Fact]
+        public void RecoveryArrayDisksAreNamedAndOfferTheirFiles()
+        {
+            var system = Rig.Start(Rig.Recovery, Rig.Volume("State", "DegradedWithIrrt"), Rig.Disk(2, "State", "DiskOffline"));
+            Assert.StartsWith("UH_1_0_120", Rig.Disk(system, 1).Name);
+            Assert.StartsWith("UH_1_0_121", Rig.Disk(system, 2).Name);
+            Assert.True(Rig.Disk(system, 2).CanAccessFiles(null));
+            Assert.True(Rig.Disk(Rig.Start(Rig.Recovery, Rig.Disk(2, "Usage", "IrrtMount")), 2).CanHideFiles(null));
+        }
+
         // J23: master and recovery disks change places.
         [Fact]
         public void SwapMasterAndRecoveryDisks()

@@ -53,7 +53,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 // The master or recovery label applies only when the parent array is known and has
                 // RAID 10 volumes; in every other case the base name is used.
-                if ((ParentArray != null) && (ParentArray.ArrayModel != null) && SystemData.HasVolumesForRaidLevels(RaidLevelDomain.Raid10, ParentArray.ArrayModel))
+                if ((ParentArray != null) && (ParentArray.ArrayModel != null) && SystemData.HasVolumesForRaidLevels(RaidLevelDomain.OneE, ParentArray.ArrayModel))
                 {
                     if (DiskModel.IsMasterDisk)
                     {
@@ -105,7 +105,7 @@ namespace IAStorViewModel.DataViewModels
         {
             // Files can be shown only for an offline disk, by an admin, in an array with RAID 10
             // volumes, and only when at least one of its volumes is DegradedWithIrrt or IrrtOnly.
-            if (Helper.AdminUser && (DiskModel.State == DiskStateDomain.DiskOffline) && ParentArray != null && (ParentArray.ArrayModel != null) && SystemData.HasVolumesForRaidLevels(RaidLevelDomain.Raid10, ParentArray.ArrayModel))
+            if (Helper.AdminUser && (DiskModel.State == DiskStateDomain.DiskOffline) && ParentArray != null && (ParentArray.ArrayModel != null) && SystemData.HasVolumesForRaidLevels(RaidLevelDomain.OneE, ParentArray.ArrayModel))
             {
                 foreach (VolumeViewModel volumeVM in ParentArray.ArrayVolumes)
                 {
@@ -127,7 +127,7 @@ namespace IAStorViewModel.DataViewModels
         {
             // Hiding requires the disk to be Ok and already in IrrtMount usage, with at least one
             // array volume Normal or Initializing; otherwise it returns false.
-            if (Helper.AdminUser && (DiskModel.State == DiskStateDomain.Normal) && (DiskModel.Usage == DiskUsageDomain.IrrtMount) && ParentArray != null && (ParentArray.ArrayModel != null) && SystemData.HasVolumesForRaidLevels(RaidLevelDomain.Raid10, ParentArray.ArrayModel))
+            if (Helper.AdminUser && (DiskModel.State == DiskStateDomain.Normal) && (DiskModel.Usage == DiskUsageDomain.IrrtMount) && ParentArray != null && (ParentArray.ArrayModel != null) && SystemData.HasVolumesForRaidLevels(RaidLevelDomain.OneE, ParentArray.ArrayModel))
             {
                 foreach (VolumeViewModel volumeVM in ParentArray.ArrayVolumes)
                 {
