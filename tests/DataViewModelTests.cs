@@ -230,6 +230,28 @@ namespace IAStorViewModel.Tests
             Assert.Equal(AccelerationType.OptaneAccel, c.ActiveAcceleration);
         }
 
+        // J18: the disk one degraded RAID 1 is rebuilt onto is no longer offered to the other.
+        [Fact]
+        public void RebuildTargetTakenByOneVolumeLeavesTheOthers()
+        {
+            SystemDataViewModel system = TestSystem.Start(d =>
+            {
+                RecoveryVolume(d);
+                Row(d, "Volume", "Volume", "Volume_0001").SetAttributeValue("RaidType", "RAID 1");
+                foreach (XElement volume in d.Root.Elements("Volume")) volume.SetAttributeValue("State", "Degraded");
+            });
+            ControllerViewModel c = TestSystem.Controller(system);
+            VolumeViewModel first = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0000");
+            VolumeViewModel second = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
+            Assert.True(second.CanRebuild(null));
+            VolumeRebuildAction rebuild = VolumeRebuildAction.Create();
+            rebuild.Volume = first.VolumeModel;
+            rebuild.Disk = Assert.Single(first.DisksAvailableToRebuildTo).DiskModel;
+            Assert.True(Rig.Apply(system, rebuild));
+            Assert.Empty(second.DisksAvailableToRebuildTo);
+            Assert.False(second.CanRebuild(null));
+        }
+
         // ---------------------------------------------------------------- J05
 
         [Fact]

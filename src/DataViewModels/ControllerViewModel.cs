@@ -2170,6 +2170,15 @@ namespace IAStorViewModel.DataViewModels
                 OnPropertyChanged("NonArrayDisks");
             }
 
+            // A disk taken or freed changes the rebuild targets of every volume, not only its array's.
+            if (propertyName == "Array" || propertyName == "State" || propertyName == "Usage")
+            {
+                foreach (VolumeViewModel volume in Volumes)
+                {
+                    volume.UpdateHelpers();
+                }
+            }
+
             CreateUpdateRequired = true;
             UpdateDisksWithStatusList();
             UpdateArraysWithStatusList(null);
