@@ -212,6 +212,7 @@ namespace IAStorViewModel.DialogViewModels
 
                     // Add and remove arrows that scroll the superscroll vertically in volumes view based on volume attributes
                     UpdateSuperScrollButtonsInVolumeView();
+                    RaiseCloseRequest(true);
                 }
                 else
                 {
