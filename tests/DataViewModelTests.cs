@@ -252,6 +252,20 @@ namespace IAStorViewModel.Tests
             Assert.False(second.CanRebuild(null));
         }
 
+        // J13, J22: a disk that joined an array before the array's row arrived gets the new array as parent.
+        [Fact]
+        public void ArrayArrivingAfterItsDisksBecomesTheirParent()
+        {
+            SystemDataViewModel system = TestSystem.Start(Rig.Disk(4, "Array", "Array_0001"));
+            ArrayDiskViewModel disk4 = (ArrayDiskViewModel)Disk(TestSystem.Controller(system).ArrayDisks, 4);
+            DataTable arrays = ((DataRow)typeof(PsiTableData).GetProperty("Row", Any).GetValue(system.SystemData.ArrayCollection.Single())).Table;
+            DataRow row = arrays.NewRow();
+            row["Array"] = "Array_0001";
+            arrays.Rows.Add(row);
+            TestSystem.ProcessChanges(system);
+            Assert.Same(TestSystem.Controller(system).Arrays.Single(a => a.ArrayModel.Array == "Array_0001"), disk4.ParentArray);
+        }
+
         // ---------------------------------------------------------------- J05
 
         [Fact]

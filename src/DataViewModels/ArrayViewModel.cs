@@ -313,6 +313,7 @@ namespace IAStorViewModel.DataViewModels
             ArrayDisks.Clear();
             foreach (ArrayDiskViewModel disk in DataViewModelLookups.GetArrayDiskVMsForArray(this))
             {
+                disk.UpdateRelationships();
                 if (!DataViewModelLookups.ContainsDisk(ArrayDisks, disk))
                 {
                     ArrayDisks.Add(disk);
