@@ -230,6 +230,26 @@ namespace IAStorViewModel.Tests
             Assert.Equal(AccelerationType.OptaneAccel, c.ActiveAcceleration);
         }
 
+        // J38: enabling LakeTiny, as LakeTinyViewModel.EnableDisableLakeTinyAction builds it, reaches
+        // the system's one LakeTiny view model; a system without LakeTiny has none.
+        [Fact]
+        public void LakeTinyChangeReachesTheSystemsLakeTinyViewModel()
+        {
+            SystemDataViewModel system = TestSystem.Start(d => d.Root.Add(new XElement("LakeTiny", new XAttribute("IsSupported", "True"),
+                new XAttribute("IsEnabled", "False"), new XAttribute("IsAutoMode", "False"), new XAttribute("Gear", "2"))));
+            LakeTinyViewModel lakeTiny = system.LakeTiny;
+            var raised = new List<string>();
+            lakeTiny.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            LakeTinyConfigureAction enable = LakeTinyConfigureAction.Create();
+            enable.LakeTiny = lakeTiny.LakeTinyModel;
+            enable.LakeTiny.IsEnabled = true;
+            enable.LakeTiny.IsAutoMode = true;
+            Assert.True(Rig.Apply(system, enable));
+            Assert.Contains("EnabledDisabledDisplay", raised);
+            Assert.Contains("IsAutoMode", raised);
+            Assert.Null(TestSystem.Start().LakeTiny);
+        }
+
         // J18: the disk one degraded RAID 1 is rebuilt onto is no longer offered to the other.
         [Fact]
         public void RebuildTargetTakenByOneVolumeLeavesTheOthers()

@@ -67,6 +67,7 @@ namespace IAStorViewModel.Tests
                 c.UpdatePhysicalDeviceList();
                 c.InitializeVerifyRepairSchedulerViewModel();
             }
+            if (system.SystemData.GetLakeTiny() != null) system.LakeTiny = new LakeTinyViewModel();
             typeof(SystemDataViewModel).GetMethod("UpdateArrays", Any).Invoke(system, null);
             StorageActionHelper.Init();
             return system;
@@ -75,12 +76,14 @@ namespace IAStorViewModel.Tests
         /// <summary>
         /// What SystemDataViewModel.ModelUpdate does with the client's change set when the client raises
         /// "UpdateSystemData", up to the completion pass (which refreshes the WPF-bound SRT graphic):
-        /// each change row goes to the controllers through SystemDataViewModel.UpdateControllers.
+        /// each change row goes to the controllers through SystemDataViewModel.UpdateControllers, then to
+        /// UpdateLakeTinyData.
         /// </summary>
         public static void ProcessChanges(SystemDataViewModel system)
         {
             system.SDMChangeSet = PsiClient.Instance.GetChanges();
             MethodInfo update = typeof(SystemDataViewModel).GetMethod("UpdateControllers", Any);
+            MethodInfo lakeTiny = typeof(SystemDataViewModel).GetMethod("UpdateLakeTinyData", Any);
             foreach (System.Data.DataRow row in system.SDMChangeSet.Rows)
             {
                 // A disk moving into or out of an array makes ControllerViewModel.UpdateDiskProperty
@@ -88,6 +91,7 @@ namespace IAStorViewModel.Tests
                 if (row["TableName"].ToString() != "Error" && !(row["TableName"].ToString() == "Disk" && row["ColumnName"] as string == "Array"))
                 {
                     update.Invoke(system, new object[] { row });
+                    lakeTiny.Invoke(system, new object[] { row });
                 }
             }
             PsiClient.Instance.AcceptChanges();

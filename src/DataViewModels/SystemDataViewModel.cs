@@ -125,6 +125,11 @@ namespace IAStorViewModel.DataViewModels
         public NgsaPageViewModel Ngsa { get; set; }
 
         /// <summary>
+        /// The LakeTiny view model; null when the system has no LakeTiny.
+        /// </summary>
+        public LakeTinyViewModel LakeTiny { get; set; }
+
+        /// <summary>
         /// Cacheを使用できるコントローラー
         /// </summary>
         public ControllerViewModel CacheController
@@ -278,6 +283,10 @@ namespace IAStorViewModel.DataViewModels
                 // new verify repair view model
                 newController.InitializeVerifyRepairSchedulerViewModel();
                 newController.PropertyChanged += Controller_PropertyChanged;
+            }
+            if (SystemData.GetLakeTiny() != null)
+            {
+                LakeTiny = new LakeTinyViewModel();
             }
             // The aggregate lists are built after all controllers exist, since they gather from
             // every controller.
@@ -931,6 +940,12 @@ namespace IAStorViewModel.DataViewModels
         {
             var columnName = row.IsNull("ColumnName") ? null : row["ColumnName"].ToString();
             var tableName = row.IsNull("TableName") ? null : row["TableName"].ToString();
+            if (LakeTiny != null && tableName == "LakeTiny")
+            {
+                var lakeTinyData = new LakeTinyData((DataRow)row["DataRow"]);
+                var varName = lakeTinyData.GetType().GetProperty(columnName);
+                LakeTiny.UpdateLakeTinyProperties(lakeTinyData, columnName, varName.GetValue(lakeTinyData));
+            }
         }
 
         /// <summary>
