@@ -188,12 +188,15 @@ namespace IAStorViewModel.Tests
 
             view.IsEnabled = false;
             view.Valid = false;
+            var raised = new System.Collections.Generic.List<string>();
+            page.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
             page.ButtonClickCommand.Execute("DiscardChangesButton");
 
             Assert.False(view.Dirty);
             Assert.True(view.Valid);
             Assert.True(view.IsEnabled);
             Assert.Equal(next, view.NextScheduledRun);
+            Assert.Contains("ShowNextScheduledDisplay", raised);
             Assert.True(page.CanChangePage);
         }
 

@@ -155,6 +155,7 @@ namespace IAStorViewModel.PageViewModels
             mVerifryRepairView.Valid = true;
             OnPropertyChanged(@"VerifyRepairView");
             OnPropertyChanged(@"CanSchedule");
+            OnPropertyChanged(@"ShowNextScheduledDisplay");
 
             EnableButtons(false);
         }
