@@ -226,6 +226,62 @@ namespace IAStorViewModel.Tests
             Assert.Equal(AccelerationType.OptaneAccel, c.ActiveAcceleration);
         }
 
+        // J38: enabling LakeTiny, as LakeTinyViewModel.EnableDisableLakeTinyAction builds it, reaches
+        // the system's one LakeTiny view model; a system without LakeTiny has none.
+        [Fact]
+        public void LakeTinyChangeReachesTheSystemsLakeTinyViewModel()
+        {
+            SystemDataViewModel system = TestSystem.Start(d => d.Root.Add(new XElement("LakeTiny", new XAttribute("IsSupported", "True"),
+                new XAttribute("IsEnabled", "False"), new XAttribute("IsAutoMode", "False"), new XAttribute("Gear", "2"))));
+            LakeTinyViewModel lakeTiny = system.LakeTiny;
+            var raised = new List<string>();
+            lakeTiny.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            LakeTinyConfigureAction enable = LakeTinyConfigureAction.Create();
+            enable.LakeTiny = lakeTiny.LakeTinyModel;
+            enable.LakeTiny.IsEnabled = true;
+            enable.LakeTiny.IsAutoMode = true;
+            Assert.True(Rig.Apply(system, enable));
+            Assert.Contains("EnabledDisabledDisplay", raised);
+            Assert.Contains("IsAutoMode", raised);
+            Assert.Null(TestSystem.Start().LakeTiny);
+        }
+
+        // J18: the disk one degraded RAID 1 is rebuilt onto is no longer offered to the other.
+        [Fact]
+        public void RebuildTargetTakenByOneVolumeLeavesTheOthers()
+        {
+            SystemDataViewModel system = TestSystem.Start(d =>
+            {
+                RecoveryVolume(d);
+                Row(d, "Volume", "Volume", "Volume_0001").SetAttributeValue("RaidType", "RAID 1");
+                foreach (XElement volume in d.Root.Elements("Volume")) volume.SetAttributeValue("State", "Degraded");
+            });
+            ControllerViewModel c = TestSystem.Controller(system);
+            VolumeViewModel first = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0000");
+            VolumeViewModel second = c.Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
+            Assert.True(second.CanRebuild(null));
+            VolumeRebuildAction rebuild = VolumeRebuildAction.Create();
+            rebuild.Volume = first.VolumeModel;
+            rebuild.Disk = Assert.Single(first.DisksAvailableToRebuildTo).DiskModel;
+            Assert.True(Rig.Apply(system, rebuild));
+            Assert.Empty(second.DisksAvailableToRebuildTo);
+            Assert.False(second.CanRebuild(null));
+        }
+
+        // J13, J22: a disk that joined an array before the array's row arrived gets the new array as parent.
+        [Fact]
+        public void ArrayArrivingAfterItsDisksBecomesTheirParent()
+        {
+            SystemDataViewModel system = TestSystem.Start(Rig.Disk(4, "Array", "Array_0001"));
+            ArrayDiskViewModel disk4 = (ArrayDiskViewModel)Disk(TestSystem.Controller(system).ArrayDisks, 4);
+            System.Data.DataTable arrays = TestSystem.RowOf(system.SystemData.ArrayCollection.Single()).Table;
+            System.Data.DataRow row = arrays.NewRow();
+            row["Array"] = "Array_0001";
+            arrays.Rows.Add(row);
+            TestSystem.ProcessChanges(system);
+            Assert.Same(TestSystem.Controller(system).Arrays.Single(a => a.ArrayModel.Array == "Array_0001"), disk4.ParentArray);
+        }
+
         // ---------------------------------------------------------------- J05
 
         [Fact]
