@@ -14,7 +14,7 @@
 //     column, an unchanged value writes nothing);
 //     Live(model, data) gives the model's own row view for an object the caller handed in (which
 //     holds its values from when it was made, or is a new object), or null;
-//     AddRow<T>(model) adds a new row to T's table; Delete(data) deletes the row;
+//     AddRow<T>(model) adds a new row to T's table;
 //     model.DataSet is the DataSet itself (tables named like the row types without "Data").
 //   Return false, through Fail(...), when the change cannot be made.
 // - ExecuteSynchronously() does the common part: clears ErrorList and systemState, checks the
@@ -166,11 +166,6 @@ namespace PSI
             DataRow row = table.NewRow();
             table.Rows.Add(row);
             return model.Of<T>(row);
-        }
-
-        protected static void Delete(PsiTableData data)
-        {
-            data?.Row?.Delete();
         }
 
         /// <summary>
