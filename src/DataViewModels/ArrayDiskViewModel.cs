@@ -180,21 +180,19 @@ namespace IAStorViewModel.DataViewModels
             // shown rather than hidden.
             if (recoveryVolume != null)
             {
-                if (recoveryVolume.CanAccessMasterDiskFiles(null) || recoveryVolume.CanAccessRecoveryDiskFiles(null))
+                if (recoveryVolume.CanAccessMasterDiskFiles(null) || recoveryVolume.CanAccessRecoveryDiskFiles(null) || CanAccessFiles(null))
                 {
                     var mountAction = VolumeIrrtMountPartnerAction.Create();
                     mountAction.Volume = recoveryVolume.VolumeModel;
                     pAction = mountAction;
                 }
-                else if (recoveryVolume.CanHideMasterDiskFiles(null) || recoveryVolume.CanHideRecoveryDiskFiles(null))
+                else if (recoveryVolume.CanHideMasterDiskFiles(null) || recoveryVolume.CanHideRecoveryDiskFiles(null) || CanHideFiles(null))
                 {
                     var unmountAction = VolumeIrrtUnMountPartnerAction.Create();
                     unmountAction.Volume = recoveryVolume.VolumeModel;
                     pAction = unmountAction;
                 }
 
-                // If neither the mount nor the unmount check passes, pAction is still null when it
-                // is handed to the helper here.
                 ActionHelper.ApplyAsynchronousAction(pAction);
             }
         }
