@@ -287,7 +287,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void SelectingAnItemHighlightsItsRelatedItems()
         {
-            SystemDataViewModel system = TestSystem.Start();
+            SystemDataViewModel system = TestSystem.Start(Rig.CacheAndNgsa);
             ControllerViewModel c = TestSystem.Controller(system);
             VolumeViewModel volume = c.Volumes.Single();
             DiskViewModel disk1 = Disk(c.ArrayDisks, 1);
@@ -310,10 +310,13 @@ namespace IAStorViewModel.Tests
             system.SelectItem(c);
             Assert.True(volume.IsRelated);
 
-            // Items of different kinds have ids of their own: selecting one leaves no other current.
-            var items = new BaseDataViewModel[] { Disk(c.NonArrayDisks, 0), volume, c, c.Arrays.Single() };
-            foreach (BaseDataViewModel item in items) system.SelectItem(item);
-            Assert.Equal(new[] { false, false, false, true }, items.Select(i => i.IsCurrent));
+            // Items of different kinds, the cache too, have ids of their own: selecting one leaves no other current.
+            var items = new BaseDataViewModel[] { Disk(c.NonArrayDisks, 0), volume, c, c.Arrays.Single(), c.Cache };
+            foreach (BaseDataViewModel item in items.Concat(new[] { items[0], items[2], items[4] }))
+            {
+                system.SelectItem(item);
+                Assert.Equal(items.Select(i => i == item), items.Select(i => i.IsCurrent));
+            }
 
             system.SelectFirstItem();
             Assert.Same(volume, system.CurrentItem);

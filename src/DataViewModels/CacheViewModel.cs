@@ -197,8 +197,12 @@ namespace IAStorViewModel.DataViewModels
 
         #region Functions
 
+        /// <summary>
+        /// The cache's id is counted down from the top of the range, so that it is told apart
+        /// from its controller and from every port, disk, array and volume when items are selected.
+        /// </summary>
         public CacheViewModel(NvcData nvc)
-            : base(nvc.ControllerID)
+            : base(uint.MaxValue - nvc.ControllerID)
         {
             CacheModel = nvc;
             CacheGraphicComponents = new ObservableCollection<object>();

@@ -904,6 +904,10 @@ namespace IAStorViewModel.DataViewModels
                         port.IsCurrent = false;
                     }
                 }
+                if (Cache != null && Cache.Id != table.Id)
+                {
+                    Cache.IsCurrent = false;
+                }
             }
         }
 
