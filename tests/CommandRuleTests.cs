@@ -97,7 +97,7 @@ namespace IAStorViewModel.Tests
             Assert.Equal(allowed, Rig.Disk(Rig.Start(SpareChange(change)), 4).CanMarkAsSpare(null));
         }
 
-        // J26 rules 1-4. An Array-usage disk reads the cache's IsBusy, so the system has a cache device.
+        // J26 rules 1-4. An Array-usage disk reads the cache's IsBusy where the system has a cache device.
         [Theory]
         [InlineData("Jbod", "Removed", true)]
         [InlineData("OutOfSync", "Failed", false)]
@@ -105,9 +105,10 @@ namespace IAStorViewModel.Tests
         [InlineData("Array", "Normal", true)]
         [InlineData("VolInitializationFailed", "Locked", false)]
         [InlineData("VolInitializationFailed", "Normal", true)]
-        public void ClearMetadataRules(string usage, string state, bool allowed)
+        [InlineData("Array", "Normal", true, false)]
+        public void ClearMetadataRules(string usage, string state, bool allowed, bool cache = true)
         {
-            var system = Rig.Start(Rig.Disk(4, "Usage", usage), Rig.Disk(4, "State", state), d => d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "10"))));
+            var system = Rig.Start(Rig.Disk(4, "Usage", usage), Rig.Disk(4, "State", state), d => { if (cache) d.Root.Add(new XElement("Nvc", new XAttribute("ControllerID", "10"))); });
             Assert.Equal(allowed, Rig.Disk(system, 4).CanClearDiskMetadata(null));
         }
 
@@ -126,6 +127,7 @@ namespace IAStorViewModel.Tests
         {
             Assert.False(Rig.Disk(Rig.Start(Rig.Without("ModifyJbodToSpareAndBack")), 3).CanResetToAvailable(null));
             Assert.False(Rig.Disk(Rig.Start(Locked, Rig.Disk(4, "IsPasswordLimitReached", "True")), 4).CanUnlock(null));
+            Assert.True(Rig.Disk(Rig.Start(Locked, Rig.Disk(4, "IsPasswordLimitReached", null)), 4).CanUnlock(null));
             Assert.False(Rig.Disk(Rig.Start(Locked, Rig.Controller("SupportsUnlock", "False")), 4).CanUnlock(null));
         }
 

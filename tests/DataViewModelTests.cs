@@ -151,7 +151,8 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ChangeSetFromActionsReachesTheViewModels()
         {
-            SystemDataViewModel system = TestSystem.Start();
+            // the service's volume rows come before its array rows, so their changes do too
+            SystemDataViewModel system = TestSystem.Start(d => { XElement array = Row(d, "Array", "Array", "Array_0000"); array.Remove(); d.Root.Add(array); });
             ControllerViewModel c = TestSystem.Controller(system);
             var raised = new List<string>();
             c.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
@@ -181,13 +182,18 @@ namespace IAStorViewModel.Tests
             Assert.Contains(created, c.Volumes);
             Assert.Same(array, created.ParentArray);
 
-            // collection Remove: the array goes with its volumes; the selection moves to a free disk
+            // collection Remove: the array goes with its volumes, and from the status list with its
+            // failed disk; the selection moves to a free disk
+            TestSystem.RowOf(Disk(c.ArrayDisks, 1).DiskModel)["State"] = "Failed";
+            TestSystem.ProcessChanges(system);
+            Assert.Same(array, Assert.Single(c.ArraysWithStatus));
             var removed = new List<object>();
             c.Arrays.CollectionChanged += (s, e) => { if (e.Action == NotifyCollectionChangedAction.Remove) removed.AddRange(e.OldItems.Cast<object>()); };
             foreach (VolumeData v in system.SystemData.VolumeCollection.ToList()) TestSystem.RowOf(v).Delete();
             TestSystem.RowOf(system.SystemData.ArrayCollection.Single()).Delete();
             TestSystem.ProcessChanges(system);
             Assert.Same(array, Assert.Single(removed));
+            Assert.Empty(c.ArraysWithStatus);
             Assert.Empty(c.Volumes);
             Assert.Contains(system.CurrentItem, c.NonArrayDisks);
             Assert.Contains("ArrayCollectionChanged", raised);
@@ -196,7 +202,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ModifiedRowsMoveViewModelsBetweenKindsAndLists()
         {
-            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); Rig.CacheAndNgsa(d); });
+            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); Rig.CacheAndNgsa(d); Row(d, "Phy", "Phy", "20").SetAttributeValue("Type", "Port"); });
             ControllerViewModel c = TestSystem.Controller(system);
             VolumeData row = system.SystemData.VolumeCollection.Single(v => v.Volume == "Volume_0001");
 
@@ -218,12 +224,25 @@ namespace IAStorViewModel.Tests
             TestSystem.RowOf(phy)["IsPopulated"] = "True";
             TestSystem.ProcessChanges(system);
             Assert.Empty(c.UnusedPorts);
+            // a phy that isn't a disk port has no port view model to list
+            TestSystem.RowOf(system.SystemData.GetPhysForController(c.ControllerModel).Single(p => p.Phy == 20))["IsPopulated"] = "False";
+            TestSystem.ProcessChanges(system);
+            Assert.Empty(c.UnusedPorts);
 
             // Optane: data on the slow disk with no operation running means enabled
             TestSystem.RowOf(system.SystemData.NGSACollection.Single())["InitialDataLocation"] = "SlowDisk";
             TestSystem.ProcessChanges(system);
             Assert.Equal(IAStorViewModel.Enums.NgsaStatusEnum.Enabled, c.NgsaDataVM.Status);
             Assert.Equal(AccelerationType.OptaneAccel, c.ActiveAcceleration);
+
+            // a disk pair added by the service makes the pair present
+            System.Data.DataTable pairs = TestSystem.RowOf(system.SystemData.NGSACollection.Single()).Table.DataSet.Tables["NgsaDiskPair"];
+            System.Data.DataRow pair = pairs.NewRow();
+            pair["PairID"] = "0";
+            pair["NgsaDiskPairStatus"] = "Normal";
+            pairs.Rows.Add(pair);
+            TestSystem.ProcessChanges(system);
+            Assert.True(c.IsOptaneDiskPairPresent);
         }
 
         // J38: enabling LakeTiny, as LakeTinyViewModel.EnableDisableLakeTinyAction builds it, reaches

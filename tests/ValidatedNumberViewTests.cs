@@ -17,6 +17,11 @@ namespace IAStorViewModel.Tests
             public event PropertyChangedEventHandler PropertyChanged;
         }
 
+        private class IntSource
+        {
+            public int Count = 5;
+        }
+
         private static void Percent(double? value, ValidateResult result)
         {
             if (value == null || value < 1 || value > 100)
@@ -43,6 +48,11 @@ namespace IAStorViewModel.Tests
             source.Size = 30;
             Assert.Equal(30, view.Number);
             Assert.True(view.IsValid);
+
+            // an int member takes the number as an int
+            var count = new IntSource();
+            new ValidatedNumberView(count, "Count", Percent).Number = 7;
+            Assert.Equal(7, count.Count);
         }
     }
 }

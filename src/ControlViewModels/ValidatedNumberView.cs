@@ -122,7 +122,7 @@ namespace IAStorViewModel.ControlViewModels
                 InvalidBorderBrush = "RedBrush";
 
                 // Copying the source value through Number validates it and writes it back when
-                // valid, which sets up the initial error state.
+                // valid, which sets up the initial error state; a null source value leaves Number null.
                 Number = SourceNumber;
                 OnValidate();
             }
@@ -149,7 +149,7 @@ namespace IAStorViewModel.ControlViewModels
         //!
         //! SourceNumber - private property to get value of object use to bind the Number to
         //!
-        private double SourceNumber
+        private double? SourceNumber
         {
             get
             {
@@ -164,8 +164,8 @@ namespace IAStorViewModel.ControlViewModels
                 }
 
                 // The source member may be any numeric or convertible type; for example an int 5
-                // becomes 5.0.
-                return Convert.ToDouble(value, CultureInfo.CurrentCulture);
+                // becomes 5.0. A nullable member holding null stays null.
+                return null == value ? (double?)null : Convert.ToDouble(value, CultureInfo.CurrentCulture);
             }
         }
 
@@ -205,13 +205,16 @@ namespace IAStorViewModel.ControlViewModels
                         // source; SetTextOnError writes it anyway.
                         if (OnValidate() || SetTextOnError)
                         {
+                            // The number is converted to the member's own type, so an int member takes an int.
+                            Type memberType = (null != mPropInfo) ? mPropInfo.PropertyType : mFieldInfo.FieldType;
+                            object member = Convert.ChangeType(value.Value, Nullable.GetUnderlyingType(memberType) ?? memberType, CultureInfo.CurrentCulture);
                             if (null != mPropInfo)
                             {
-                                mPropInfo.SetValue(mSource, value, null);
+                                mPropInfo.SetValue(mSource, member, null);
                             }
                             else
                             {
-                                mFieldInfo.SetValue(mSource, value);
+                                mFieldInfo.SetValue(mSource, member);
                             }
                         }
                     }
@@ -316,9 +319,9 @@ namespace IAStorViewModel.ControlViewModels
         /// <returns>Returns validity of current Number.</returns>
         public bool Validate()
         {
-            // Notifications are raised only when validity flips, though ErrorText may still change
-            // while validity stays the same.
-            if (IsValid != OnValidate())
+            // Notifications are raised when validity flips or the error text changes.
+            string errorText = ErrorText;
+            if (IsValid != OnValidate() || errorText != ErrorText)
             {
                 Notify("BorderBrush");
                 Notify("IsInvalid");

@@ -1706,10 +1706,9 @@ namespace IAStorViewModel.DataViewModels
             }
 
             CreateUpdateRequired = true;
-            // On Remove, arrayVM is the removed view model, or null if it was not found. A null
-            // argument rebuilds the whole status list, so either way the list matches Arrays
-            // afterward.
-            UpdateArraysWithStatusList(arrayVM);
+            // On Remove the whole status list is rebuilt (a null argument), so the removed array
+            // drops out of it and the list matches Arrays afterward.
+            UpdateArraysWithStatusList(type == CollectionUpdateType.Remove ? null : arrayVM);
 
             // select first item in true tree
             SystemDataViewModel.SelectFirstItem();
@@ -1881,8 +1880,7 @@ namespace IAStorViewModel.DataViewModels
             //adds a new end device
             if (type == CollectionUpdateType.Add)
             {
-                // Only cache adds for this controller replace Cache. Remove clears Cache without
-                // checking which controller the cache belonged to.
+                // Only cache adds for this controller replace Cache, and only its removes clear it.
                 if (nvc.ControllerID == ControllerModel.ControllerID)
                 {
                     Cache = new CacheViewModel(nvc);
@@ -1894,7 +1892,7 @@ namespace IAStorViewModel.DataViewModels
             //removes an end device
             else if (type == CollectionUpdateType.Remove)
             {
-                if (Cache != null)
+                if (Cache != null && nvc.ControllerID == ControllerModel.ControllerID)
                 {
                     Cache = null;
                 }
@@ -2402,8 +2400,8 @@ namespace IAStorViewModel.DataViewModels
                 if (!port.IsPopulated.HasValue ||
                     (port.IsPopulated.HasValue && !port.IsPopulated.Value))
                 {
-                    // A null portVM can reach this check when the port is not in Ports.
-                    if (!DataViewModelLookups.ContainsPort(UnusedPorts, portVM))
+                    // A phy that is not in Ports has no portVM and isn't listed.
+                    if (portVM != null && !DataViewModelLookups.ContainsPort(UnusedPorts, portVM))
                     {
                         UnusedPorts.Add(portVM);
                     }
@@ -2797,7 +2795,7 @@ namespace IAStorViewModel.DataViewModels
                 return;
             }
 
-            // Set up IsOptaneDiskPairPresent
+            // Set up IsOptaneDiskPresent
             NgsaDataVM.SetIsOptaneDiskPresent();
 
             // If this is a remove, delete the volume from the UI.
@@ -2808,6 +2806,7 @@ namespace IAStorViewModel.DataViewModels
             }
 
             NgsaDataVM.AddDiskPair(diskPair);
+            NgsaDataVM.SetIsOptaneDiskPairPresent();
         }
 
         #endregion public methods

@@ -1017,8 +1017,7 @@ namespace IAStorViewModel.DataViewModels
         /// <returns></returns>
         public virtual bool CanClearDiskMetadata(object parameter)
         {
-            // Cache must be non-null here, because rule 4 reads IsBusy whenever the Array-usage
-            // branch is evaluated.
+            // Without a cache view model there is no cache to be busy for rule 4.
             CacheViewModel cache = this.SystemDataViewModel.Cache;
 
             if (Helper.AdminUser &&
@@ -1037,7 +1036,7 @@ namespace IAStorViewModel.DataViewModels
                       (DiskModel.Usage == DiskUsageDomain.VolInitializationFailed &&
                        DiskModel.State != DiskStateDomain.Locked)) &&
                      string.IsNullOrEmpty(DiskModel.Array) &&                       // Rule 2
-                     !cache.IsBusy))                                                // Rule 4
+                     (cache == null || !cache.IsBusy)))                             // Rule 4
                 {
                     return true;
                 }
@@ -1141,7 +1140,7 @@ namespace IAStorViewModel.DataViewModels
         /// </summary>
         public virtual bool CanUnlock(object parameter)
         {
-            if (Helper.AdminUser && DiskModel.State == DiskStateDomain.Locked && !DiskModel.IsPasswordLimitReached.Value)
+            if (Helper.AdminUser && DiskModel.State == DiskStateDomain.Locked && DiskModel.IsPasswordLimitReached != true)
             {
                 if (IsUnlockSupported)
                 {

@@ -263,7 +263,7 @@ namespace IAStorViewModel.DataViewModels
                     return;
                 }
 
-                avm = DataViewModelLookups.GetArrayVMFromDiskVM(cvm.Arrays, dvm);
+                avm = DataViewModelLookups.GetArrayVMFromDisk(cvm.Arrays, disk);
             }
             else
             {
@@ -368,9 +368,9 @@ namespace IAStorViewModel.DataViewModels
                     return;
                 }
 
-                // dvm is still null here, so the array lookup is made with no disk view model; on
-                // REMOVE the avm found this way is what gets the disk taken out of its ArrayDisks.
-                avm = DataViewModelLookups.GetArrayVMFromDiskVM(cvm.Arrays, dvm);
+                // The array is looked up from the disk's own data; on REMOVE the avm found this
+                // way is what gets the disk taken out of its ArrayDisks.
+                avm = DataViewModelLookups.GetArrayVMFromDisk(cvm.Arrays, disk);
             }
             else
             {

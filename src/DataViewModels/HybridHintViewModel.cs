@@ -70,12 +70,12 @@ namespace IAStorViewModel.DataViewModels
             {
                 return;
             }
-            // Handlers are added on every call and never removed, so calling this twice makes each
-            // StatusDisplay change raise notifications once per subscription.
+            // A handler added by an earlier call is removed first, so each disk is watched once.
             foreach (DiskViewModel obj in this.ParentControllerVM.AllAvailableDisksOnController)
             {
                 if (obj.DiskModel != null && obj.DiskModel.IsHintingEnabled)
                 {
+                    obj.PropertyChanged -= Hinting_PropertyChanged;
                     obj.PropertyChanged += Hinting_PropertyChanged;
                 }
             }

@@ -222,6 +222,8 @@ namespace IAStorViewModel.DataViewModels
                         // it stays valid after FreeHGlobal.
                         string friendlyName = Marshal.PtrToStringUni(pFriendlyName);
                         Marshal.FreeHGlobal(pFriendlyName);
+                        // The scheme GUID is allocated by PowerGetActiveScheme and freed here (LocalFree).
+                        Marshal.FreeHGlobal(pSchemeGuid);
                         return friendlyName;
                     }
 
@@ -233,7 +235,8 @@ namespace IAStorViewModel.DataViewModels
 
             // Every failure ends here with the last native return code. Because the
             // LakeTinyPowerScheme getter calls this, a binding that reads the power scheme gets
-            // this exception when the query fails.
+            // this exception when the query fails. The scheme GUID, if one was returned, is freed first.
+            Marshal.FreeHGlobal(pSchemeGuid);
             throw new Exception("Error reading current power scheme. Native Win32 error code = " + retVal);
         }
 
@@ -426,7 +429,7 @@ namespace IAStorViewModel.DataViewModels
         {
             // The cache's busy flag blocks the command while earlier work is still running, which
             // helps prevent overlapping configure actions.
-            return !SystemDataViewModel.Cache.IsBusy && CanEnableLakeTiny;
+            return (SystemDataViewModel.Cache == null || !SystemDataViewModel.Cache.IsBusy) && CanEnableLakeTiny;
         }
 
         public RelayCommand DisableLakeTinyCommand
@@ -451,7 +454,7 @@ namespace IAStorViewModel.DataViewModels
 
         public bool CanDisableLT(object parameter)
         {
-            return !SystemDataViewModel.Cache.IsBusy && CanDisableLakeTiny;
+            return (SystemDataViewModel.Cache == null || !SystemDataViewModel.Cache.IsBusy) && CanDisableLakeTiny;
         }
 
         public void EnableDisableAutoMode(object parameter)
