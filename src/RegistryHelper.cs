@@ -13,9 +13,11 @@ namespace IAStorViewModel
         {
             try
             {
-                var rootKey = RegistryKey.OpenBaseKey(hive, view);
-                var tmpKey = rootKey.OpenSubKey(regPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                tmpKey?.DeleteValue(regName);
+                using (var rootKey = RegistryKey.OpenBaseKey(hive, view))
+                using (var tmpKey = rootKey.OpenSubKey(regPath, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                {
+                    tmpKey?.DeleteValue(regName);
+                }
             }
             catch (System.Exception)
             {
@@ -46,9 +48,11 @@ namespace IAStorViewModel
             object value = null;
             try
             {
-                var rootKey = RegistryKey.OpenBaseKey(hive, view);
-                var tmpKey = rootKey.OpenSubKey(regPath, RegistryKeyPermissionCheck.ReadSubTree);
-                value = tmpKey?.GetValue(keyName);
+                using (var rootKey = RegistryKey.OpenBaseKey(hive, view))
+                using (var tmpKey = rootKey.OpenSubKey(regPath, RegistryKeyPermissionCheck.ReadSubTree))
+                {
+                    value = tmpKey?.GetValue(keyName);
+                }
             }
             catch (System.Exception)
             {

@@ -133,9 +133,12 @@ namespace IAStorViewModel
             // DoWork stores the action as the result even when it is null, so a null here makes
             // the finalize step report an internal error.
             var action = e.Result as PsiAction;
-            // The count is lowered even when DoWork returned before raising it for a null action,
-            // so the count can then drop by one more than it rose.
-            ChangeThreadCount(-1);
+            // The count is lowered only for an action that DoWork counted, so it never drops
+            // below the count of running actions.
+            if (action != null)
+            {
+                ChangeThreadCount(-1);
+            }
             FinalizeActionCall(action);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Threading;
 using System.Xml.Linq;
 using IAStorUtil.Preferences;
 using IAStorViewModel.PageViewModels;
@@ -35,6 +36,10 @@ namespace IAStorViewModel.Tests
             for (int i = 0; i < 100 && !condition(); i++)
             {
                 Thread.Sleep(50);
+                // Runs what is queued on this thread's dispatcher, as the UI thread's loop does.
+                var frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
             }
             return condition();
         }
@@ -74,10 +79,14 @@ namespace IAStorViewModel.Tests
         {
             var page = new PreferencesSystemPageViewModel();
             page.TrayView.ShowInfo = false;
+            int reloadThread = -1;
+            page.TrayView.PropertyChanged += (s, e) => reloadThread = Thread.CurrentThread.ManagedThreadId;
 
             new TrayIconSettings { ShowInfo = false, ShowError = false }.Write();
 
             Assert.True(Eventually(() => !page.TrayView.ShowError));
+            // on the page's own (UI) thread
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, reloadThread);
             // The reload itself writes nothing back.
             Assert.False(TrayIconSettings.Create().ShowError);
         }

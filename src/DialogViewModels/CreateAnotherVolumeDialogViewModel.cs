@@ -44,7 +44,7 @@ namespace IAStorViewModel.DialogViewModels
             RaidLevelViews.Sort(ChangeVolumeTypeData.SortRaidLevels);
 
             // The snapshot may be null. When it is, NewVolumeNameView stays null and
-            // CanAddAnotherVolume throws when it reads IsValid.
+            // CanAddAnotherVolume answers false.
             PsiSystemDataModel systemData = PSIClient.PsiClient.SDMSnapshot();
 
             if (systemData != null)
@@ -278,9 +278,8 @@ namespace IAStorViewModel.DialogViewModels
                 diskCount++;
             }
 
-            // The controller type always comes from the first controller in the system view model,
-            // not from the list found for this array.
-            return DataHelper.SetDefaultStripSize(SystemData, SelectedRaidLevel, SystemDataViewModel.Controllers[0].ControllerModel.ControllerType.ToString(), isSsd, diskCount);
+            // The controller type comes from the array's own controller.
+            return DataHelper.SetDefaultStripSize(SystemData, SelectedRaidLevel, array.ParentControllers[0].ControllerType.ToString(), isSsd, diskCount);
         }
 
         /// <summary>
@@ -290,9 +289,9 @@ namespace IAStorViewModel.DialogViewModels
         /// <returns>Boolean value indicating whether the command can be invoked</returns>
         public virtual bool CanAddAnotherVolume(object parameter)
         {
-            // Adding requires both a valid name and a chosen RAID level. If NewVolumeNameView was
-            // never created, this line throws.
-            if (NewVolumeNameView.IsValid && SelectedRaidLevel != null)
+            // Adding requires both a valid name and a chosen RAID level; without a name view
+            // (no default name) there is no name to add.
+            if (NewVolumeNameView != null && NewVolumeNameView.IsValid && SelectedRaidLevel != null)
                 return true;
             return false;
         }

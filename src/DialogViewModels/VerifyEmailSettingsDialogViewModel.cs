@@ -168,6 +168,9 @@ namespace IAStorViewModel.DialogViewModels
             {
                 mail.Dispose();
             }
+            // The send has ended, so the client and its connection are released.
+            Client.SendCompleted -= client_SendCompleted;
+            Client.Dispose();
 
             string errMsg = null;
             // A cancelled send leaves Status and CanFinish unchanged, because the dialog is

@@ -155,10 +155,11 @@ namespace IAStorViewModel.PageViewModels
         /// <param name="e">The <see cref="System.Collections.Specialized.NotifyCollectionChangedEventArgs"/> instance containing the event data.</param>
         void Arrays_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Handlers are attached to every array on each change, so arrays already present gain
-            // an extra subscription every time.
+            // Every array is subscribed on each change; an array already subscribed loses its
+            // earlier handler first, so it holds one.
             foreach (ArrayViewModel arrayVM in SystemDataViewModel.Arrays)
             {
+                arrayVM.PropertyChanged -= Array_PropertyChanged;
                 arrayVM.PropertyChanged += Array_PropertyChanged;
             }
 

@@ -136,10 +136,11 @@ namespace IAStorViewModel.PageViewModels
         /// <param name="e">The <see cref="System.Collections.Specialized.NotifyCollectionChangedEventArgs"/> instance containing the event data.</param>
         void Arrays_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Every array is re-subscribed on each collection change, so existing arrays
-            // accumulate duplicate handlers.
+            // Every array is re-subscribed on each collection change; its earlier handler is
+            // removed first, so it holds one.
             foreach (ArrayViewModel arrayVM in SystemDataViewModel.Arrays)
             {
+                arrayVM.PropertyChanged -= Array_PropertyChanged;
                 arrayVM.PropertyChanged += Array_PropertyChanged;
             }
 

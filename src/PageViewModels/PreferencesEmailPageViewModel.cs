@@ -148,8 +148,8 @@ namespace IAStorViewModel.PageViewModels
 
             ServiceLocator.Resolve<IDialogService>().ShowDialog(this, testEmail, "IAStorUI", "IAStorUI.Pages.Dialogs.VerifyEmailSettings");
 
-            // The failure dialog is shown only when the test dialog closes with No; the test
-            // dialog's Close always ends by setting Yes.
+            // The failure dialog is shown only when the test dialog closes with No, as it does
+            // when the test is cancelled.
             if (testEmail.Result == DialogResult.No)
             {
                 SimpleDialogViewModel dialog = GetFailedActionDialog(null);

@@ -25,6 +25,12 @@ namespace IAStorViewModel.PageViewModels
         /// </summary>
         private TrayIconView mTrayView = new TrayIconView();
 
+        /// <summary>
+        /// The dispatcher of the thread that made the page (the UI thread), on which the settings
+        /// are reloaded when the file changes.
+        /// </summary>
+        private Dispatcher mDispatcher = Dispatcher.CurrentDispatcher;
+
         private delegate void NaiSettingCallback();
 
         #endregion // Fields
@@ -164,9 +170,9 @@ namespace IAStorViewModel.PageViewModels
                 // missed.
                 m_watcher.Changed += new FileSystemEventHandler(watcher_Changed);
             }
-            catch (IOException)
+            catch (IOException ioe)
             {
-                MessageBox.Show("File not found", "Failure", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.RtlReading);
+                MessageBox.Show(ioe.Message, "Failure", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
             }
             catch (SecurityException se)
             {
@@ -177,9 +183,9 @@ namespace IAStorViewModel.PageViewModels
         // Respond to file event.
         private void watcher_Changed(object sender, FileSystemEventArgs e)
         {
-            // This runs on a watcher thread, not the UI dispatcher, and one file save can raise
-            // several Changed events.
-            NaiReloadSettings();
+            // This runs on a watcher thread, so the reload is queued on the page's dispatcher; one
+            // file save can raise several Changed events.
+            mDispatcher.BeginInvoke(DispatcherPriority.Normal, new NaiSettingCallback(NaiReloadSettings));
         }
         #endregion
 
