@@ -126,7 +126,11 @@ namespace IAStorViewModel.Tests
             Assert.Equal(L10N.IAStorViewModel.PINNING_AVAIL_IN_PROGRESS, api.PinningDescriptionString);
             Assert.Equal(new[] { false, false }, told);
 
-            // While pinning is off, refreshing leaves the lists as they are.
+            // While pinning is off, refreshing leaves the lists as they are; a view model made
+            // without an API model has no folder, and going up from none does nothing.
+            var idle = new OptanePinningFileViewModel();
+            idle.ParentFolderCommand.Execute(null);
+            Assert.Equal(string.Empty, idle.CurrentFolder);
             mApi.PinFilesDirectories(new[] { In("a.txt") });
             Run(files.BusyIndicator, files.RefreshFilesCommand);
             Assert.Equal(Path.GetPathRoot(mFolder), files.CurrentFolder);
@@ -208,12 +212,28 @@ namespace IAStorViewModel.Tests
             mApi.PinFilesDirectories(new[] { In("a.txt"), In("sub") });
             Run(files.BusyIndicator, files.RefreshFilesCommand);
             Open(files, In("sub"));
+            var finder = (IPinItemsFinder)typeof(OptanePinningFileViewModel).GetField("_fileFinder", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(files);
+            var progress = new List<byte>();
+            finder.ProgressOfRefreshUpdated += (s, e) => progress.Add(e.Progress);
 
             mApi.UnpinFilesDirectories(new[] { In("sub") });
             Run(files.BusyIndicator, files.RefreshFilesCommand);
 
             Assert.Equal(mFolder, files.CurrentFolder);
             Assert.Equal(new[] { "a.txt" }, Names(files));
+            // the second refresh's progress starts again from zero
+            Assert.Equal(0, progress.First());
+
+            // a second action asked while one runs is refused and doesn't tell the waiters
+            // that the running one has finished
+            var gate = new ManualResetEvent(false);
+            var running = files.BusyIndicator.RunActionAsync(() => gate.WaitOne());
+            Eventually(() => files.BusyIndicator.IsBusy);
+            Assert.False(files.BusyIndicator.RunActionAsync(() => { }).Result);
+            Assert.False(files.BusyIndicator.ActionFinishedEvent.WaitOne(0));
+            gate.Set();
+            Assert.True(running.Result);
+            Assert.True(files.BusyIndicator.ActionFinishedEvent.WaitOne(0));
         }
 
         [Fact]

@@ -41,11 +41,10 @@ namespace IAStorViewModel.Pinning
 
         private bool ActionWrapper(Action a)
         {
-            // Another action is running. The event is still set so waiters are released, and false
-            // tells the caller that nothing ran.
+            // Another action is running; it sets the event when it finishes, so waiters are not
+            // released early, and false tells the caller that nothing ran.
             if (!_busyMutex.WaitOne(0))
             {
-                ActionFinishedEvent.Set();
                 return false;
             }
             IsBusy = true;

@@ -168,12 +168,17 @@ namespace IAStorViewModel.Pinning
             // The dictionary check and insert happen under the lock. The merge and the event run
             // outside it, so handlers and recursive appends do not hold this node's lock.
             var keyAlreadyExists = true;
+            FileSystemItem existingItem;
+            EventHandler<NewChildAddedEventArgs> newChildAdded = null;
             lock (_childCollectionLock)
             {
-                if (!_childItems.ContainsKey(item.FullPath))
+                if (!_childItems.TryGetValue(item.FullPath, out existingItem))
                 {
                     item.Parent = this;
                     keyAlreadyExists = false;
+                    // The handlers subscribed before the insert are the ones told of it; a later
+                    // subscriber finds the child in its snapshot.
+                    newChildAdded = NewChildAddedEvent;
                     // Totals are raised before the child is stored. Parent is set first so the
                     // recursive update reaches the new item's ancestors correctly.
                     IncreaseChildCountAndSize(_childItems.Count == 0 ? 0 : 1, item.Size);
@@ -184,11 +189,11 @@ namespace IAStorViewModel.Pinning
             // onto the existing node instead.
             if (keyAlreadyExists)
             {
-                _childItems[item.FullPath].MergeNode(item);
+                existingItem.MergeNode(item);
             }
             else
             {
-                NewChildAddedEvent?.Invoke(this, new NewChildAddedEventArgs(item));
+                newChildAdded?.Invoke(this, new NewChildAddedEventArgs(item));
             }
         }
 

@@ -135,18 +135,19 @@ namespace IAStorViewModel.Pinning
             // factory instance.
             _fileFinder = fileFinder ?? PinItemsFinderFactory.GetInstance();
             // Only a transition to available triggers a refresh; losing the API leaves the last
-            // tree shown.
-            ApiModel.ApiStatusChanged += isAvailable =>
-            {
-                if (isAvailable)
-                    RefreshFiles();
-            };
+            // tree shown. Without an API model pinning is never available.
+            if (ApiModel != null)
+                ApiModel.ApiStatusChanged += isAvailable =>
+                {
+                    if (isAvailable)
+                        RefreshFiles();
+                };
 
             UnpinItemCommand = new RelayCommand(UnpinCommandHandler);
             RefreshFilesCommand = new RelayCommand(RefreshCommandHandler);
-            // At the root Parent is expected to be null, which the CurrentDirectoryItem setter
-            // ignores.
-            ParentFolderCommand = new RelayCommand(_ => CurrentDirectoryItem = CurrentDirectoryItem.Parent);
+            // At the root, or with no folder shown yet, the parent is null, which the
+            // CurrentDirectoryItem setter ignores.
+            ParentFolderCommand = new RelayCommand(_ => CurrentDirectoryItem = CurrentDirectoryItem?.Parent);
             PinFilesCommand = new RelayCommand(PinFilesCommandHandler);
             PinFolderCommand = new RelayCommand(PinFoldersCommandHandler);
 
@@ -179,7 +180,7 @@ namespace IAStorViewModel.Pinning
         /// </summary>
         private void RefreshFiles(string fullPath = null)
         {
-            if (!ApiModel.IsPinningAvailable) return;
+            if (ApiModel == null || !ApiModel.IsPinningAvailable) return;
 
             try
             {
@@ -258,6 +259,7 @@ namespace IAStorViewModel.Pinning
                     ApiModel.NotifyPinningError();
                 }
             }
+            folderDialog.Dispose();
         }
 
         private async void PinFilesCommandHandler()

@@ -45,6 +45,8 @@ namespace IAStorViewModel.Pinning
                     // finished file reports 2%.
                     _processedItems = 1;
                     _totalItemCount = 1;
+                    // The bar starts again from zero for the new crawl.
+                    ProgressOfRefresh = 0;
                     if (pinnedFilesCollection != null)
                     {
                         _totalItemCount = pinnedFilesCollection.EstimatedCount + 1;
@@ -64,7 +66,7 @@ namespace IAStorViewModel.Pinning
             try
             {
                 // A cancelled run ends with OperationCanceledException and is treated as normal
-                // completion. Any other failure is rethrown.
+                // completion. Any other failure is rethrown, even beside a cancellation.
                 if (_tasks.All(x => x == null))
                 {
                     return;
@@ -73,7 +75,7 @@ namespace IAStorViewModel.Pinning
             }
             catch (AggregateException ex)
             {
-                if (!ex.InnerExceptions.Any(x => x is OperationCanceledException))
+                if (!ex.InnerExceptions.All(x => x is OperationCanceledException))
                 {
                     throw;
                 }
@@ -171,9 +173,9 @@ namespace IAStorViewModel.Pinning
             lock (_taskLock)
             {
                 _processedItems++;
-                // The estimate can be too low, so the percentage can pass 100 and wraps when cast
-                // to byte.
-                ProgressOfRefresh = (byte)(_processedItems * 100 / _totalItemCount);
+                // The estimate can be too low, so the percentage is capped at 100 before it is
+                // cast to byte.
+                ProgressOfRefresh = (byte)Math.Min(100, _processedItems * 100 / _totalItemCount);
             }
         }
 
