@@ -89,7 +89,13 @@ namespace IAStorViewModel.Tests
             controller.PropertyChanged += (sender, e) => raised = e.PropertyName;
             controller.RefreshClickCommand.Execute(null);
             Assert.Equal("SystemRescan", raised);
+            int updates = 0;
+            PSIClient.PsiClient.Instance.PropertyChanged += (sender, e) => { if (e.PropertyName == "UpdateSystemData") System.Threading.Interlocked.Increment(ref updates); };
             Assert.True(StorageActionHelper.ActionHelper.ApplyRescanAction());
+            // The rescan and the partition refresh run on pool threads; both end before the next
+            // test connects its own system, whose driver they would otherwise keep busy.
+            for (int i = 0; i < 400 && updates < 2; i++) System.Threading.Thread.Sleep(25);
+            Assert.Equal(2, updates);
         }
     }
 }
