@@ -263,7 +263,7 @@ namespace IAStorViewModel.DataViewModels
                     return;
                 }
 
-                avm = DataViewModelLookups.GetArrayVMFromDisk(cvm.Arrays, disk);
+                avm = DataViewModelLookups.GetArrayVMFromDiskVM(cvm.Arrays, dvm);
             }
             else
             {
