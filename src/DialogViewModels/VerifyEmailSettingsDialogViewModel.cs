@@ -127,13 +127,19 @@ namespace IAStorViewModel.DialogViewModels
                 errMsg = IAStorViewModel.L10N.IAStorViewModel.UD_1_0_1996;
             }
 
-            // On a synchronous failure no completion event will fire, so the message is disposed
-            // here and the dialog is finished at once.
+            // On a synchronous failure no completion event will fire, so the message and the
+            // client are released here and the dialog is finished at once.
             if (!String.IsNullOrEmpty(errMsg))
             {
                 if (mail != null)
                 {
                     mail.Dispose();
+                }
+
+                if (Client != null)
+                {
+                    Client.SendCompleted -= client_SendCompleted;
+                    Client.Dispose();
                 }
                 
                 SetFinalMessage(errMsg);
