@@ -163,8 +163,7 @@ namespace IAStorViewModel
                 return false;
             }
 
-            return (systemData.GetSupportedRaidTypes(controller) ?? new List<RaidTypeData>())
-                .Any(r => r.IsSupported && r.RaidLevel == raidType.RaidLevel);
+            return GetSupportedRaidType(systemData, controller, raidType.RaidLevel) != null;
         }
 
         /// <summary>
@@ -184,6 +183,43 @@ namespace IAStorViewModel
         }
 
         /// <summary>
+        /// Most member disks of a new volume of the level (mirrors and recovery volumes have two,
+        /// RAID 10 has two mirrored pairs).
+        /// </summary>
+        internal static int GetMaximumDisks(RaidLevelDomain raidLevel)
+        {
+            switch (raidLevel)
+            {
+                case RaidLevelDomain.Raid1:
+                case RaidLevelDomain.OneE:
+                    return 2;
+                case RaidLevelDomain.Raid10:
+                    return 4;
+                default:
+                    return int.MaxValue;
+            }
+        }
+
+        /// <summary>
+        /// The controller's supported RAID type of the level; null when it has none.
+        /// </summary>
+        internal static RaidTypeData GetSupportedRaidType(PsiSystemDataModel systemData, ControllerData controller, RaidLevelDomain raidLevel)
+        {
+            return (systemData.GetSupportedRaidTypes(controller) ?? new List<RaidTypeData>())
+                .FirstOrDefault(r => r.IsSupported && r.RaidLevel == raidLevel);
+        }
+
+        /// <summary>
+        /// The controller's available disks that it supports for the RAID type, grouped by disk type.
+        /// </summary>
+        internal static IEnumerable<IGrouping<DiskTypeDomain, DiskData>> GetSupportedAvailableDisksByType(PsiSystemDataModel systemData, ControllerData controller, RaidTypeData raidType)
+        {
+            return GetAvailableDisks(systemData, controller)
+                .Where(d => DoesControllerSupportRAIDLevel(systemData, controller, raidType, d.DiskType))
+                .GroupBy(d => d.DiskType);
+        }
+
+        /// <summary>
         /// A volume of the level can be made in one step when no recovery volume exists and some
         /// controller supports the level, has room for another volume and has enough available
         /// disks of one type it supports for that level.
@@ -197,8 +233,7 @@ namespace IAStorViewModel
 
             foreach (ControllerData controller in systemData.ControllerCollection)
             {
-                RaidTypeData raidType = (systemData.GetSupportedRaidTypes(controller) ?? new List<RaidTypeData>())
-                    .FirstOrDefault(r => r.IsSupported && r.RaidLevel == raidLevel);
+                RaidTypeData raidType = GetSupportedRaidType(systemData, controller, raidLevel);
                 if (raidType == null)
                 {
                     continue;
@@ -211,9 +246,7 @@ namespace IAStorViewModel
                 }
 
                 // The disks of a quick-created volume are of one type (SimpleCreateConfirmViewModel).
-                int disks = GetAvailableDisks(systemData, controller)
-                    .Where(d => DoesControllerSupportRAIDLevel(systemData, controller, raidType, d.DiskType))
-                    .GroupBy(d => d.DiskType).Select(g => g.Count()).DefaultIfEmpty(0).Max();
+                int disks = GetSupportedAvailableDisksByType(systemData, controller, raidType).Select(g => g.Count()).DefaultIfEmpty(0).Max();
                 if (disks >= GetMinimumDisks(raidLevel))
                 {
                     return true;

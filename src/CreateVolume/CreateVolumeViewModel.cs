@@ -535,7 +535,7 @@ namespace IAStorViewModel.CreateVolume
                 if (mSelectedArray == null)
                 {
                     int count = ProposedArray.Disks.Count;
-                    if (count < DataHelper.GetMinimumDisks(RaidType.RaidLevel) || count > MaximumDisks(RaidType.RaidLevel))
+                    if (count < DataHelper.GetMinimumDisks(RaidType.RaidLevel) || count > DataHelper.GetMaximumDisks(RaidType.RaidLevel))
                     {
                         return false;
                     }
@@ -696,24 +696,6 @@ namespace IAStorViewModel.CreateVolume
             ProposedArray = null;
             ProposedVolume = null;
             SystemDataSnapshot = null;
-        }
-
-        /// <summary>
-        /// Most member disks of a new volume of the level (mirrors and recovery volumes have two,
-        /// RAID 10 has two mirrored pairs).
-        /// </summary>
-        internal static int MaximumDisks(RaidLevelDomain raidLevel)
-        {
-            switch (raidLevel)
-            {
-                case RaidLevelDomain.Raid1:
-                case RaidLevelDomain.OneE:
-                    return 2;
-                case RaidLevelDomain.Raid10:
-                    return 4;
-                default:
-                    return int.MaxValue;
-            }
         }
 
         /// <summary>

@@ -30,30 +30,16 @@ namespace IAStorViewModel.CreateVolume
             {
                 foreach (ArrayDiskViewModel disk in existing.ArrayDisks)
                 {
-                    if (!ArrayDisks.Contains(disk))
-                    {
-                        ArrayDisks.Add(disk);
-                    }
+                    disk.CreatePageContext = true;
+                    ArrayDisks.Add(disk);
+                    Disks.Add(disk);
                 }
 
                 foreach (VolumeViewModel existingVolume in existing.ArrayVolumes)
                 {
-                    if (!ArrayVolumes.Contains(existingVolume))
-                    {
-                        ArrayVolumes.Add(existingVolume);
-                    }
+                    existingVolume.CreatePageContext = true;
+                    ArrayVolumes.Add(existingVolume);
                 }
-            }
-
-            foreach (ArrayDiskViewModel disk in ArrayDisks)
-            {
-                disk.CreatePageContext = true;
-                Disks.Add(disk);
-            }
-
-            foreach (VolumeViewModel existingVolume in ArrayVolumes)
-            {
-                existingVolume.CreatePageContext = true;
             }
 
             if (volume != null)
@@ -153,8 +139,8 @@ namespace IAStorViewModel.CreateVolume
             }
 
             return SystemDataViewModel.Controllers
-                .SelectMany(c => c.Arrays)
-                .FirstOrDefault(a => a != null && !(a is ProposedArrayViewModel) && a.ArrayModel != null && a.ArrayModel.Array == arrayData.Array);
+                .Select(c => DataViewModelLookups.GetArrayVMFromArray(c.Arrays, arrayData))
+                .FirstOrDefault(a => a != null);
         }
 
         #endregion

@@ -93,10 +93,7 @@ namespace IAStorViewModel.CreateVolume
             DiskSize = diskSize;
             Footprint = diskSize * (ulong)diskCount;
 
-            // A recovery volume keeps one copy of the master disk, as a mirror does.
-            Size = (RaidType == RaidLevelDomain.OneE) ?
-                (diskCount > 0 ? diskSize : 0) :
-                RaidLevelViewModel.EstimateVolumeSize(RaidType, (uint)diskCount, diskSize);
+            Size = RaidLevelViewModel.EstimateVolumeSize(RaidType, (uint)diskCount, diskSize);
 
             OnPropertyChanged("DiskCount");
             OnPropertyChanged("DiskSize");

@@ -104,8 +104,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 foreach (VolumeViewModel volume in ArrayVolumes)
                 {
-                    if (volume.VolumeModel.State != VolumeStateDomain.Normal &&
-                        volume.VolumeModel.State != VolumeStateDomain.Initialized)
+                    if (!volume.IsNormalOrInitialized)
                     {
                         return true;
                     }
@@ -141,7 +140,7 @@ namespace IAStorViewModel.DataViewModels
                         if (raidLevel.RaidTypeData != null &&
                             raidLevel.RaidTypeData.IsSupported &&
                             RaidLevelFitsDiskCount(raidLevel.RaidTypeData.RaidLevel, diskCount, diskCount) &&
-                            !levels.Any(level => level.RaidTypeData.RaidLevel == raidLevel.RaidTypeData.RaidLevel))
+                            !DataViewModelLookups.ContainsRaidType(levels, raidLevel))
                         {
                             levels.Add(raidLevel);
                         }
@@ -176,36 +175,21 @@ namespace IAStorViewModel.DataViewModels
         }
 
         /// <summary>
-        /// Whether some disk count from fewest to most suits the level: RAID 0 two or more, RAID 1
-        /// two, RAID 5 three or more, RAID 10 four. Other levels are never offered.
+        /// Whether some disk count from fewest to most suits the level (RAID 0, 1, 5 or 10) within
+        /// its fewest and most disks. Other levels are never offered.
         /// </summary>
         internal static bool RaidLevelFitsDiskCount(RaidLevelDomain level, int fewest, int most)
         {
-            int minimum;
-            int maximum;
             switch (level)
             {
                 case RaidLevelDomain.Raid0:
-                    minimum = 2;
-                    maximum = int.MaxValue;
-                    break;
                 case RaidLevelDomain.Raid1:
-                    minimum = 2;
-                    maximum = 2;
-                    break;
                 case RaidLevelDomain.Raid5:
-                    minimum = 3;
-                    maximum = int.MaxValue;
-                    break;
                 case RaidLevelDomain.Raid10:
-                    minimum = 4;
-                    maximum = 4;
-                    break;
+                    return Math.Max(DataHelper.GetMinimumDisks(level), fewest) <= Math.Min(DataHelper.GetMaximumDisks(level), most);
                 default:
                     return false;
             }
-
-            return Math.Max(minimum, fewest) <= Math.Min(maximum, most);
         }
 
         private static string DisplaySizeMB(ulong bytes)
@@ -256,7 +240,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (volume is RecoveryVolumeViewModel || volume.IsNgsa ||
                     (volume.RaidLevel != null && volume.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.Cache) ||
-                    (volume.VolumeModel.State != VolumeStateDomain.Normal && volume.VolumeModel.State != VolumeStateDomain.Initialized))
+                    !volume.IsNormalOrInitialized)
                 {
                     return false;
                 }
@@ -310,14 +294,11 @@ namespace IAStorViewModel.DataViewModels
         /// </summary>
         public void UpdateRelationships()
         {
+            // The member disks are gathered again by UpdateDiskAndVolumeHelpers below.
             ArrayDisks.Clear();
             foreach (ArrayDiskViewModel disk in DataViewModelLookups.GetArrayDiskVMsForArray(this))
             {
                 disk.UpdateRelationships();
-                if (!DataViewModelLookups.ContainsDisk(ArrayDisks, disk))
-                {
-                    ArrayDisks.Add(disk);
-                }
             }
 
             ArrayVolumes.Clear();

@@ -129,8 +129,7 @@ namespace IAStorViewModel.DataViewModels
                         !d.DiskModel.IsSsd &&
                         d.DiskModel.Usage == DiskUsageDomain.Jbod &&
                         d.DiskModel.State == DiskStateDomain.Normal) ||
-                    controller.Volumes.Any(v => !IsCacheVolume(v) && !v.IsNgsa &&
-                        (v.VolumeModel.State == VolumeStateDomain.Normal || v.VolumeModel.State == VolumeStateDomain.Initialized));
+                    controller.Volumes.Any(v => !v.RaidLevelIs(RaidLevelDomain.Cache) && !v.IsNgsa && v.IsNormalOrInitialized);
             }
         }
 
@@ -189,7 +188,7 @@ namespace IAStorViewModel.DataViewModels
                     return Enumerable.Empty<VolumeViewModel>();
                 }
 
-                return controller.Volumes.Where(IsCacheVolume);
+                return controller.Volumes.Where(v => v.RaidLevelIs(RaidLevelDomain.Cache));
             }
         }
 
@@ -211,12 +210,6 @@ namespace IAStorViewModel.DataViewModels
             {
                 SetParentController(SystemData.GetControllerForNvc(nvc));
             }
-        }
-
-        private static bool IsCacheVolume(VolumeViewModel volume)
-        {
-            return volume.RaidLevel != null && volume.RaidLevel.RaidTypeData != null &&
-                volume.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.Cache;
         }
 
         /// <summary>
@@ -272,12 +265,11 @@ namespace IAStorViewModel.DataViewModels
         }
 
         /// <summary>
-        /// The accelerated device and the cache volumes are found again on each read, so only the
-        /// notifications are raised here.
+        /// The accelerated device and the cache volumes are found again on each read, and the SRT
+        /// page raises the notifications right after this call, so there is nothing to do here.
         /// </summary>
         public void UpdateRelationships()
         {
-            FireNotifications();
         }
 
         public void FireNotifications()

@@ -180,7 +180,9 @@ namespace IAStorViewModel.DataViewModels
                         break;
                     case RaidLevelDomain.Raid1:
                     case RaidLevelDomain.Raid1E:
-                        // Mirrors expose one member's capacity however many disks are used.
+                    case RaidLevelDomain.OneE:
+                        // Mirrors (and a recovery volume, which keeps one copy of the master disk)
+                        // expose one member's capacity however many disks are used.
                         estimatedResult = minSizeBytes;
                         break;
                     case RaidLevelDomain.Raid5:

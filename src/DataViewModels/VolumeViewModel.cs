@@ -213,7 +213,7 @@ namespace IAStorViewModel.DataViewModels
             }
         }
 
-        private bool IsNormalOrInitialized
+        internal bool IsNormalOrInitialized
         {
             get
             {
@@ -254,7 +254,7 @@ namespace IAStorViewModel.DataViewModels
             }
         }
 
-        private bool RaidLevelIs(RaidLevelDomain level)
+        internal bool RaidLevelIs(RaidLevelDomain level)
         {
             return RaidLevel != null && RaidLevel.RaidTypeData != null && RaidLevel.RaidTypeData.RaidLevel == level;
         }
@@ -606,7 +606,7 @@ namespace IAStorViewModel.DataViewModels
                         raidLevel.RaidTypeData.IsSupported &&
                         targets.Contains(raidLevel.RaidTypeData.RaidLevel) &&
                         ArrayViewModel.RaidLevelFitsDiskCount(raidLevel.RaidTypeData.RaidLevel, diskCount, diskCount + DisksAvailableToRebuildTo.Count) &&
-                        !PossibleVolumeTypes.Any(type => type.RaidTypeData.RaidLevel == raidLevel.RaidTypeData.RaidLevel))
+                        !DataViewModelLookups.ContainsRaidType(PossibleVolumeTypes, raidLevel))
                     {
                         PossibleVolumeTypes.Add(raidLevel);
                     }
@@ -647,13 +647,7 @@ namespace IAStorViewModel.DataViewModels
             }
             else if (propertyName == "RaidType")
             {
-                RaidLevelViewModel raidLevel = DataViewModelLookups.GetRaidLevelVMForVolume(this);
-                if (raidLevel != null)
-                {
-                    RaidLevel = raidLevel;
-                }
-
-                UpdateHelpers();
+                UpdateRelationships();
                 OnPropertyChanged("RaidLevel");
                 OnPropertyChanged("IsNgsa");
                 OnPropertyChanged("ShowVerify");

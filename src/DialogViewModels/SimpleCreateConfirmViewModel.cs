@@ -167,16 +167,13 @@ namespace IAStorViewModel.DialogViewModels
 
             foreach (ControllerData controller in SystemData.ControllerCollection)
             {
-                RaidTypeData raidType = (SystemData.GetSupportedRaidTypes(controller) ?? new List<RaidTypeData>())
-                    .FirstOrDefault(r => r.IsSupported && r.RaidLevel == RaidType.RaidLevel);
+                RaidTypeData raidType = DataHelper.GetSupportedRaidType(SystemData, controller, RaidType.RaidLevel);
                 if (raidType == null || controller.RemainingRaidVolumeCountAvailable == 0)
                 {
                     continue;
                 }
 
-                List<DiskData> disks = DataHelper.GetAvailableDisks(SystemData, controller)
-                    .Where(d => DataHelper.DoesControllerSupportRAIDLevel(SystemData, controller, raidType, d.DiskType))
-                    .GroupBy(d => d.DiskType)
+                List<DiskData> disks = DataHelper.GetSupportedAvailableDisksByType(SystemData, controller, raidType)
                     .Select(group => group.OrderByDescending(d => d.TotalSize).Take(DiskCount).ToList())
                     .FirstOrDefault(group => group.Count == DiskCount);
                 if (disks == null)
@@ -195,8 +192,7 @@ namespace IAStorViewModel.DialogViewModels
                 return;
             }
 
-            ControllerViewModel controllerVM = SystemDataViewModel.Controllers
-                .FirstOrDefault(c => c.ControllerModel != null && c.ControllerModel.ControllerID == Controller.ControllerID);
+            ControllerViewModel controllerVM = DataViewModelLookups.GetControllerVMFromController(SystemDataViewModel.Controllers, Controller);
             if (controllerVM == null)
             {
                 return;
