@@ -437,16 +437,23 @@ namespace PSI
         /// <summary>The array space the new volume occupies.</summary>
         private ulong Footprint(PsiSystemDataModel model, ArrayData array)
         {
-            int disks = model.GetDisksForArray(array).Count;
-            ulong wanted = NewVolume?.Size ?? 0;
-            if (wanted == 0 || disks == 0)
+            return Footprint(RaidLevel, NewVolume?.Size ?? 0, model.GetDisksForArray(array).Count, array.FreeSize);
+        }
+
+        /// <summary>
+        /// The part of the space across the disks that a volume of the wanted usable size occupies;
+        /// all of it when no size is wanted or the level keeps nothing usable.
+        /// </summary>
+        internal static ulong Footprint(RaidLevelDomain level, ulong wanted, int disks, ulong space)
+        {
+            // Usable bytes per 'disks' bytes of space at this level.
+            ulong usable = Capacity(level, (ulong)disks, disks);
+            if (wanted == 0 || usable == 0)
             {
-                return array.FreeSize;
+                return space;
             }
-            // Usable bytes per 'disks' bytes of array space at this level.
-            ulong usable = Capacity(RaidLevel, (ulong)disks, disks);
-            ulong footprint = usable == 0 ? array.FreeSize : wanted * (ulong)disks / usable;
-            return footprint > array.FreeSize ? array.FreeSize : footprint;
+            ulong footprint = wanted * (ulong)disks / usable;
+            return footprint > space ? space : footprint;
         }
 
         /// <summary>The usable size of a volume occupying footprint bytes across the disks.</summary>

@@ -167,6 +167,4 @@ namespace PSI
             volume.RaidWriteHole = RaidWriteHole;
         }
     }
-
-    /// <summary>Reads and writes a row's columns that its row type has no property for, the way the properties do.</summary>
 }

@@ -103,7 +103,7 @@ namespace PSI
 
             ulong diskSpace = disks.Min(d => d.TotalSize);
             ulong arraySize = diskSpace * (ulong)disks.Count;
-            ulong footprint = Footprint(arraySize, disks.Count);
+            ulong footprint = VolumeCreateFromArrayAction.Footprint(RaidLevel, NewVolume.Size, disks.Count, arraySize);
 
             ArrayData array = AddRow<ArrayData>(model);
             array.Array = NextArrayName(model);
@@ -209,19 +209,6 @@ namespace PSI
                     return name;
                 }
             }
-        }
-
-        /// <summary>The array space the new volume occupies.</summary>
-        private ulong Footprint(ulong arraySize, int disks)
-        {
-            ulong wanted = NewVolume.Size;
-            ulong usable = VolumeCreateFromArrayAction.Capacity(RaidLevel, (ulong)disks, disks);
-            if (wanted == 0 || usable == 0)
-            {
-                return arraySize;
-            }
-            ulong footprint = wanted * (ulong)disks / usable;
-            return footprint > arraySize ? arraySize : footprint;
         }
     }
 }

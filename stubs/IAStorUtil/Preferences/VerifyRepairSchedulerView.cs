@@ -1,17 +1,14 @@
 // Stand-in for IAStorUtil.Preferences.VerifyRepairSchedulerView (outside helper assembly): the bindable view
 // over VerifyRepairSchedulerSettings that the verify/repair preference page edits.
 using System;
-using System.ComponentModel;
 
 namespace IAStorUtil.Preferences
 {
-    public class VerifyRepairSchedulerView : INotifyPropertyChanged
+    public class VerifyRepairSchedulerView : NotifyPropertyChanged
     {
         private VerifyRepairSchedulerSettings mSettings = new VerifyRepairSchedulerSettings();
         private bool mDirty;
         private bool mValid = true;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Replacing the settings refreshes every binding with a nameless change, which the page
@@ -23,7 +20,7 @@ namespace IAStorUtil.Preferences
             set
             {
                 mSettings = value ?? new VerifyRepairSchedulerSettings();
-                Notify(null);
+                OnPropertyChanged(null);
             }
         }
 
@@ -35,7 +32,7 @@ namespace IAStorUtil.Preferences
                 if (mSettings.IsEnabled != value)
                 {
                     mSettings.IsEnabled = value;
-                    Notify("IsEnabled");
+                    OnPropertyChanged("IsEnabled");
                 }
             }
         }
@@ -48,7 +45,7 @@ namespace IAStorUtil.Preferences
                 if (mSettings.Frequency != value)
                 {
                     mSettings.Frequency = value;
-                    Notify("Frequency");
+                    OnPropertyChanged("Frequency");
                 }
             }
         }
@@ -61,7 +58,7 @@ namespace IAStorUtil.Preferences
                 if (mSettings.StartTime != value)
                 {
                     mSettings.StartTime = value;
-                    Notify("StartTime");
+                    OnPropertyChanged("StartTime");
                 }
             }
         }
@@ -82,8 +79,8 @@ namespace IAStorUtil.Preferences
                 if (mDirty != value)
                 {
                     mDirty = value;
-                    Notify("Dirty");
-                    Notify("EnableApply");
+                    OnPropertyChanged("Dirty");
+                    OnPropertyChanged("EnableApply");
                 }
             }
         }
@@ -99,8 +96,8 @@ namespace IAStorUtil.Preferences
                 if (mValid != value)
                 {
                     mValid = value;
-                    Notify("Valid");
-                    Notify("EnableApply");
+                    OnPropertyChanged("Valid");
+                    OnPropertyChanged("EnableApply");
                 }
             }
         }
@@ -116,12 +113,7 @@ namespace IAStorUtil.Preferences
         public void SetNextScheduledRun()
         {
             mSettings.NextScheduledRun = mSettings.GetNextRun(DateTime.Now);
-            Notify("NextScheduledRun");
-        }
-
-        private void Notify(string name)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+            OnPropertyChanged("NextScheduledRun");
         }
     }
 }

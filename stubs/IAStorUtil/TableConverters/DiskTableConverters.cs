@@ -35,12 +35,12 @@ namespace IAStorUtil.TableConverters
 
         public static string GetDiskLocationType(PsiSystemDataModel systemData, DiskData disk)
         {
-            return disk == null ? string.Empty : LocationType(PhyOf(systemData, disk.DeviceID));
+            return disk == null ? string.Empty : PortTableConverters.GetPortLocation(PhyOf(systemData, disk.DeviceID), null);
         }
 
         public static string GetDiskLocationType(PsiSystemDataModel systemData, EndDeviceData endDevice)
         {
-            return endDevice == null ? string.Empty : LocationType(PhyOf(systemData, endDevice.DeviceID));
+            return endDevice == null ? string.Empty : PortTableConverters.GetPortLocation(PhyOf(systemData, endDevice.DeviceID), null);
         }
 
         public static string GetDiskPasswordProtectedStateDisplay(DiskData disk)
@@ -102,15 +102,6 @@ namespace IAStorUtil.TableConverters
         private static PhyData PhyOf(PsiSystemDataModel systemData, uint deviceId)
         {
             return systemData?.PhyCollection.FirstOrDefault(p => p.DeviceID == deviceId);
-        }
-
-        private static string LocationType(PhyData phy)
-        {
-            if (phy?.IsExternal == null)
-            {
-                return string.Empty;
-            }
-            return phy.IsExternal.Value ? "External" : "Internal";
         }
 
         private static string Location(ControllerData controller, string port)
