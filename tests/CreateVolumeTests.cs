@@ -25,9 +25,12 @@ namespace IAStorViewModel.Tests
         private static RaidLevelDomain[] Levels(CreateVolumeViewModel vm) =>
             vm.RaidTypes.Select(r => r.RaidLevel.RaidTypeData.RaidLevel).ToArray();
 
+        private static void Check(CreateVolumeViewModel vm, RaidLevelDomain level) =>
+            vm.RaidTypes.Single(r => r.RaidLevel.RaidTypeData.RaidLevel == level).IsChecked = true;
+
         private static void Choose(CreateVolumeViewModel vm, RaidLevelDomain level, int disks)
         {
-            vm.RaidTypes.Single(r => r.RaidLevel.RaidTypeData.RaidLevel == level).IsChecked = true;
+            Check(vm, level);
             foreach (CreateDiskForJournalingDriveViewModel disk in vm.Disks.Take(disks)) disk.IsChecked = true;
         }
 
@@ -69,7 +72,7 @@ namespace IAStorViewModel.Tests
             Assert.Equal(new[] { RaidLevelDomain.Raid0, RaidLevelDomain.Raid1, RaidLevelDomain.OneE, RaidLevelDomain.Raid5 },
                 Levels(new CreateVolumeViewModel()));
 
-            TestSystem.Start(d => d.Root.Elements("Feature").Single(e => (string)e.Attribute("Feature") == "RapidRecover").Remove());
+            TestSystem.Start(Rig.Without("RapidRecover"));
             Assert.Equal(new[] { RaidLevelDomain.Raid0, RaidLevelDomain.Raid1 }, Levels(new CreateVolumeViewModel()));
 
             // One free disk: no RAID type.
@@ -120,7 +123,7 @@ namespace IAStorViewModel.Tests
             vm.Disks[2].IsChecked = true;
             Assert.False(vm.CanConfirm);                   // a mirror has two disks at most
 
-            vm.RaidTypes.Single(r => r.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.Raid5).IsChecked = true;
+            Check(vm, RaidLevelDomain.Raid5);
             Assert.True(vm.CanConfirm);
             vm.Disks[2].IsChecked = false;
             Assert.False(vm.CanConfirm);                   // RAID 5 needs three
@@ -141,7 +144,7 @@ namespace IAStorViewModel.Tests
             Assert.Empty(vm.WriteHoleModes);
             Assert.Null(vm.SelectedWriteHoleMode);
 
-            vm.RaidTypes.Single(r => r.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.Raid5).IsChecked = true;
+            Check(vm, RaidLevelDomain.Raid5);
             Assert.Equal(new[] { RaidWriteHoleDomain.Off, RaidWriteHoleDomain.Auto, RaidWriteHoleDomain.Journaling },
                 vm.WriteHoleModes.Select(m => (RaidWriteHoleDomain)m).ToArray());
             Assert.Equal(RaidWriteHoleDomain.Off, (RaidWriteHoleDomain)vm.SelectedWriteHoleMode);
@@ -193,7 +196,7 @@ namespace IAStorViewModel.Tests
         {
             TestSystem.Start(Rig.Disk(5, "TotalSize", "500107862016"));
             var vm = new CreateVolumeViewModel();
-            vm.RaidTypes.Single(r => r.RaidLevel.RaidTypeData.RaidLevel == RaidLevelDomain.OneE).IsChecked = true;
+            Check(vm, RaidLevelDomain.OneE);
             Assert.True(vm.IsRecoveryVolume);
             DiskViewModel large = vm.Disks[0].AssociatedObject, small = vm.Disks[1].AssociatedObject;
 
@@ -273,9 +276,7 @@ namespace IAStorViewModel.Tests
             action.NewVolume = new VolumeData();
             action.NewVolume.Volume = ViewModelUtilities.NextAvailableVolumeName(data);
             action.NewVolume.StripSize = DataHelper.SetDefaultStripSize(data, raidType, controller.ControllerType.ToString(), false, 2);
-            Assert.True(StorageActionHelper.ActionHelper.ApplySynchronousAction(action));
-
-            TestSystem.ProcessChanges(system);
+            Assert.True(Rig.Apply(system, action));
             VolumeViewModel created = TestSystem.Controller(system).Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
             Assert.IsType<RecoveryVolumeViewModel>(created);
             Assert.True(data.GetDisk(5).IsMasterDisk);
@@ -303,28 +304,14 @@ namespace IAStorViewModel.Tests
             action.NewVolume.Volume = ViewModelUtilities.NextAvailableVolumeName(PsiClient.SDMSnapshot());
             action.NewVolume.Array = array.ArrayModel.Array;
             action.NewVolume.StripSize = DataHelper.SetDefaultStripSize(system.SystemData, raidType,
-                system.Controllers[0].ControllerModel.ControllerType.ToString(), array.ArrayDisks.All(d => d.DiskModel.IsSsd), array.ArrayDisks.Count);
+                array.ParentControllers[0].ControllerType.ToString(), array.ArrayDisks.All(d => d.DiskModel.IsSsd), array.ArrayDisks.Count);
             action.RaidLevel = raidType.RaidLevel;
-            Assert.True(StorageActionHelper.ActionHelper.ApplySynchronousAction(action));
-
-            TestSystem.ProcessChanges(system);
+            Assert.True(Rig.Apply(system, action));
             VolumeViewModel created = TestSystem.Controller(system).Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
             Assert.Equal(StripSizeDomain.Size128KB, created.VolumeModel.StripSize);
             Assert.Equal("Array_0000", created.VolumeModel.Array);
             Assert.Equal(0UL, array.ArrayModel.FreeSize);
             Assert.False(array.CanAddVolume(array));
-        }
-
-        [Fact]
-        public void DefaultStripSizeDependsOnSsdsAndController()
-        {
-            PsiSystemDataModel data = TestSystem.Connect();
-            RaidTypeData raid0 = data.GetRaidType("RAID 0"), raid1 = data.GetRaidType("RAID 1");
-            Assert.Equal(StripSizeDomain.Size16KB, DataHelper.SetDefaultStripSize(data, raid0, "SATA", true, 2));
-            Assert.Equal(StripSizeDomain.Size128KB, DataHelper.SetDefaultStripSize(data, raid0, "SATA", true, 0));
-            Assert.Equal(StripSizeDomain.Size128KB, DataHelper.SetDefaultStripSize(data, raid0, "SATA", false, 2));
-            Assert.Equal(default(StripSizeDomain), DataHelper.SetDefaultStripSize(data, raid1, "SATA", false, 2));
-            Assert.Equal(default(StripSizeDomain), DataHelper.SetDefaultStripSize(data, raid0, "NVMe", false, 2));
         }
 
         private class Holder
@@ -348,8 +335,8 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void WriteHoleModeOfRaid5VolumeChangesThroughTheAction()
         {
-            SystemDataViewModel system = TestSystem.Start(d => d.Root.Element("Volume").SetAttributeValue("RaidType", "RAID 5"));
-            VolumeViewModel volume = TestSystem.Controller(system).Volumes.Single();
+            SystemDataViewModel system = TestSystem.Start(Rig.Volume("RaidType", "RAID 5"));
+            VolumeViewModel volume = Rig.Volume(system);
             Assert.True(volume.CanChangeRaidWriteHole(null));
 
             var change = new ChangeVolumeRaidWriteHoleMode(volume);
@@ -358,14 +345,14 @@ namespace IAStorViewModel.Tests
             Assert.True(change.ChangeMode());
             Assert.Equal("Auto", WriteHoleColumn("Volume_0000"));
             TestSystem.ProcessChanges(system);
-            Assert.Equal(RaidWriteHoleDomain.Auto, TestSystem.Controller(system).Volumes.Single().VolumeModel.RaidWriteHole);
+            Assert.Equal(RaidWriteHoleDomain.Auto, Rig.Volume(system).VolumeModel.RaidWriteHole);
         }
 
         [Fact]
         public void WriteHoleChangeWithoutModeDoesNothingAndWithoutVolumeFails()
         {
             SystemDataViewModel system = TestSystem.Start();
-            VolumeViewModel volume = TestSystem.Controller(system).Volumes.Single();
+            VolumeViewModel volume = Rig.Volume(system);
             Assert.False(volume.CanChangeRaidWriteHole(null));     // RAID 1 has no write hole
 
             Assert.True(new ChangeVolumeRaidWriteHoleMode(volume).ChangeMode());

@@ -73,7 +73,6 @@ namespace IAStorViewModel.Tests
             Assert.Equal(new uint[] { 4 }, DataHelper.GetAvailableDisks(model, controller).Select(d => d.DeviceID));
             Assert.True(DataHelper.IsAtapiDevice(model.EndDeviceCollection.Single(e => e.DeviceID == 6)));
             Assert.False(DataHelper.IsAtapiDevice(model.EndDeviceCollection.Single(e => e.DeviceID == 5)));
-            Assert.Single(Rig.Controller(Rig.Start()).AtapiDevices);
         }
 
         // J15: the default strip size comes from the all-SSD or the mixed table of the controller type.

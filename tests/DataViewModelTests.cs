@@ -23,21 +23,16 @@ namespace IAStorViewModel.Tests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        private static XElement Row(XDocument d, string table, string key, string value)
-        {
-            return d.Root.Elements(table).Single(e => (string)e.Attribute(key) == value);
-        }
-
         /// <summary>Disks 4 and 5 form Array_0001 holding a recovery (OneE) volume; disk 5 is the master.</summary>
         private static void RecoveryVolume(XDocument d)
         {
             foreach (string id in new[] { "4", "5" })
             {
-                Row(d, "Disk", "DeviceID", id).SetAttributeValue("Array", "Array_0001");
-                Row(d, "Disk", "DeviceID", id).SetAttributeValue("Usage", "Array");
+                Rig.Row(d, "Disk", "DeviceID", id).SetAttributeValue("Array", "Array_0001");
+                Rig.Row(d, "Disk", "DeviceID", id).SetAttributeValue("Usage", "Array");
             }
-            Row(d, "Disk", "DeviceID", "5").SetAttributeValue("IsMasterDisk", "True");
-            Row(d, "Disk", "DeviceID", "4").SetAttributeValue("IsMasterDisk", "False");
+            Rig.Row(d, "Disk", "DeviceID", "5").SetAttributeValue("IsMasterDisk", "True");
+            Rig.Row(d, "Disk", "DeviceID", "4").SetAttributeValue("IsMasterDisk", "False");
             d.Root.Add(new XElement("Array", new XAttribute("Array", "Array_0001"), new XAttribute("ArrayID", "31"),
                 new XAttribute("TotalSize", "2000409772032"), new XAttribute("FreeSize", "0")));
             d.Root.Add(new XElement("Volume", new XAttribute("Volume", "Volume_0001"), new XAttribute("VolumeID", "41"),
@@ -107,9 +102,9 @@ namespace IAStorViewModel.Tests
             // no VolumesAndArrays: no RAID levels, volumes or arrays, but the disks stay
             ControllerViewModel plain = TestSystem.Controller(TestSystem.Start(d =>
             {
-                Row(d, "Feature", "Feature", "VolumesAndArrays").Remove();
-                Row(d, "Phy", "Phy", "25").SetAttributeValue("IsPopulated", "False");
-                Row(d, "Phy", "Phy", "24").SetAttributeValue("Type", "Port");
+                Rig.Row(d, "Feature", "Feature", "VolumesAndArrays").Remove();
+                Rig.Row(d, "Phy", "Phy", "25").SetAttributeValue("IsPopulated", "False");
+                Rig.Row(d, "Phy", "Phy", "24").SetAttributeValue("Type", "Port");
             }));
             Assert.Empty(plain.RaidLevels);
             Assert.Empty(plain.Volumes);
@@ -127,7 +122,7 @@ namespace IAStorViewModel.Tests
             ControllerViewModel other = TestSystem.Controller(TestSystem.Start(d =>
             {
                 Rig.CacheAndNgsa(d);
-                Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("ControllerType", "Pch");
+                Rig.Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("ControllerType", "Pch");
             }));
             Assert.Null(other.Cache);
             Assert.Null(other.NgsaDataVM);
@@ -141,7 +136,7 @@ namespace IAStorViewModel.Tests
             Assert.Equal(string.Empty, version);
 
             // the check reads the client's model afresh; the dialog it leads to is WPF-bound
-            TestSystem.Connect(d => Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("NotCompatibleWithDriver", "True"));
+            TestSystem.Connect(d => Rig.Row(d, "Controller", "Controller", "SATA_0").SetAttributeValue("NotCompatibleWithDriver", "True"));
             Assert.True(c.IsDriverNotSupported(out version));
             Assert.Contains("5.1.2.1040", version);
         }
@@ -152,7 +147,7 @@ namespace IAStorViewModel.Tests
         public void ChangeSetFromActionsReachesTheViewModels()
         {
             // the service's volume rows come before its array rows, so their changes do too
-            SystemDataViewModel system = TestSystem.Start(d => { XElement array = Row(d, "Array", "Array", "Array_0000"); array.Remove(); d.Root.Add(array); });
+            SystemDataViewModel system = TestSystem.Start(d => { XElement array = Rig.Row(d, "Array", "Array", "Array_0000"); array.Remove(); d.Root.Add(array); });
             ControllerViewModel c = TestSystem.Controller(system);
             var raised = new List<string>();
             c.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
@@ -202,7 +197,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ModifiedRowsMoveViewModelsBetweenKindsAndLists()
         {
-            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); Rig.CacheAndNgsa(d); Row(d, "Phy", "Phy", "20").SetAttributeValue("Type", "Port"); });
+            SystemDataViewModel system = TestSystem.Start(d => { RecoveryVolume(d); Rig.CacheAndNgsa(d); Rig.Row(d, "Phy", "Phy", "20").SetAttributeValue("Type", "Port"); });
             ControllerViewModel c = TestSystem.Controller(system);
             VolumeData row = system.SystemData.VolumeCollection.Single(v => v.Volume == "Volume_0001");
 
@@ -272,7 +267,7 @@ namespace IAStorViewModel.Tests
             SystemDataViewModel system = TestSystem.Start(d =>
             {
                 RecoveryVolume(d);
-                Row(d, "Volume", "Volume", "Volume_0001").SetAttributeValue("RaidType", "RAID 1");
+                Rig.Row(d, "Volume", "Volume", "Volume_0001").SetAttributeValue("RaidType", "RAID 1");
                 foreach (XElement volume in d.Root.Elements("Volume")) volume.SetAttributeValue("State", "Degraded");
             });
             ControllerViewModel c = TestSystem.Controller(system);
@@ -380,7 +375,7 @@ namespace IAStorViewModel.Tests
             // disk 1 sits on SCSI bus 1, so it follows the bus-0 disks whatever its phy
             ControllerViewModel c = TestSystem.Controller(TestSystem.Start(d =>
             {
-                Row(d, "EndDevice", "DeviceID", "1").SetAttributeValue("ScsiBus", "1");
+                Rig.Row(d, "EndDevice", "DeviceID", "1").SetAttributeValue("ScsiBus", "1");
                 d.Root.Add(new XElement("Port", new XAttribute("Port", "10"), new XAttribute("Controller", "SATA_0")));
                 d.Root.Add(new XElement("Phy", new XAttribute("Phy", "27"), new XAttribute("Controller", "SATA_0"), new XAttribute("Port", "10"),
                     new XAttribute("Type", "HardDisk"), new XAttribute("IsPopulated", "False")));

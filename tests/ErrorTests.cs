@@ -37,7 +37,6 @@ namespace IAStorViewModel.Tests
         public void FailedActionReportsItsErrorMessage()
         {
             var system = Rig.Start(CommandRuleTests.Locked);
-            StorageActionHelper.Init();
             ErrorCollection errors = StorageActionHelper.ActionHelper.Errors;
             var handler = errors.ErrorReported;
             var messages = new System.Collections.Generic.List<string>();

@@ -159,7 +159,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void EmailPageIsOffWithoutTheFeature()
         {
-            TestSystem.Start(d => d.Root.Elements("Feature").Single(f => (string)f.Attribute("Feature") == "EmailNotification").Remove());
+            TestSystem.Start(Rig.Without("EmailNotification"));
             var page = new PreferencesEmailPageViewModel();
 
             Assert.False(page.MenuActive);
@@ -212,7 +212,7 @@ namespace IAStorViewModel.Tests
         [Fact]
         public void ScheduleNeedsAnInitializedVolumeAndThePageAVolumeThatIsNotLegacyHybrid()
         {
-            TestSystem.Start(d => d.Root.Element("Volume").SetAttributeValue("IsInitialized", "False"));
+            TestSystem.Start(Rig.Volume("IsInitialized", "False"));
             var page = new PreferencesVerifyRepairSchedulerViewModel();
             page.VerifyRepairView.IsEnabled = true;
             Assert.True(page.MenuActive);
@@ -220,8 +220,7 @@ namespace IAStorViewModel.Tests
             Assert.True(page.ShowInitializeWarning);
             Assert.False(page.ShowNextScheduledDisplay);
 
-            TestSystem.Start(d => d.Root.Elements("RaidType").Single(r => (string)r.Attribute("RaidType") == "RAID 1")
-                .SetAttributeValue("RaidLevel", "RST_LEGACY_HYBRID_MIRRORED"));
+            TestSystem.Start(Rig.Set("RaidType", "RaidType", "RAID 1", "RaidLevel", "RST_LEGACY_HYBRID_MIRRORED"));
             page = new PreferencesVerifyRepairSchedulerViewModel();
             Assert.False(page.MenuActive);
             Assert.False(page.CanSchedule);

@@ -78,7 +78,7 @@ namespace IAStorViewModel.Tests
         public void LpmIsEnabledOnlyWhenBothValuesOfEveryTargetedPortReadOne()
         {
             // Port 6 has no SCSI target: it is neither written nor read.
-            SystemDataViewModel system = TestSystem.Start(d => d.Root.Elements("Port").Last().Attribute("ScsiTarget").Remove());
+            SystemDataViewModel system = TestSystem.Start(Rig.Set("Port", "Port", "6", "ScsiTarget", null));
             Device().Close();
             system.IsLpmEnabled = true;
             Assert.Null(Device().GetValue("Controller0Phy6HIPM"));

@@ -17,9 +17,15 @@ namespace IAStorViewModel.Tests
             return TestSystem.Start(d => { foreach (var change in changes) change(d); });
         }
 
+        /// <summary>The description's element of the kind whose key attribute has the value.</summary>
+        public static XElement Row(XDocument d, string element, string key, string value)
+        {
+            return d.Root.Elements(element).Single(e => (string)e.Attribute(key) == value);
+        }
+
         public static Action<XDocument> Set(string element, string key, string value, string attribute, string newValue)
         {
-            return d => d.Root.Elements(element).Single(e => (string)e.Attribute(key) == value).SetAttributeValue(attribute, newValue);
+            return d => Row(d, element, key, value).SetAttributeValue(attribute, newValue);
         }
 
         public static Action<XDocument> Disk(int id, string attribute, string value) => Set("Disk", "DeviceID", id.ToString(), attribute, value);
@@ -30,7 +36,7 @@ namespace IAStorViewModel.Tests
 
         public static Action<XDocument> Without(string feature)
         {
-            return d => d.Root.Elements("Feature").Single(e => (string)e.Attribute("Feature") == feature).Remove();
+            return d => Row(d, "Feature", "Feature", feature).Remove();
         }
 
         public static Action<XDocument> With(string feature)
@@ -61,7 +67,6 @@ namespace IAStorViewModel.Tests
 
         public static bool Apply(SystemDataViewModel system, PsiAction action)
         {
-            StorageActionHelper.Init();
             bool done = StorageActionHelper.ActionHelper.ApplySynchronousAction(action);
             TestSystem.ProcessChanges(system);
             return done;

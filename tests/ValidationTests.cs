@@ -42,7 +42,7 @@ namespace IAStorViewModel.Tests
                 result.SetError(error);
         }
 
-        private static void Rename(XDocument d, string name) => d.Root.Element("Volume").SetAttributeValue("Volume", name);
+        private static void Rename(XDocument d, string name) => Rig.Volume("Volume", name)(d);
 
         #region Volume names
 
