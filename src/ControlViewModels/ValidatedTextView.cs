@@ -227,7 +227,9 @@ namespace IAStorViewModel.ControlViewModels
         /// <returns>Returns validity of current Text.</returns>
         public bool Validate()
         {
-            if (IsValid != OnValidate())
+            // Notifications are raised when validity flips or the error text changes.
+            string errorText = ErrorText;
+            if (IsValid != OnValidate() || errorText != ErrorText)
             {
                 Notify("BorderBrush");
                 Notify("IsInvalid");
