@@ -259,7 +259,10 @@ namespace IAStorViewModel.Tests
         public void ApplicationIsListedAfterPinningAndGoneAfterUnpinning()
         {
             OptanePinningAppViewModel apps = mPage.AppPinningVm;
-            Eventually(() => !apps.BusyIndicator.IsBusy);
+            // The list's first refresh, started by the page, reads the pinned applications before
+            // this test pins one; else its result and the refresh below could both be listed.
+            Assert.True(apps.BusyIndicator.ActionFinishedEvent.WaitOne(10000));
+            Eventually(() => apps.BusyIndicator.IsAvailable);
             string exe = In("tool.exe");
 
             mApi.PinApplication(NormalizedPath.ResolveLnk(exe));
