@@ -12,12 +12,12 @@ namespace IAStorViewModel.Pinning
 
         public ManualResetEvent ActionFinishedEvent = new ManualResetEvent(true);
 
-        public Task<bool> RunActionAsync(Action a)
+        public Task<bool> RunActionAsync(Action action)
         {
             // The event is reset before the task starts, so a waiter never sees the set state left
             // from an earlier action.
             ActionFinishedEvent.Reset();
-            return Task<bool>.Run(() => ActionWrapper(a));
+            return Task.Run(() => ActionWrapper(action));
         }
 
         public event Action<bool> StateChanged;
@@ -39,7 +39,7 @@ namespace IAStorViewModel.Pinning
 
         public bool IsAvailable => !_isBusy;
 
-        private bool ActionWrapper(Action a)
+        private bool ActionWrapper(Action action)
         {
             // Another action is running; it sets the event when it finishes, so waiters are not
             // released early, and false tells the caller that nothing ran.
@@ -50,7 +50,7 @@ namespace IAStorViewModel.Pinning
             IsBusy = true;
             try
             {
-                a?.Invoke();
+                action?.Invoke();
             }
             finally
             {

@@ -156,15 +156,15 @@ namespace IAStorViewModel.Pinning
 
         private void CrawlingTask(FileSystemItem rootNode, CancellationToken token)
         {
-            var task = GetItemToProcess();
-            while (task != null)
+            var item = GetItemToProcess();
+            while (item != null)
             {
                 // Cancellation is checked before each item, so an in-flight AddNewItem always
                 // completes.
                 token.ThrowIfCancellationRequested();
-                rootNode.AddNewItem((NormalizedPath)task.Name);
+                rootNode.AddNewItem((NormalizedPath)item.Name);
                 IncreaseProgress();
-                task = GetItemToProcess();
+                item = GetItemToProcess();
             }
         }
 
