@@ -157,8 +157,6 @@ namespace IAStorViewModel.Pinning
                     BusyMessage = IAStorViewModel.L10N.IAStorViewModel.PINNING_BUSY_MSG_REFRESH;
                     pinApps = ApiModel.Api.GetPinnedApplications();
                 });
-                PinApplicationViewModel vm;
-
                 // A run that never started and a null list both count as a refresh error, which
                 // differs from an empty list of pinned apps.
                 if (!hasStarted || pinApps == null)
@@ -172,8 +170,7 @@ namespace IAStorViewModel.Pinning
                 Applications = new ObservableCollection<PinApplicationViewModel>();
                 foreach (PinApplication app in pinApps)
                 {
-                    vm = new PinApplicationViewModel(app);
-                    Applications.Add(vm);
+                    Applications.Add(new PinApplicationViewModel(app));
                 }
 
                 ApplicationListEmpty = Applications.Count == 0;

@@ -330,10 +330,10 @@ namespace IAStorViewModel.Pinning
                     errItems.AppendLine("    " + item.FullPath);
                 }
             }
-            catch (PinException alreadyunpinnedex)
+            catch (PinException ex)
             {
                 StringBuilder errItems = new StringBuilder();
-                errItems.AppendLine(string.Format("Unpinning following items failed ({0}):", alreadyunpinnedex.InternalError));
+                errItems.AppendLine(string.Format("Unpinning following items failed ({0}):", ex.InternalError));
                 foreach (var item in items)
                 {
                     errItems.AppendLine("    " + item.FullPath);
@@ -392,8 +392,7 @@ namespace IAStorViewModel.Pinning
 
         private void AddPinItemToCurrentFolder(IList<PinItemViewModel> itemList, FileSystemItem item)
         {
-            var itemVm = new PinItemViewModel(item.FullPath);
-            itemList.Add(itemVm);
+            itemList.Add(new PinItemViewModel(item.FullPath));
         }
     }
 }
