@@ -55,7 +55,7 @@ namespace IAStorViewModel.CreateVolume
             // Get the new volume size and footprint.
             ulong newMatrixArrayVolumeSize = 
                 (UInt64)(((Double)this.MinimumSizeDisk) *
-                    ((Double)ArrayModel.FreeSize)
+                    ArrayModel.FreeSize
                  / ArrayModel.TotalSize);
             // Scales the smallest member disk by the array's free fraction; e.g. a 500 GB disk
             // with 200 of 1000 GB free gives 100 GB. The footprint taken below depends on the disk
