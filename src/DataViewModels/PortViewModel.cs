@@ -34,11 +34,9 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (PhyModel != null)
                 {
+                    if (PhyModel.IsExternal.HasValue)
                     {
-                        if (PhyModel.IsExternal.HasValue)
-                        {
-                            return PhyModel.IsExternal.Value;
-                        }
+                        return PhyModel.IsExternal.Value;
                     }
 
                 }
@@ -78,9 +76,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (PhyModel != null)
                 {
-                    {
-                        return (PhyModel.ConnectionInterface == ConnectionInterfaceDomain.NVMe);
-                    }
+                    return (PhyModel.ConnectionInterface == ConnectionInterfaceDomain.NVMe);
                 }
                 return false;
             }
@@ -92,9 +88,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (PhyModel != null)
                 {
-                    {
-                        return PortTableConverters.GetPortLocation(PhyModel, System.Globalization.CultureInfo.CurrentCulture);
-                    }
+                    return PortTableConverters.GetPortLocation(PhyModel, System.Globalization.CultureInfo.CurrentCulture);
                 }
                 return UH_1_0_41;
             }
@@ -114,9 +108,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (PhyModel != null)
                 {
-                    {
-                        return PortTableConverters.GetPcieWidth(PhyModel.PcieBusWidth);
-                    }
+                    return PortTableConverters.GetPcieWidth(PhyModel.PcieBusWidth);
                 }
                 return UH_1_0_41;
             }
@@ -213,9 +205,7 @@ namespace IAStorViewModel.DataViewModels
 
             if (propertyValue != null)
             {
-                {
-                    UpdateModelProperty(PhyModel, propertyName, propertyValue);
-                }
+                UpdateModelProperty(PhyModel, propertyName, propertyValue);
             }
 
             if (propertyName == "IsExternal")
@@ -240,9 +230,7 @@ namespace IAStorViewModel.DataViewModels
                 // Only phys of type Port are re-parented when their controller changes.
                 if (PhyModel.Type == DeviceTypeDomain.Port)
                 {
-                    {
-                        SetParentController(SystemData.GetControllerForPhy(PhyModel));
-                    }
+                    SetParentController(SystemData.GetControllerForPhy(PhyModel));
                 }
             }
         }

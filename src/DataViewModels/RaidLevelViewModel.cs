@@ -132,9 +132,7 @@ namespace IAStorViewModel.DataViewModels
 
             if (propertyValue != null)
             {
-                {
-                    UpdateModelProperty(RaidTypeData, propertyName, propertyValue);
-                }
+                UpdateModelProperty(RaidTypeData, propertyName, propertyValue);
             }
 
             if (propertyName == "RaidLevel")
