@@ -683,8 +683,6 @@ namespace IAStorViewModel.DataViewModels
             }
         }
 
-        #region L3
-
         public override string ToString()
         {
             return AutomationName;
@@ -716,7 +714,6 @@ namespace IAStorViewModel.DataViewModels
             }
         }
 
-        #endregion L3
         #endregion DisplayStrings
 
         #region Column Relationships

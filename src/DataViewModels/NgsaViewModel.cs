@@ -81,7 +81,6 @@ namespace IAStorViewModel.DataViewModels
         #endregion
 
         #region Public properties
-        #region IORWPEN
 
         /// <summary>
         /// Distinct removes slow disks shared by several pairs; a null entry can appear when a
@@ -380,7 +379,6 @@ namespace IAStorViewModel.DataViewModels
             }
             this.SeparateConcatenationAction(SystemData.GetControllerForNGSA(NgsaData));
         }
-        #endregion
         #endregion
     }
 }
