@@ -90,7 +90,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (Helper.AdminUser)
                 {
-                    Boolean Checker = false;
+                    Boolean inRebuildState = false;
                     switch (VolumeModel.State)
                     {
                         case StorageCommon.VolumeStateDomain.NeedsRebuildProtected:
@@ -101,14 +101,14 @@ namespace IAStorViewModel.DataViewModels
                         case StorageCommon.VolumeStateDomain.Rebuilding:
                         case StorageCommon.VolumeStateDomain.Rebuilding_NoRedundancy:
                         case StorageCommon.VolumeStateDomain.Rebuilding_Migrating:
-                            Checker = true;
+                            inRebuildState = true;
                             break;
                         default:
-                            Checker = false;
+                            inRebuildState = false;
                             break;
                     }
 
-                    if (Checker && DisksAvailableToRebuildTo.Count > 0)
+                    if (inRebuildState && DisksAvailableToRebuildTo.Count > 0)
                     {
                         return true;
                     }
@@ -225,7 +225,7 @@ namespace IAStorViewModel.DataViewModels
         {
             if (Helper.AdminUser && VolumeModel.IsRaidLevelSupported)
             {
-                bool Checker = false;
+                bool inRebuildState = false;
                 switch (VolumeModel.State)
                 {
                     case StorageCommon.VolumeStateDomain.NeedsRebuildProtected:
@@ -240,14 +240,14 @@ namespace IAStorViewModel.DataViewModels
                     case StorageCommon.VolumeStateDomain.NeedsReplacement:
                     case StorageCommon.VolumeStateDomain.Rebuilding_NoRedundancy:
                     case StorageCommon.VolumeStateDomain.Rebuilding_Migrating:
-                        Checker = true;
+                        inRebuildState = true;
                         break;
                     default:
-                        Checker = false;
+                        inRebuildState = false;
                         break;
                 }
 
-                if (Checker && DisksAvailableToRebuildTo.Count > 0)
+                if (inRebuildState && DisksAvailableToRebuildTo.Count > 0)
                 {
                     return true;
                 }
@@ -297,34 +297,34 @@ namespace IAStorViewModel.DataViewModels
         {
             if (Helper.AdminUser && VolumeModel.IsRaidLevelSupported)
             {
-                Boolean IsTouched = false;
-                UInt32 PortCount = 0, EportCount = 0;
+                Boolean hasMixedPorts = false;
+                UInt32 internalPortCount = 0, externalPortCount = 0;
                 if (SystemData.IsFeatureSupported(StorageCommon.SystemFeaturesDomain.Rr8ImsmContainerSupport, this.ParentControllers))
                 {
-                    foreach (ArrayDiskViewModel PortVM in ParentArray.ArrayDisks)
+                    foreach (ArrayDiskViewModel disk in ParentArray.ArrayDisks)
                     {
                         // Disks with no port model count as neither internal nor external.
-                        if (PortVM.Port.PortModel != null)
+                        if (disk.Port.PortModel != null)
                         {
-                            if (PortVM.Port.IsExternal == false)
+                            if (disk.Port.IsExternal == false)
                             {
-                                PortCount++;
+                                internalPortCount++;
                             }
                             else
                             {
-                                EportCount++;
+                                externalPortCount++;
                             }
                         }
                     }
                     // Only the mix of internal and external ports blocks the change; all internal
                     // or all external is allowed.
-                    if (((PortCount > 0) && (EportCount > 0)))
+                    if (((internalPortCount > 0) && (externalPortCount > 0)))
                     {
-                        IsTouched = true;
+                        hasMixedPorts = true;
                     }
                 }
                 if (VolumeModel.State == StorageCommon.VolumeStateDomain.Initialized &&
-                    IsTouched == false &&
+                    hasMixedPorts == false &&
                     PossibleVolumeTypes.Count > 0)
                 {
                     return true;
