@@ -33,26 +33,26 @@ namespace IAStorViewModel.DataViewModels
                 // "AtapiOnSataControllerPort2", or "AtapiOnUnknownLocation" when the controller
                 // cannot be found.
                 string type = "AtapiOn";
-                string disp = "UnknownLocation";
+                string location = "UnknownLocation";
 
                 if (EndDeviceModel != null && SystemData != null)
                 {
                     // find the controller for port number
-                    PSI.ControllerData cont = SystemData.GetControllerForEndDevice(EndDeviceModel);
-                    if (cont != null)
+                    PSI.ControllerData controller = SystemData.GetControllerForEndDevice(EndDeviceModel);
+                    if (controller != null)
                     {
-                        disp = cont.ControllerType.ToString();
+                        location = controller.ControllerType.ToString();
 
-                        if(cont.ControllerType == StorageCommon.ControllerDomain.SATA)
+                        if(controller.ControllerType == StorageCommon.ControllerDomain.SATA)
                         {
                             // Only SATA controllers add a port number; other controller types give
                             // just the controller type name.
-                            disp += "Port" + IAStorUtil.TableConverters.DiskTableConverters.GetControllerPortForEndDevice(SystemData, EndDeviceModel);
+                            location += "Port" + IAStorUtil.TableConverters.DiskTableConverters.GetControllerPortForEndDevice(SystemData, EndDeviceModel);
                         }
                     }
                 }
 
-                return type + disp;
+                return type + location;
             }
         }
 

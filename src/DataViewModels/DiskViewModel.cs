@@ -229,7 +229,7 @@ namespace IAStorViewModel.DataViewModels
         {
             get
             {
-                bool isLocked = false;
+                bool isSupported = false;
 
                 if (DiskModel != null)
                 {
@@ -238,12 +238,12 @@ namespace IAStorViewModel.DataViewModels
                     {
                         if (controller.SupportsUnlock.HasValue)
                         {
-                            isLocked = controller.SupportsUnlock.Value;
+                            isSupported = controller.SupportsUnlock.Value;
                         }
                     }
                 }
 
-                return isLocked;
+                return isSupported;
             }
         }
 

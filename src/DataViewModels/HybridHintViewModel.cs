@@ -71,12 +71,12 @@ namespace IAStorViewModel.DataViewModels
                 return;
             }
             // A handler added by an earlier call is removed first, so each disk is watched once.
-            foreach (DiskViewModel obj in this.ParentControllerVM.AllAvailableDisksOnController)
+            foreach (DiskViewModel disk in this.ParentControllerVM.AllAvailableDisksOnController)
             {
-                if (obj.DiskModel != null && obj.DiskModel.IsHintingEnabled)
+                if (disk.DiskModel != null && disk.DiskModel.IsHintingEnabled)
                 {
-                    obj.PropertyChanged -= Hinting_PropertyChanged;
-                    obj.PropertyChanged += Hinting_PropertyChanged;
+                    disk.PropertyChanged -= Hinting_PropertyChanged;
+                    disk.PropertyChanged += Hinting_PropertyChanged;
                 }
             }
         }
