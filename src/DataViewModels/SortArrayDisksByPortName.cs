@@ -12,8 +12,7 @@ namespace IAStorViewModel.DataViewModels
     {
         public int Compare(ArrayDiskViewModel x, ArrayDiskViewModel y)
         {
-            SortDiskByPortName sortByPort = new SortDiskByPortName();
-            return sortByPort.Compare(x, y);
+            return new SortDiskByPortName().Compare(x, y);
         }
     }
 }

@@ -24,21 +24,19 @@ namespace IAStorViewModel.DataViewModels
 
             if (x != null && x.PortModel != null && y != null && y.PortModel != null)
             {
+                // This is a text compare, so port 10 sorts before port 2.
+                retVal = string.Compare(x.PortModel.Port.ToString(), y.PortModel.Port.ToString(), System.StringComparison.OrdinalIgnoreCase);
+                if (retVal > 0)
                 {
-                    // This is a text compare, so port 10 sorts before port 2.
-                    retVal = string.Compare(x.PortModel.Port.ToString(), y.PortModel.Port.ToString(), System.StringComparison.OrdinalIgnoreCase);
-                    if (retVal > 0)
-                    {
-                        retVal = 1;
-                    }
-                    else if (retVal < 0)
-                    {
-                        retVal = -1;
-                    }
-                    else
-                    {
-                        retVal = 0;
-                    }
+                    retVal = 1;
+                }
+                else if (retVal < 0)
+                {
+                    retVal = -1;
+                }
+                else
+                {
+                    retVal = 0;
                 }
             }
             else if (x == null || x.PortModel == null)
