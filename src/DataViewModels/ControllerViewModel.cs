@@ -1100,7 +1100,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mCreateSimpleRecoveryVolumeCommand == null)
                 {
-                    mCreateSimpleRecoveryVolumeCommand = new RelayCommand(new Action<object>(CreateSimpleRecoveryVolume), new Predicate<object>(CanCreateSimpleRecoveryVolume));
+                    mCreateSimpleRecoveryVolumeCommand = new RelayCommand(CreateSimpleRecoveryVolume, CanCreateSimpleRecoveryVolume);
                 }
                 return mCreateSimpleRecoveryVolumeCommand;
             }
@@ -1183,7 +1183,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mCreateSimpleR0VolumeCommand == null)
                 {
-                    mCreateSimpleR0VolumeCommand = new RelayCommand(new Action<object>(CreateSimpleR0Volume), new Predicate<object>(CanCreateSimpleR0Volume));
+                    mCreateSimpleR0VolumeCommand = new RelayCommand(CreateSimpleR0Volume, CanCreateSimpleR0Volume);
                 }
                 return mCreateSimpleR0VolumeCommand;
             }
@@ -1228,7 +1228,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mCreateSimpleR1VolumeCommand == null)
                 {
-                    mCreateSimpleR1VolumeCommand = new RelayCommand(new Action<object>(CreateSimpleR1Volume), new Predicate<object>(CanCreateSimpleR1Volume));
+                    mCreateSimpleR1VolumeCommand = new RelayCommand(CreateSimpleR1Volume, CanCreateSimpleR1Volume);
                 }
                 return mCreateSimpleR1VolumeCommand;
             }
@@ -1281,7 +1281,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mReadPatrolEnableCommand == null)
                 {
-                    mReadPatrolEnableCommand = new RelayCommand(new Action<object>(EnableReadPatrol), new Predicate<object>(CanEnableReadPatrol));
+                    mReadPatrolEnableCommand = new RelayCommand(EnableReadPatrol, CanEnableReadPatrol);
                 }
                 return mReadPatrolEnableCommand;
             }
@@ -1328,19 +1328,15 @@ namespace IAStorViewModel.DataViewModels
         {
             if (Helper.AdminUser)
             {
-                List<ControllerData> controllerDataList = new List<ControllerData>();
-                controllerDataList.Add(ControllerModel);
+                if (SystemData.IsFeatureSupported(SystemFeaturesDomain.ReadPatrol, ControllerModel))
                 {
-                    if (SystemData.IsFeatureSupported(SystemFeaturesDomain.ReadPatrol, ControllerModel))
+                    // A null IsReadPatrolEnabled means the state is unknown, so neither enable
+                    // nor disable is offered.
+                    if (ControllerModel.IsReadPatrolEnabled != null)
                     {
-                        // A null IsReadPatrolEnabled means the state is unknown, so neither enable
-                        // nor disable is offered.
-                        if (ControllerModel.IsReadPatrolEnabled != null)
+                        if (ControllerModel.IsReadPatrolEnabled.Value == false)
                         {
-                            if (ControllerModel.IsReadPatrolEnabled.Value == false)
-                            {
-                                return true;
-                            }
+                            return true;
                         }
                     }
                 }
@@ -1379,7 +1375,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mReadPatrolDisableCommand == null)
                 {
-                    mReadPatrolDisableCommand = new RelayCommand(new Action<object>(DisableReadPatrol), new Predicate<object>(CanDisableReadPatrol));
+                    mReadPatrolDisableCommand = new RelayCommand(DisableReadPatrol, CanDisableReadPatrol);
                 }
                 return mReadPatrolDisableCommand;
             }
@@ -1420,17 +1416,13 @@ namespace IAStorViewModel.DataViewModels
         {
             if (Helper.AdminUser)
             {
-                List<ControllerData> controllerDataList = new List<ControllerData>();
-                controllerDataList.Add(ControllerModel);
+                if (SystemData.IsFeatureSupported(SystemFeaturesDomain.ReadPatrol, ControllerModel))
                 {
-                    if (SystemData.IsFeatureSupported(SystemFeaturesDomain.ReadPatrol, ControllerModel))
+                    if (ControllerModel.IsReadPatrolEnabled != null)
                     {
-                        if (ControllerModel.IsReadPatrolEnabled != null)
+                        if (this.ControllerModel.IsReadPatrolEnabled == true)
                         {
-                            if (this.ControllerModel.IsReadPatrolEnabled == true)
-                            {
-                                return true;
-                            }
+                            return true;
                         }
                     }
                 }
@@ -1449,7 +1441,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mAutoRebuildEnableCommand == null)
                 {
-                    mAutoRebuildEnableCommand = new RelayCommand(new Action<object>(EnableAutoRebuild), new Predicate<object>(CanEnableAutoRebuild));
+                    mAutoRebuildEnableCommand = new RelayCommand(EnableAutoRebuild, CanEnableAutoRebuild);
                 }
                 return mAutoRebuildEnableCommand;
             }
@@ -1494,23 +1486,19 @@ namespace IAStorViewModel.DataViewModels
         {
             if (Helper.AdminUser)
             {
-                List<ControllerData> controllerDataList = new List<ControllerData>();
-                controllerDataList.Add(ControllerModel);
+                if (SystemData.IsFeatureSupported(SystemFeaturesDomain.AutoRebuild, ControllerModel))
                 {
-                    if (SystemData.IsFeatureSupported(SystemFeaturesDomain.AutoRebuild, ControllerModel))
+                    // A null IsRohiEnabled means the auto rebuild state is unknown, and
+                    // neither command is enabled.
+                    if (ControllerModel.IsRohiEnabled != null)
                     {
-                        // A null IsRohiEnabled means the auto rebuild state is unknown, and
-                        // neither command is enabled.
-                        if (ControllerModel.IsRohiEnabled != null)
+                        if (ControllerModel.IsRohiEnabled.Value == false)
                         {
-                            if (ControllerModel.IsRohiEnabled.Value == false)
-                            {
-                                // This can-execute check also raises a change notification for the
-                                // display, so the auto rebuild display is refreshed whenever WPF
-                                // re-queries the command.
-                                OnPropertyChanged("ControllerAutoRebuildDisplay");
-                                return true;
-                            }
+                            // This can-execute check also raises a change notification for the
+                            // display, so the auto rebuild display is refreshed whenever WPF
+                            // re-queries the command.
+                            OnPropertyChanged("ControllerAutoRebuildDisplay");
+                            return true;
                         }
                     }
                 }
@@ -1547,7 +1535,7 @@ namespace IAStorViewModel.DataViewModels
             {
                 if (mAutoRebuildDisableCommand == null)
                 {
-                    mAutoRebuildDisableCommand = new RelayCommand(new Action<object>(DisableAutoRebuild), new Predicate<object>(CanDisableAutoRebuild));
+                    mAutoRebuildDisableCommand = new RelayCommand(DisableAutoRebuild, CanDisableAutoRebuild);
                 }
                 return mAutoRebuildDisableCommand;
             }
@@ -1589,18 +1577,14 @@ namespace IAStorViewModel.DataViewModels
         {
             if (Helper.AdminUser)
             {
-                List<ControllerData> controllerDataList = new List<ControllerData>();
-                controllerDataList.Add(ControllerModel);
+                if (SystemData.IsFeatureSupported(SystemFeaturesDomain.AutoRebuild, ControllerModel))
                 {
-                    if (SystemData.IsFeatureSupported(SystemFeaturesDomain.AutoRebuild, ControllerModel))
+                    if (ControllerModel.IsRohiEnabled != null)
                     {
-                        if (ControllerModel.IsRohiEnabled != null)
+                        if (this.ControllerModel.IsRohiEnabled == true)
                         {
-                            if (this.ControllerModel.IsRohiEnabled == true)
-                            {
-                                OnPropertyChanged("ControllerAutoRebuildDisplay");
-                                return true;
-                            }
+                            OnPropertyChanged("ControllerAutoRebuildDisplay");
+                            return true;
                         }
                     }
                 }
