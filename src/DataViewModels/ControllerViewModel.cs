@@ -1466,11 +1466,11 @@ namespace IAStorViewModel.DataViewModels
 
             if (dialog.Result == DialogResult.Yes)
             {
-                SetROHIStateAction readPatrolStateAction = SetROHIStateAction.Create();
-                readPatrolStateAction.Controller = ControllerModel;
-                readPatrolStateAction.Value = true;
+                SetROHIStateAction autoRebuildStateAction = SetROHIStateAction.Create();
+                autoRebuildStateAction.Controller = ControllerModel;
+                autoRebuildStateAction.Value = true;
 
-                ActionHelper.ApplyAsynchronousAction(readPatrolStateAction);
+                ActionHelper.ApplyAsynchronousAction(autoRebuildStateAction);
 
                 OnPropertyChanged("HelpEnableAutoRebuild");
                 OnPropertyChanged("ControllerAutoRebuildDisplay");
@@ -1557,11 +1557,11 @@ namespace IAStorViewModel.DataViewModels
 
             if (dialog.Result == DialogResult.Yes)
             {
-                SetROHIStateAction readPatrolStateAction = SetROHIStateAction.Create();
-                readPatrolStateAction.Controller = ControllerModel;
-                readPatrolStateAction.Value = false;
+                SetROHIStateAction autoRebuildStateAction = SetROHIStateAction.Create();
+                autoRebuildStateAction.Controller = ControllerModel;
+                autoRebuildStateAction.Value = false;
 
-                ActionHelper.ApplyAsynchronousAction(readPatrolStateAction);
+                ActionHelper.ApplyAsynchronousAction(autoRebuildStateAction);
 
                 OnPropertyChanged("HelpEnableAutoRebuild");
                 OnPropertyChanged("ControllerAutoRebuildDisplay");
