@@ -643,8 +643,7 @@ namespace IAStorViewModel.DataViewModels
         {
             // The registry is read on every evaluation, so command state follows outside changes
             // to the values.
-            var result = Helper.AdminUser && !IsLpmEnabled;
-            return (result);
+            return Helper.AdminUser && !IsLpmEnabled;
         }
         /// <summary>
         /// Gets the enable LPM help state
@@ -653,8 +652,7 @@ namespace IAStorViewModel.DataViewModels
         {
             get
             {
-                var result = Helper.AdminUser && !IsLpmEnabled;
-                return (result);
+                return Helper.AdminUser && !IsLpmEnabled;
             }
         }
 
@@ -697,8 +695,7 @@ namespace IAStorViewModel.DataViewModels
         /// <returns></returns>
         public virtual bool CanDisableLpm(object parameter)
         {
-            var result = Helper.AdminUser && IsLpmEnabled;
-            return (result);
+            return Helper.AdminUser && IsLpmEnabled;
         }
         /// <summary>
         /// Gets the disable LPM help state
@@ -707,8 +704,7 @@ namespace IAStorViewModel.DataViewModels
         {
             get
             {
-                var result = Helper.AdminUser && IsLpmEnabled;
-                return (result);
+                return Helper.AdminUser && IsLpmEnabled;
             }
         }
         #endregion
