@@ -939,8 +939,8 @@ namespace IAStorViewModel.DataViewModels
             if (LakeTiny != null && tableName == "LakeTiny")
             {
                 var lakeTinyData = new LakeTinyData((DataRow)row["DataRow"]);
-                var varName = lakeTinyData.GetType().GetProperty(columnName);
-                LakeTiny.UpdateLakeTinyProperties(lakeTinyData, columnName, varName.GetValue(lakeTinyData));
+                var property = lakeTinyData.GetType().GetProperty(columnName);
+                LakeTiny.UpdateLakeTinyProperties(lakeTinyData, columnName, property.GetValue(lakeTinyData));
             }
         }
 
@@ -1016,24 +1016,24 @@ namespace IAStorViewModel.DataViewModels
         {
             // Each case reads the changed column back through reflection on the typed wrapper; a
             // property name the wrapper doesn't have gives a null PropertyInfo here.
-            object var = null;
+            object value = null;
             switch (deviceType)
             {
                 case "Controller":
                     {
                         var controllerData = new ControllerData(row);
-                        var varName = controllerData.GetType().GetProperty(propertyName);
-                        var = varName.GetValue(controllerData);
-                        controller.UpdateControllerProperty(controllerData, propertyName, var);
+                        var property = controllerData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(controllerData);
+                        controller.UpdateControllerProperty(controllerData, propertyName, value);
                     }
 
                     break;
                 case "Nvc":
                     {
                         var nvcData = new NvcData(row);
-                        var varName = nvcData.GetType().GetProperty(propertyName);
-                        var = varName.GetValue(nvcData);
-                        controller.UpdateCacheProperty(nvcData, propertyName, var);
+                        var property = nvcData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(nvcData);
+                        controller.UpdateCacheProperty(nvcData, propertyName, value);
                     }
 
                     break;
@@ -1058,54 +1058,54 @@ namespace IAStorViewModel.DataViewModels
                 case "RaidType":
                     {
                         var raidTypeData = new RaidTypeData(row);
-                        var VarName = raidTypeData.GetType().GetProperty(propertyName);
-                        var = VarName.GetValue(raidTypeData);
-                        controller.UpdateRaidLevelProperty(raidTypeData, propertyName, var);
+                        var property = raidTypeData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(raidTypeData);
+                        controller.UpdateRaidLevelProperty(raidTypeData, propertyName, value);
                     }
 
                     break;
                 case "Disk":
                     {
                         var diskData = new DiskData(row);
-                        var VarName = diskData.GetType().GetProperty(propertyName);
-                        var = VarName.GetValue(diskData);
-                        controller.UpdateDiskProperty(diskData, propertyName, var);
+                        var property = diskData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(diskData);
+                        controller.UpdateDiskProperty(diskData, propertyName, value);
                     }
 
                     break;
                 case "EndDevice":
                     {
                         var endDeviceData = new EndDeviceData(row);
-                        var VarName = endDeviceData.GetType().GetProperty(propertyName);
-                        var = VarName.GetValue(endDeviceData);
-                        controller.UpdateEndDeviceProperty(endDeviceData, propertyName, var);
+                        var property = endDeviceData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(endDeviceData);
+                        controller.UpdateEndDeviceProperty(endDeviceData, propertyName, value);
                     }
 
                     break;
                 case "Volume":
                     {
                         var volumeData = new VolumeData(row);
-                        var VarName = volumeData.GetType().GetProperty(propertyName);
-                        var = VarName.GetValue(volumeData);
-                        controller.UpdateVolumeProperty(volumeData, propertyName, var);
+                        var property = volumeData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(volumeData);
+                        controller.UpdateVolumeProperty(volumeData, propertyName, value);
                     }
 
                     break;
                 case "Array":
                     {
                         var arrayData = new ArrayData(row);
-                        var VarName = arrayData.GetType().GetProperty(propertyName);
-                        var = VarName.GetValue(arrayData);
-                        controller.UpdateArrayProperty(arrayData, propertyName, var);
+                        var property = arrayData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(arrayData);
+                        controller.UpdateArrayProperty(arrayData, propertyName, value);
                     }
 
                     break;
                 case "Phy":
                     {
                         var phyData = new PhyData(row);
-                        var VarName = phyData.GetType().GetProperty(propertyName);
-                        var = VarName.GetValue(phyData);
-                        controller.UpdatePortProperty(phyData, propertyName, var);
+                        var property = phyData.GetType().GetProperty(propertyName);
+                        value = property.GetValue(phyData);
+                        controller.UpdatePortProperty(phyData, propertyName, value);
                     }
 
                     break;
@@ -1247,8 +1247,8 @@ namespace IAStorViewModel.DataViewModels
                 throw new ArgumentException("Supplied argument of wrong type: " + type);
             }
 
-            ConstructorInfo cif = type.GetConstructor(new Type[] { typeof(DataRow) });
-            ConstructorInfo cig = type.GetConstructor(Type.EmptyTypes);
+            ConstructorInfo rowConstructor = type.GetConstructor(new Type[] { typeof(DataRow) });
+            ConstructorInfo emptyConstructor = type.GetConstructor(Type.EmptyTypes);
 
             // Hack: because removal of stuff is at present not updating the right fields we have to do this
             if (updateType == CollectionUpdateType.Remove)
@@ -1256,7 +1256,7 @@ namespace IAStorViewModel.DataViewModels
                 // Removed rows no longer hold current values, so an empty instance is built with
                 // the parameterless constructor and only its key is filled from the row's Original
                 // version.
-                PsiTableData psoRemoved = (PsiTableData)cig?.Invoke(null);
+                PsiTableData psoRemoved = (PsiTableData)emptyConstructor?.Invoke(null);
                 // A type without a parameterless constructor, or a removed row whose original key
                 // is null, yields null rather than an object with no identity.
                 if (psoRemoved == null || dataRow.IsNull(dataRow.Table.Columns[psoRemoved.Key], DataRowVersion.Original))
@@ -1270,7 +1270,7 @@ namespace IAStorViewModel.DataViewModels
 
             // Added rows are built from their current values through the DataRow constructor; a
             // type lacking that constructor yields null.
-            return (PsiTableData)cif?.Invoke(new object[] { dataRow });
+            return (PsiTableData)rowConstructor?.Invoke(new object[] { dataRow });
         }
 
         /// <summary>
