@@ -122,8 +122,6 @@ namespace IAStorViewModel.DataViewModels
 
             //get parent controller
 
-            RoutingDeviceData rd = null;
-
             //check to see if routing device is enclosure host
             foreach (RoutingDeviceData d in SystemData.RoutingDeviceCollection)
             {
@@ -132,10 +130,9 @@ namespace IAStorViewModel.DataViewModels
                 // parent controller is set.
                 if ((d.EnclosureID) == EnclosureModel.EnclosureID)
                 {
-                    rd = d;
                     RoutingDeviceModel = d;
                     //set parent controller
-                    SetParentController(SystemData.GetControllerForRoutingDevice(rd));
+                    SetParentController(SystemData.GetControllerForRoutingDevice(d));
                     break;
                 }
             }
