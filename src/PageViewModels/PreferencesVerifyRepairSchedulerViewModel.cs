@@ -15,14 +15,14 @@ namespace IAStorViewModel.PageViewModels
     /// </summary>
     public class PreferencesVerifyRepairSchedulerViewModel : BasePageViewModel
     {
-        private VerifyRepairSchedulerView mVerifryRepairView;
+        private VerifyRepairSchedulerView mVerifyRepairView;
 
         private RelayCommand mButtonsClickCommand;
 
         public VerifyRepairSchedulerView VerifyRepairView
         {
-            get { return mVerifryRepairView; }
-            set { mVerifryRepairView = value; }
+            get { return mVerifyRepairView; }
+            set { mVerifyRepairView = value; }
         }
 
         //determine if user can schedule
@@ -32,7 +32,7 @@ namespace IAStorViewModel.PageViewModels
             {
                 // Stays false when there are no controllers or volumes, so an empty system shows
                 // the initialize warning.
-                bool schedular = false;
+                bool canSchedule = false;
 
                 foreach (ControllerViewModel con in SystemDataViewModel.Controllers)
                 {
@@ -44,7 +44,7 @@ namespace IAStorViewModel.PageViewModels
                             vol.RaidLevel.RaidTypeData.RaidLevel != RaidLevelDomain.RST_LEGACY_HYBRID_SPANNED &&
                             vol.RaidLevel.RaidTypeData.RaidLevel != RaidLevelDomain.RST_LEGACY_HYBRID_MIRRORED)
                         {
-                            schedular = true;
+                            canSchedule = true;
                             // The break leaves only the inner volume loop; the outer controller
                             // loop keeps running, which is harmless because the flag never goes
                             // back to false.
@@ -53,7 +53,7 @@ namespace IAStorViewModel.PageViewModels
                     }
                 }
 
-                return schedular;
+                return canSchedule;
             }
         }
 
@@ -70,7 +70,7 @@ namespace IAStorViewModel.PageViewModels
         {
             get
             {
-                return mVerifryRepairView.IsEnabled && CanSchedule;
+                return mVerifyRepairView.IsEnabled && CanSchedule;
             }
         }
 
@@ -78,14 +78,14 @@ namespace IAStorViewModel.PageViewModels
             : base()
         {
             //create interface for settings
-            mVerifryRepairView = new VerifyRepairSchedulerView();
+            mVerifyRepairView = new VerifyRepairSchedulerView();
             // Create returns the settings to use, so the result replaces the instance the view
             // started with.
-            mVerifryRepairView.Settings = mVerifryRepairView.Settings.Create();
+            mVerifyRepairView.Settings = mVerifyRepairView.Settings.Create();
             // Cleared after loading so the initial settings do not count as a user edit and do not
             // enable apply or discard.
-            mVerifryRepairView.Dirty = false;
-            mVerifryRepairView.PropertyChanged += VerifyRepairViewPropertyChanged;
+            mVerifyRepairView.Dirty = false;
+            mVerifyRepairView.PropertyChanged += VerifyRepairViewPropertyChanged;
 
             //Set menu disabled initially until Next Scheduled run U/I can be set
             MenuActive = false;
@@ -139,8 +139,8 @@ namespace IAStorViewModel.PageViewModels
         private void ApplyChanges()
         {
             // The next run is worked out before writing so the stored settings include it.
-            mVerifryRepairView.SetNextScheduledRun();
-            mVerifryRepairView.Settings.Write();
+            mVerifyRepairView.SetNextScheduledRun();
+            mVerifyRepairView.Settings.Write();
             // Clearing Dirty lets the page be left again without the discard prompt.
             EnableButtons(false);
         }
@@ -152,7 +152,7 @@ namespace IAStorViewModel.PageViewModels
             VerifyRepairView.Settings = VerifyRepairView.Settings.Create();
             // The discarded edits may have left the view invalid; reloaded settings are treated as
             // valid.
-            mVerifryRepairView.Valid = true;
+            mVerifyRepairView.Valid = true;
             OnPropertyChanged(@"VerifyRepairView");
             OnPropertyChanged(@"CanSchedule");
             OnPropertyChanged(@"ShowNextScheduledDisplay");
@@ -167,7 +167,7 @@ namespace IAStorViewModel.PageViewModels
             {
                 // The prompt is shown only when there are unsaved edits; answering yes discards
                 // them and lets navigation go on.
-                return !mVerifryRepairView.Dirty || canLeaveScheduleTab();
+                return !mVerifyRepairView.Dirty || canLeaveScheduleTab();
             }
         }
 
@@ -203,7 +203,7 @@ namespace IAStorViewModel.PageViewModels
         {
             // Dirty drives the apply and discard buttons, so toggling it is all that is needed to
             // enable or disable them.
-            mVerifryRepairView.Dirty = enable;
+            mVerifyRepairView.Dirty = enable;
         }
 
         //We want to know if settings have changed so we can come apply and discard buttons
