@@ -434,10 +434,10 @@ namespace IAStorViewModel
             }
             // Null or empty content falls back to the generic message that the one-argument
             // overload always shows.
-            string contenText = string.IsNullOrEmpty(content) ? IAStorViewModel.L10N.IAStorViewModel.UD_1_0_390 : content;
+            string contentText = string.IsNullOrEmpty(content) ? IAStorViewModel.L10N.IAStorViewModel.UD_1_0_390 : content;
             SimpleDialogViewModel sdvm = new SimpleDialogViewModel(title, null,
                 helpTopic, SimpleDialogButton.Close);
-            sdvm.AddContentItem(SimplePopupIcon.ErrorImage, contenText);
+            sdvm.AddContentItem(SimplePopupIcon.ErrorImage, contentText);
 
             return sdvm;
         }

@@ -33,9 +33,9 @@ namespace IAStorViewModel
         /// </summary>
         public void Report(AbstractStorageError error)
         {
-            var error2 = new RstError(error);
-            _errorStack.Push(error2);
-            ErrorReported?.Invoke(this, new ErrorEventArgs(error2));
+            var rstError = new RstError(error);
+            _errorStack.Push(rstError);
+            ErrorReported?.Invoke(this, new ErrorEventArgs(rstError));
         }
 
         /// <summary>

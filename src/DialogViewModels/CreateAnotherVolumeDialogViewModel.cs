@@ -197,10 +197,10 @@ namespace IAStorViewModel.DialogViewModels
         {
             // The shared volume validator returns a message when the name is rejected, and null or
             // empty when it is accepted. Only a message marks the result as an error.
-            string volume = VolumeViewModel.ValidateVolumeName(value, null);
-            if (!string.IsNullOrEmpty(volume))
+            string error = VolumeViewModel.ValidateVolumeName(value, null);
+            if (!string.IsNullOrEmpty(error))
             {
-                result.SetError(volume);
+                result.SetError(error);
                 return;
             }
         }
@@ -242,7 +242,7 @@ namespace IAStorViewModel.DialogViewModels
                 // closes below as if the add had happened.
                 if (controllers != null && controllers.Count > 0)
                 {
-                    addAnotherVolumeData.NewVolume.StripSize = SetDefaultStripSize(Array);
+                    addAnotherVolumeData.NewVolume.StripSize = GetDefaultStripSize(Array);
                     // SelectedRaidLevel is not null here only because the command's CanExecute
                     // requires it.
                     addAnotherVolumeData.RaidLevel = SelectedRaidLevel.RaidLevel;
@@ -260,7 +260,7 @@ namespace IAStorViewModel.DialogViewModels
         /// Sets the default strip size.
         /// </summary>
         /// <returns>Domain value default strip size.</returns>
-        private StorageCommon.StripSizeDomain SetDefaultStripSize(ArrayViewModel array)
+        private StorageCommon.StripSizeDomain GetDefaultStripSize(ArrayViewModel array)
         {
             // haven't modified to deal proposed array, which is practically useless because this dialog view model, when created, 
             // would already had been created by a volume view model with a proper stripe sized set by create volume dialog. 

@@ -202,12 +202,12 @@ namespace IAStorViewModel.DialogViewModels
                     ServiceLocator.Resolve<IDialogService>().ShowDialog(this, createCompleteDialog, "IAStorUI", "IAStorUI.Pages.Dialogs.SimpleDialog");
 
                     // Highlight the volumes that belong to the currently selected array disk
-                    ArrayDiskViewModel disk0 = (SystemDataViewModel.CurrentItem as ArrayDiskViewModel);
+                    ArrayDiskViewModel currentDisk = (SystemDataViewModel.CurrentItem as ArrayDiskViewModel);
                     // Highlighting applies only when the current item is an array disk. Other
                     // selections are skipped.
-                    if (disk0 != null)
+                    if (currentDisk != null)
                     {
-                        HighlightVolumesThatBelongToDisk(disk0);
+                        HighlightVolumesThatBelongToDisk(currentDisk);
                     }
 
                     // Add and remove arrows that scroll the superscroll vertically in volumes view based on volume attributes

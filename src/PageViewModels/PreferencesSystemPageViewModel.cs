@@ -160,15 +160,15 @@ namespace IAStorViewModel.PageViewModels
         public void FileWatcher()
         {
             // The watcher is held only by this local variable and its event subscription.
-            FileSystemWatcher m_watcher = new FileSystemWatcher();
+            FileSystemWatcher watcher = new FileSystemWatcher();
             try
             {
-                m_watcher.Path     = SystemPreferencesBuilder.PathToUserFile;
-                m_watcher.Filter   = "NAISettings.xml";
-                m_watcher.EnableRaisingEvents = true;
+                watcher.Path     = SystemPreferencesBuilder.PathToUserFile;
+                watcher.Filter   = "NAISettings.xml";
+                watcher.EnableRaisingEvents = true;
                 // The handler is attached after raising is enabled, so a change in between is
                 // missed.
-                m_watcher.Changed += new FileSystemEventHandler(watcher_Changed);
+                watcher.Changed += new FileSystemEventHandler(watcher_Changed);
             }
             catch (IOException ioe)
             {
