@@ -235,13 +235,12 @@ namespace IAStorViewModel
 
         #region Super Scroll Highlighting Logic
         /// <summary>
-        /// The lookup must return a Collection&lt;VolumeViewModel&gt; or null, because any other
-        /// type makes the cast throw. Every volume is marked first, and only then is the first one
-        /// flagged as the end of the marking.
+        /// Every volume is marked first, and only then is the first one flagged as the end of the
+        /// marking.
         /// </summary>
         public void HighlightVolumesThatBelongToDisk(ArrayDiskViewModel disk)
         {
-            System.Collections.ObjectModel.Collection<VolumeViewModel> volumes = (System.Collections.ObjectModel.Collection<VolumeViewModel>)DataViewModelLookups.GetVolumesForArrayDisk(disk);
+            System.Collections.ObjectModel.Collection<VolumeViewModel> volumes = DataViewModelLookups.GetVolumesForArrayDisk(disk);
             if (volumes != null)
             {
                 foreach (VolumeViewModel volume in volumes)

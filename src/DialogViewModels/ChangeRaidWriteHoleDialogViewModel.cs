@@ -56,8 +56,7 @@ namespace IAStorViewModel.DialogViewModels
         {
             // A false result only adds a failure dialog; the dialog still closes and a refresh is
             // raised either way.
-            bool ret = this.DialogDataRwh.ChangeMode();
-            if (!ret)
+            if (!this.DialogDataRwh.ChangeMode())
             {
                 // Passing null leaves the failure dialog with whatever default message the base
                 // class supplies.

@@ -36,8 +36,7 @@ namespace IAStorViewModel.DialogViewModels
             {
                 // Each option is tied to the "SelectedRaidLevel" property, so choosing a radio
                 // button writes the chosen level back through that setter.
-                ChangeVolumeType.UIRaidType rt = new ChangeVolumeType.UIRaidType(this, "SelectedRaidLevel", raid);
-                RaidLevelViews.Add(rt);
+                RaidLevelViews.Add(new ChangeVolumeType.UIRaidType(this, "SelectedRaidLevel", raid));
             }
 
             // Sort the list of raid levels.

@@ -18,7 +18,7 @@ namespace IAStorViewModel.Errors
             {
                 throw new ArgumentException(string.Format("Could not convert: expected {0}, got {1}", typeof(TSourceType), sourceValue.GetType()));
             }
-            return this.DoConversion((TSourceType)((object)sourceValue));
+            return this.DoConversion((TSourceType)sourceValue);
         }
 
         public bool TryConvert(object sourceValue, out RstError outputRstError)
@@ -29,7 +29,7 @@ namespace IAStorViewModel.Errors
             {
                 return false;
             }
-            outputRstError = this.DoConversion((TSourceType)((object)sourceValue));
+            outputRstError = this.DoConversion((TSourceType)sourceValue);
             return true;
         }
     }
