@@ -30,7 +30,7 @@ namespace IAStorViewModel
         {
             foreach (var registry in _optaneMigrationEventsRegistriesSet)
             {
-                RegistryHelper.DeleteRegistryKey(RegistryHive.LocalMachine, RegistryView.Registry32, OptaneRegistryFlags.RootKeyName, registry);
+                RegistryHelper.DeleteRegistryValue(RegistryHive.LocalMachine, RegistryView.Registry32, OptaneRegistryFlags.RootKeyName, registry);
             }
         }
     }

@@ -6,10 +6,10 @@ namespace IAStorViewModel
     public static class RegistryHelper
     {
         /// <summary>
-        /// Deletes the value named regName, not a key. A missing subkey does nothing. A missing
+        /// Deletes the value named regName. A missing subkey does nothing. A missing
         /// value, or lacking write access, throws inside the try and is only logged.
         /// </summary>
-        public static void DeleteRegistryKey(RegistryHive hive, RegistryView view, string regPath, string regName)
+        public static void DeleteRegistryValue(RegistryHive hive, RegistryView view, string regPath, string regName)
         {
             try
             {
