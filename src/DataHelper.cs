@@ -261,7 +261,7 @@ namespace IAStorViewModel
         /// tables (one for all-SSD arrays, one for the rest). An array with no disks counts as
         /// mixed. The controller is the first one of the given type.
         /// </summary>
-        public static StripSizeDomain SetDefaultStripSize(PsiSystemDataModel systemData, RaidTypeData raidType, string controllerType, bool isSsd, int diskCount)
+        public static StripSizeDomain GetDefaultStripSize(PsiSystemDataModel systemData, RaidTypeData raidType, string controllerType, bool isSsd, int diskCount)
         {
             ControllerData controller = systemData.ControllerCollection.FirstOrDefault(c => c.ControllerType.ToString() == controllerType);
             if (controller == null || raidType == null)

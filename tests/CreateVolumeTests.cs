@@ -275,7 +275,7 @@ namespace IAStorViewModel.Tests
             action.UpdateMode = IrrtSyncDomain.Continuous;
             action.NewVolume = new VolumeData();
             action.NewVolume.Volume = ViewModelUtilities.NextAvailableVolumeName(data);
-            action.NewVolume.StripSize = DataHelper.SetDefaultStripSize(data, raidType, controller.ControllerType.ToString(), false, 2);
+            action.NewVolume.StripSize = DataHelper.GetDefaultStripSize(data, raidType, controller.ControllerType.ToString(), false, 2);
             Assert.True(Rig.Apply(system, action));
             VolumeViewModel created = TestSystem.Controller(system).Volumes.Single(v => v.VolumeModel.Volume == "Volume_0001");
             Assert.IsType<RecoveryVolumeViewModel>(created);
@@ -303,7 +303,7 @@ namespace IAStorViewModel.Tests
             action.NewVolume = new VolumeData();
             action.NewVolume.Volume = ViewModelUtilities.NextAvailableVolumeName(PsiClient.SDMSnapshot());
             action.NewVolume.Array = array.ArrayModel.Array;
-            action.NewVolume.StripSize = DataHelper.SetDefaultStripSize(system.SystemData, raidType,
+            action.NewVolume.StripSize = DataHelper.GetDefaultStripSize(system.SystemData, raidType,
                 array.ParentControllers[0].ControllerType.ToString(), array.ArrayDisks.All(d => d.DiskModel.IsSsd), array.ArrayDisks.Count);
             action.RaidLevel = raidType.RaidLevel;
             Assert.True(Rig.Apply(system, action));

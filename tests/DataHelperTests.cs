@@ -81,11 +81,11 @@ namespace IAStorViewModel.Tests
         {
             PsiSystemDataModel model = TestSystem.Connect();
             RaidTypeData raid0 = model.GetRaidType("RAID 0");
-            Assert.Equal(StripSizeDomain.Size128KB, DataHelper.SetDefaultStripSize(model, raid0, "SATA", false, 2));
-            Assert.Equal(StripSizeDomain.Size16KB, DataHelper.SetDefaultStripSize(model, raid0, "SATA", true, 2));
-            Assert.Equal(StripSizeDomain.Size128KB, DataHelper.SetDefaultStripSize(model, raid0, "SATA", true, 0));
-            Assert.Equal(default(StripSizeDomain), DataHelper.SetDefaultStripSize(model, model.GetRaidType("RAID 1"), "SATA", false, 2));
-            Assert.Equal(default(StripSizeDomain), DataHelper.SetDefaultStripSize(model, raid0, "NVMe", false, 2));
+            Assert.Equal(StripSizeDomain.Size128KB, DataHelper.GetDefaultStripSize(model, raid0, "SATA", false, 2));
+            Assert.Equal(StripSizeDomain.Size16KB, DataHelper.GetDefaultStripSize(model, raid0, "SATA", true, 2));
+            Assert.Equal(StripSizeDomain.Size128KB, DataHelper.GetDefaultStripSize(model, raid0, "SATA", true, 0));
+            Assert.Equal(default(StripSizeDomain), DataHelper.GetDefaultStripSize(model, model.GetRaidType("RAID 1"), "SATA", false, 2));
+            Assert.Equal(default(StripSizeDomain), DataHelper.GetDefaultStripSize(model, raid0, "NVMe", false, 2));
         }
 
         [Fact]

@@ -830,7 +830,7 @@ namespace IAStorViewModel.CreateVolume
             if (ProposedArray != null && Controller != null)
             {
                 List<DiskData> disks = ProposedArray.Disks.Where(d => d.DiskModel != null).Select(d => d.DiskModel).ToList();
-                mStripSize = DataHelper.SetDefaultStripSize(SystemDataSnapshot, raidType, Controller.ControllerModel.ControllerType.ToString(),
+                mStripSize = DataHelper.GetDefaultStripSize(SystemDataSnapshot, raidType, Controller.ControllerModel.ControllerType.ToString(),
                     disks.All(d => d.IsSsd), disks.Count);
             }
 

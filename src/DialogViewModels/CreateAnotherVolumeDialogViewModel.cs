@@ -278,7 +278,7 @@ namespace IAStorViewModel.DialogViewModels
             }
 
             // The controller type comes from the array's own controller.
-            return DataHelper.SetDefaultStripSize(SystemData, SelectedRaidLevel, array.ParentControllers[0].ControllerType.ToString(), isSsd, diskCount);
+            return DataHelper.GetDefaultStripSize(SystemData, SelectedRaidLevel, array.ParentControllers[0].ControllerType.ToString(), isSsd, diskCount);
         }
 
         /// <summary>

@@ -241,7 +241,7 @@ namespace IAStorViewModel.DialogViewModels
             action.UpdateMode = IrrtSyncDomain.Continuous;
             action.NewVolume = new VolumeData();
             action.NewVolume.Volume = VolumeName;
-            action.NewVolume.StripSize = DataHelper.SetDefaultStripSize(SystemData, RaidType, Controller.ControllerType.ToString(), isSsd, DiskModels.Count);
+            action.NewVolume.StripSize = DataHelper.GetDefaultStripSize(SystemData, RaidType, Controller.ControllerType.ToString(), isSsd, DiskModels.Count);
 
             StorageActionHelper.ActionHelper.ApplyAsynchronousAction(action);
 
